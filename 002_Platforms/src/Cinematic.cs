@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Cinematic : MonoBehaviour
+{
+    private void Start()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DisableOnLoad : MonoBehaviour
+{
+    void Update()
+    {
+        gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,61 @@
+/*
+ * Picks one farm maze prefab at random, avoiding the one stored as last used, and instantiates it.
+ * It then labels the maze with its number or a fixed time text. Outside multiplayer, time stays
+ * frozen until a maze is picked.
+ */
+using TMPro;
+using UnityEngine;
+
+public class FarmGenerator : MonoBehaviour
+{
+	public GameObject[] farmMazes;
+	public GameObject maze;
+	public int MazeID;
+	private bool generating = true;
+	
+	private void Awake()
+	{
+		GameObject.Find("FarmingTime").GetComponent<TMP_Text>().text = "Generating...";
+		if (maze != null)
+			return;
+		// With 5 mazes, this rounds a value between 0 and 4 to an index.
+		int num = Mathf.RoundToInt(Random.Range(0f, (float)farmMazes.Length - 1f));
+		maze = Instantiate(farmMazes[num]);
+		if (Settings.GetInt("LastFarmMaze", 105) == num)
+		{
+			Generate();
+			return;
+		}
+		Settings.SetInt("LastFarmMaze", num);
+		GameObject.Find("FarmingTime").GetComponent<TMP_Text>().text = Settings.HasKey("Account") && Settings.GetBool("AllowLeaderboardStats", true) ? "Maze #" + (num + 1).ToString() : "Time: 123";
+		MazeID = num + 1;
+		generating = false;
+    if (DiscordInstancer.CurrentInstance)
+      DiscordInstancer.CurrentInstance.UpdateActivity(MazeID);
+	}
+	
+	private void Update()
+	{
+		if (generating && !MultiplayerManager.isActive)
+			Time.timeScale = 0f;
+	}
+	
+	public void Generate()
+	{
+		if (maze != null)
+			Destroy(maze, 0f);
+		int num  = Random.Range(0, farmMazes.Length);
+		maze = Instantiate(farmMazes[num]);
+		// Rolls again until the index differs from the stored one.
+		if (Settings.GetInt("LastFarmMaze", 105)== num)
+		{
+			Generate();
+			return;
+		}
+		Settings.SetInt("LastFarmMaze", num);
+		GameObject.Find("FarmingTime").GetComponent<TMP_Text>().text = Settings.HasKey("Account") && Settings.GetBool("AllowLeaderboardStats", true) ? "Maze #" + (num + 1).ToString() : "Time: 123";
+		// MazeID is 1-based, so index 3 shows "Maze #4".
+		MazeID = num + 1;
+		generating = false;
+	}
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+
+public class RollBaller : MonoBehaviour
+{
+    Color[] savedColoredMaterials;
+    bool activateColors;
+    private void Start()
+    {
+        renderers = new MeshRenderer[FindObjectsOfType<MeshRenderer>().Length];
+        renderers = FindObjectsOfType<MeshRenderer>();
+        savedColoredMaterials = new Color[renderers.Length];
+        for(int i = 0;i < savedColoredMaterials.Length;i++)
+        {
+            var obj = renderers[i];
+            savedColoredMaterials[i] = obj.material.color;
+        }
+    }
+
+    private bool stop;
+    private bool color;
+    private float time;
+    [HideInInspector]private MeshRenderer[] renderers;
+    private void Update()
+    {
+        if(!stop)
+        foreach(var item in FindObjectsOfType<MeshRenderer>())
+        {
+            item.material.mainTextureOffset += new Vector2(0.75f * Time.deltaTime, 0.75f * Time.deltaTime);
+            time += Time.deltaTime;
+            if (color && time >= 0.45f)
+            {
+                time = 0f;
+                item.material.color = Random.ColorHSV();
+            }
+        }
+    }
+    public void RevertEverything()
+    {
+        stop = true;
+        for(int i = 0;i < savedColoredMaterials.Length;i++)
+        {
+            var obj = renderers[i];
+            obj.material.color = savedColoredMaterials[i];
+            obj.material.mainTextureOffset = new Vector2(0f,0f);
+        }
+    }
+    public void Colorize() => color = true;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[RequireComponent(typeof(Animator))]
+public class SimpleAnimator : MonoBehaviour
+{
+    public void _SetTrigger(string str)
+	{
+        GetComponent<Animator>().SetTrigger(str);
+	}
+}

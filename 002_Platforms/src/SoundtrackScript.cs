@@ -1,0 +1,155 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+public class SoundtrackScript : MonoBehaviour
+{
+	private void Start()
+	{
+		this.onSong = 0;
+	}
+
+	private void Update()
+	{
+		if (!Input.GetMouseButton(0))
+		{
+			this.timeSlider.value = this.audioSource.time;
+		}
+		string text;
+		this.timeMinutes = Mathf.Floor(this.audioSource.time / 60f);
+		this.timeSeconds = Mathf.FloorToInt(this.audioSource.time % 60f);
+		float num = this.timeMinutes;
+		float seconds = this.timeSeconds;
+		if (seconds > 59f)
+		{
+			seconds = 0f;
+			num += 1f;
+		}
+		if (seconds < 10f)
+		{
+			text = "0" + seconds.ToString();
+		}
+		else
+		{
+			text = seconds.ToString();
+		}
+		string str = num.ToString() + ":" + text;
+		this.timeText.text = str;
+		num = Mathf.Floor(this.song[this.onSong].length / 60f);
+		seconds = Mathf.FloorToInt(this.song[this.onSong].length % 60f);
+		if (seconds > 59f)
+		{
+			seconds = 0f;
+			num += 1f;
+		}
+		if (seconds < 10f)
+		{
+			text = "0" + seconds.ToString();
+		}
+		else
+		{
+			text = seconds.ToString();
+		}
+		str = num.ToString() + ":" + text;
+		TMP_Text tmp_Text = this.timeText;
+		tmp_Text.text = tmp_Text.text + "/" + str;
+	}
+
+	private void OnEnable()
+	{
+		this.PlayCurrentSong();
+	}
+
+	public void GoForward()
+	{
+		this.settingTime = true;
+		if (this.onSong < 5)
+		{
+			this.onSong++;
+		}
+		else
+		{
+			this.onSong = 0;
+		}
+		this.PlayCurrentSong();
+	}
+
+	public void GoBackward()
+	{
+		this.settingTime = true;
+		if (this.onSong > 0)
+		{
+			this.onSong--;
+		}
+		else
+		{
+			this.onSong = 5;
+		}
+		this.PlayCurrentSong();
+	}
+
+	private void PlayCurrentSong()
+	{
+		this.audioSource.Stop();
+		this.audioSource.time = 0f;
+		this.text.text = this.titleTexts[this.onSong];
+		this.text1.text = this.authorTexts[this.onSong];
+		this.imageSong.sprite = this.songSprite[this.onSong];
+		this.audioSource.clip = this.song[this.onSong];
+		this.timeSlider.maxValue = this.song[this.onSong].length;
+		this.timeSlider.value = 0f;
+		this.audioSource.Play();
+		this.settingTime = false;
+	}
+
+	public void TogglePlayOrPause()
+	{
+		if (this.audioSource.isPlaying)
+		{
+			this.audioSource.Pause();
+			return;
+		}
+		this.audioSource.UnPause();
+	}
+
+	public void StopSound()
+	{
+		this.audioSource.Stop();
+	}
+
+	public void SetPlayTime(float time)
+	{
+		if (Input.GetMouseButton(0) && !this.settingTime)
+		{
+			this.audioSource.time = time;
+		}
+	}
+
+	private int onSong;
+
+	public Image imageSong;
+
+	public AudioClip[] song;
+
+	public Sprite[] songSprite;
+
+	public string[] titleTexts;
+
+	public string[] authorTexts;
+
+	public TMP_Text text;
+
+	public TMP_Text text1;
+
+	public AudioSource audioSource;
+
+	public Slider timeSlider;
+
+	public TMP_Text timeText;
+
+	private float timeSeconds;
+
+	private float timeMinutes;
+
+	private bool settingTime;
+}
