@@ -111,7 +111,7 @@ namespace Platforms.HandheldDevice
 
         static void RunTimer(float seconds, Action afterAction)
         {
-            new DelayedTask((int)seconds, afterAction);
+            new DelayedTask(seconds, afterAction);
         }
 
         static PlayerIndex ConvertIntToPlayerIndex(int index)
@@ -153,7 +153,7 @@ namespace Platforms.HandheldDevice
 
         private static bool isAndroid()
         {
-            return false;
+            return CurrentDevice.currentPlatform == PFPlatform.Android;
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace Platforms.Internal
         Timer timer;
         Action DelayedAction;
 
-        internal DelayedTask(int seconds, Action action)
+        internal DelayedTask(float seconds, Action action)
         {
             var timePeriod = seconds * 1000;
             timer = new Timer();

@@ -1,0 +1,237 @@
+// The Host's engine part: scene objects, blank placeholders for unset serialized references, data files, and the commands.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using Newtonsoft.Json.Serialization;
+using Platforms;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+    public class Engine
+    {
+        static readonly Assembly[] Assemblies = { Assembly.Load("Assembly-CSharp"), typeof(PlatTools).Assembly, typeof(GameObject).Assembly };
+        public const string BootScript = "LoadingAccessories";
+        readonly TextWriter output;
+
+        public Engine(TextWriter output) { this.output = output; }
+
+        /// <summary>What every run has: the scene objects, the input manager with the game's axes, and the boot script.</summary>
+        public void Start()
+        {
+            AddSceneObjects();
+            SceneManager.activeSceneChanged += (from, to) => AddSceneObjects();
+            var input = new GameObject("InputManager");
+            input.SetActive(false);
+            var axes = input.AddComponent<PlatformAxisInput>();
+            Load(axes, Path.Combine(AppContext.BaseDirectory, "InputAxes.json"));
+            input.AddComponent<GetAxisScript>();
+            Object.DontDestroyOnLoad(input);
+            input.SetActive(true);
+            if (FindType(BootScript) != null) Add(BootScript);
+        }
+
+        static void AddSceneObjects()
+        {
+            new GameObject("Main Camera").tag = "MainCamera";
+            new GameObject("EventSystem");
+        }
+
+        public void Execute(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return;
+            string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            string arg = words.Length > 1 ? line.Substring(line.IndexOf(' ') + 1).Trim() : "";
+            try
+            {
+                switch (words[0])
+                {
+                    case "add": Add(arg); break;
+                    case "call": Call(words[1], words.Length > 2 ? words[2] : ""); break;
+                    case "set": Set(words[1], words[2]); break;
+                    case "print": output.WriteLine(words[1] + " = " + Show(Resolve(words[1], out _, out _))); break;
+                    case "key": UnityEngine.Input.Press(Key(arg)); break;
+                    case "hold": UnityEngine.Input.Hold(Key(arg)); break;
+                    case "release": UnityEngine.Input.Release(Key(arg)); break;
+                    case "click": UnityEngine.Input.Press(KeyCode.Mouse0); break;
+                    case "load": Load(Live(words[1]), words[2]); break;
+                    case "platform": Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), arg, true); break;
+                    case "wait": EngineLoop.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+                    case "quit": Application.Quit(); break;
+                    default: output.WriteLine("Unknown command: " + words[0]); break;
+                }
+            }
+            catch (Exception ex)
+            {
+                if (ex is TargetInvocationException t) ex = t.InnerException;
+                output.WriteLine("[" + ex.GetType().Name + "] " + ex.Message);
+            }
+        }
+
+        static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+
+        public static Type FindType(string name) =>
+            Assemblies.Select(a => a.GetType(name) ?? a.GetTypes().FirstOrDefault(t => t.Name == name)).FirstOrDefault(t => t != null);
+
+        /// <summary>Puts a script into the scene as the scene would hold it: its unset references are blank placeholders.</summary>
+        public Component Add(string typeName)
+        {
+            Type type = FindType(typeName) ?? throw new ArgumentException("No such type: " + typeName);
+            var go = new GameObject(type.Name);
+            go.SetActive(false);
+            Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
+            var made = new List<GameObject>();
+            Fill(c, 0, made);
+            foreach (GameObject m in made) m.SetActive(true);
+            go.SetActive(true);
+            return c;
+        }
+
+        static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (Type t = type; t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly && !f.IsDefined(typeof(HideInInspector)))
+                        yield return f;
+        }
+
+        // Fills each unset serialized reference with a blank: a new object with that component, a blank asset,
+        // an empty array or list; strings and serializable classes are never null, as in a scene.
+        static void Fill(object target, int depth, List<GameObject> made)
+        {
+            foreach (FieldInfo f in SerializedFields(target.GetType()))
+            {
+                if (f.GetValue(target) is object v && !(v is Object o && !o)) continue;
+                object blank = Blank(f.FieldType, f.Name, depth, made);
+                if (blank != null) f.SetValue(target, blank);
+            }
+        }
+
+        static object Blank(Type type, string name, int depth, List<GameObject> made)
+        {
+            if (type == typeof(string)) return "";
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                if (type.IsAbstract || depth > 2) return null;
+                var go = new GameObject(name);
+                go.SetActive(false);
+                made.Add(go);
+                if (type == typeof(GameObject)) return go;
+                if (type == typeof(Transform)) return go.transform;
+                Component c = go.AddComponent(type);
+                Fill(c, depth + 1, made);
+                return c;
+            }
+            if (typeof(Object).IsAssignableFrom(type))
+                return type.IsAbstract ? null : Activator.CreateInstance(type, true);
+            if (type.IsClass && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                object value = Activator.CreateInstance(type);
+                Fill(value, depth + 1, made);
+                return value;
+            }
+            return null;
+        }
+
+        // Serialized fields as the engine reads them: public or [SerializeField], enums by name.
+        class SerializedContract : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type t) =>
+                SerializedFields(t).Cast<MemberInfo>().Concat(t.GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => f.IsDefined(typeof(HideInInspector)))).Distinct().ToList();
+            protected override JsonProperty CreateProperty(MemberInfo m, MemberSerialization s)
+            {
+                JsonProperty p = base.CreateProperty(m, s);
+                p.Readable = p.Writable = true;
+                return p;
+            }
+        }
+
+        /// <summary>Fills a live component's serialized fields from a data file, as a scene or prefab would.</summary>
+        public static void Load(object target, string file) =>
+            JsonConvert.PopulateObject(File.ReadAllText(file), target, new JsonSerializerSettings
+            {
+                ContractResolver = new SerializedContract(),
+                Converters = { new StringEnumConverter() },
+                ObjectCreationHandling = ObjectCreationHandling.Replace,
+            });
+
+        static Component Live(string typeName)
+        {
+            Type type = FindType(typeName) ?? throw new ArgumentException("No such type: " + typeName);
+            return (Component)(Object.FindObjectsOfType<Object>(true).FirstOrDefault(type.IsInstanceOfType)
+                ?? throw new ArgumentException("No live " + typeName + " in the scene"));
+        }
+
+        // Type.member.path: a live instance's (or a static) field or property; gives its holder and the last member.
+        static object Resolve(string path, out object holder, out MemberInfo member)
+        {
+            string[] parts = path.Split('.');
+            Type type = FindType(parts[0]) ?? throw new ArgumentException("No such type: " + parts[0]);
+            object value = null;
+            holder = null; member = null;
+            for (int i = 1; i < parts.Length; i++)
+            {
+                if (value is IList list && int.TryParse(parts[i], out int index)) { value = list[index]; continue; }
+                Type t = value?.GetType() ?? type;
+                const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
+                member = (MemberInfo)t.GetField(parts[i], any) ?? t.GetProperty(parts[i], any) ?? throw new ArgumentException("No member " + parts[i] + " on " + t.Name);
+                bool isStatic = member is FieldInfo fi ? fi.IsStatic : ((PropertyInfo)member).GetMethod.IsStatic;
+                if (value == null && !isStatic) value = Live(parts[0]);
+                holder = isStatic ? null : value;
+                value = member is FieldInfo f ? f.GetValue(holder) : ((PropertyInfo)member).GetValue(holder);
+            }
+            return value;
+        }
+
+        void Set(string path, string text)
+        {
+            Resolve(path, out object holder, out MemberInfo member);
+            Type type = member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType;
+            object value = Convert(text, type);
+            if (member is FieldInfo fi) fi.SetValue(holder, value); else ((PropertyInfo)member).SetValue(holder, value);
+        }
+
+        void Call(string target, string args)
+        {
+            int dot = target.LastIndexOf('.');
+            Type type = FindType(target.Substring(0, dot)) ?? throw new ArgumentException("No such type: " + target.Substring(0, dot));
+            string[] words = args.Length == 0 ? new string[0] : args.Split(' ');
+            MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+                .FirstOrDefault(x => x.Name == target.Substring(dot + 1) && x.GetParameters().Count(p => !p.IsOptional) <= words.Length && x.GetParameters().Length >= words.Length)
+                ?? throw new ArgumentException("No public method " + target);
+            ParameterInfo[] ps = m.GetParameters();
+            object[] values = ps.Select((p, i) => i < words.Length ? Convert(words[i], p.ParameterType) : p.DefaultValue).ToArray();
+            object result = m.Invoke(m.IsStatic ? null : Live(type.Name), values);
+            if (m.ReturnType != typeof(void)) output.WriteLine(target + " = " + Show(result));
+        }
+
+        static object Convert(string text, Type type)
+        {
+            if (type.IsEnum) return Enum.Parse(type, text, true);
+            if (type == typeof(string)) return text;
+            if (type == typeof(Vector3) || type == typeof(Vector2))
+            {
+                float[] n = text.Split(',').Select(s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                return type == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f);
+            }
+            return System.Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        static string Show(object value)
+        {
+            if (value is Object o) return o ? o.name + " (" + o.GetType().Name + ")" : "null";
+            if (value is IEnumerable e && !(value is string)) return "[" + string.Join(", ", e.Cast<object>().Select(Show)) + "]";
+            return value?.ToString() ?? "null";
+        }
+    }
+}

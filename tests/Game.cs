@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>One run of the game in this process, started as the Host starts it, with its data in a temp folder.</summary>
+    public static class Game
+    {
+        public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        public static readonly List<string> Log = new List<string>();
+        public static readonly StringWriter Output = new StringWriter();
+        static Host.Engine engine;
+
+        public static Host.Engine Start()
+        {
+            if (engine != null) return engine;
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+            Application.logMessageReceived += (message, stack, type) => Log.Add(type + ": " + message);
+            engine = new Host.Engine(Output);
+            engine.Start();
+            EngineLoop.Run(0.1f);
+            return engine;
+        }
+
+        public static void Run(params string[] commands)
+        {
+            Start();
+            foreach (string c in commands) engine.Execute(c);
+        }
+
+        /// <summary>Runs the Host program itself in a new process, as a player would, and gives what it printed.</summary>
+        public static string RunHost(string dataDir, params string[] commands)
+        {
+            var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+            };
+            info.Environment["GAME_DATA_DIR"] = dataDir;
+            using Process p = Process.Start(info);
+            foreach (string c in commands) p.StandardInput.WriteLine(c);
+            p.StandardInput.Close();
+            string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+            p.WaitForExit();
+            return output;
+        }
+    }
+}
