@@ -219,11 +219,7 @@ namespace Host
         {
             if (type.IsEnum) return Enum.Parse(type, text, true);
             if (type == typeof(string)) return text;
-            if (type == typeof(Vector3) || type == typeof(Vector2))
-            {
-                float[] n = text.Split(',').Select(s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-                return type == typeof(Vector2) ? (object)new Vector2(n[0], n[1]) : new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f);
-            }
+            if (text.StartsWith("{")) return JsonConvert.DeserializeObject(text, type);
             return System.Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
@@ -231,6 +227,7 @@ namespace Host
         {
             if (value is Object o) return o ? o.name + " (" + o.GetType().Name + ")" : "null";
             if (value is IEnumerable e && !(value is string)) return "[" + string.Join(", ", e.Cast<object>().Select(Show)) + "]";
+            if (value != null && value.GetType().IsValueType && !value.GetType().IsPrimitive && !value.GetType().IsEnum) return JsonConvert.SerializeObject(value);
             return value?.ToString() ?? "null";
         }
     }
