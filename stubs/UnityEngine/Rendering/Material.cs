@@ -1,0 +1,7 @@
+// Stand-in for Unity's UnityEngine.Material: holds its values and draws nothing.
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+    }
+}
