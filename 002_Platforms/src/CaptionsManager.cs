@@ -424,7 +424,7 @@ public class CaptionsManager : MonoBehaviour
         }
         DestroyList.Clear();
     }
-    public void DestroyAllCaptions(bool DisableNewCaptions)
+    public void DestroyAllCaptions(bool DisableNewCaptions = false)
     {
         DestroyAllCaptions(DisableNewCaptions, false);
     }

@@ -393,21 +393,21 @@ public class InputManager : MonoBehaviour
 	/// </summary>
 	/// <param name="affectsSpeed"></param>
 	/// <returns></returns>
-	public static float Forward(bool affectsSpeed) => ((platPlayer.GetAxisRaw("Forward") + JoystickSetAxis.forward)) * (affectsSpeed ? Time.timeScale : 1f);
+	public static float Forward(bool affectsSpeed = false) => ((platPlayer.GetAxisRaw("Forward") + JoystickSetAxis.forward)) * (affectsSpeed ? Time.timeScale : 1f);
 
 	/// <summary>
 	/// Strafe axis for moving only on the left and right sides
 	/// </summary>
 	/// <param name="affectsSpeed"></param>
 	/// <returns></returns>
-	public static float Strafe(bool affectsSpeed) => ((platPlayer.GetAxisRaw("Strafe") + JoystickSetAxis.strafe)) * (affectsSpeed ? Time.timeScale : 1f);
+	public static float Strafe(bool affectsSpeed = false) => ((platPlayer.GetAxisRaw("Strafe") + JoystickSetAxis.strafe)) * (affectsSpeed ? Time.timeScale : 1f);
 
 	/// <summary>
 	/// X Axis that affects where you're looking.
 	/// </summary>
 	/// <param name="affectsSpeed"></param>
 	/// <returns></returns>
-	public static float TurnX(bool affectsSpeed)
+	public static float TurnX(bool affectsSpeed = false)
 	{
 		float val = 0f;
 		if (usingTouch)

@@ -68,7 +68,7 @@ public static class Settings
     {
         if (SavedKeys.ContainsKey(name))
         {
-            if (SavedKeys[name] != obj)
+            if (!Equals(SavedKeys[name], obj))
             {
                 OnSettingChanged?.Invoke(name, obj);
             }

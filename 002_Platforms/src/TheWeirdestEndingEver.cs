@@ -79,7 +79,7 @@ public class TheWeirdestEndingEver : MonoBehaviour
 		{
 			Stage = 5;
 			Debug.Log("ENDING FINISHED FINALLY!");
-			if (!AchievementManager.Instance.HasEarned(Achievements.HardestAndGoodReward))
+			if (!AchievementManager.Instance.HasEarned((int)Achievements.HardestAndGoodReward))
 			{
 				if (CoinSaveSystem.Load() <= 5000000)
 				{

@@ -21,7 +21,9 @@ namespace Platforms
             None,
 
             Left,
-            Right
+            Right,
+            TriggerLeft = Left,
+            TriggerRight = Right
         }
         /// <summary>
         /// This enum was used for getting windows controller variables.
@@ -110,6 +112,14 @@ namespace Platforms
             XboxOne,
             iPhone, 
             WebGL,
-            Unknown
+            Unknown,
+            PlayStation,
+            Switch,
+            Desktop = Windows,
+            standalone = Windows,
+            android = Android,
+            Ios = iPhone,
+            iPhoneOS = iPhone,
+            MacOSX = MacOS
         }
 }

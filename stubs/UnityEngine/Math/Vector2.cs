@@ -16,6 +16,8 @@ namespace UnityEngine
         }
 
         public static Vector2 zero => new Vector2(0f, 0f);
+        [Newtonsoft.Json.JsonIgnore] public float magnitude => MathF.Sqrt(x * x + y * y);
+        [Newtonsoft.Json.JsonIgnore] public Vector2 normalized => magnitude > 1e-5f ? this * (1f / magnitude) : zero;
 
         public static float Distance(Vector2 a, Vector2 b)
         {
