@@ -33,6 +33,7 @@ namespace Host
             var axes = input.AddComponent<PlatformAxisInput>();
             Load(axes, Path.Combine(AppContext.BaseDirectory, "InputAxes.json"));
             input.AddComponent<GetAxisScript>();
+            if (FindType("InputPlatformManager") is Type manager) ((dynamic)input.AddComponent(manager)).dontDestroyOnLoad = true;
             Object.DontDestroyOnLoad(input);
             input.SetActive(true);
             if (FindType(BootScript) != null) Add(BootScript);
@@ -40,8 +41,10 @@ namespace Host
 
         static void AddSceneObjects()
         {
-            new GameObject("Main Camera").tag = "MainCamera";
-            new GameObject("EventSystem");
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            camera.AddComponent<AudioListener>();
+            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
         }
 
         public void Execute(string line)
@@ -81,15 +84,19 @@ namespace Host
         public static Type FindType(string name) =>
             Assemblies.Select(a => a.GetType(name) ?? a.GetTypes().FirstOrDefault(t => t.Name == name)).FirstOrDefault(t => t != null);
 
-        /// <summary>Puts a script into the scene as the scene would hold it: its unset references are blank placeholders.</summary>
-        public Component Add(string typeName)
+        /// <summary>Puts scripts into the scene on one object, as the scene would hold them: unset references are blank placeholders.</summary>
+        public Component Add(string typeNames)
         {
-            Type type = FindType(typeName) ?? throw new ArgumentException("No such type: " + typeName);
-            var go = new GameObject(type.Name);
+            Type[] types = typeNames.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(n => FindType(n) ?? throw new ArgumentException("No such type: " + n)).ToArray();
+            var go = new GameObject(types.Last().Name);
             go.SetActive(false);
-            Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
             var made = new List<GameObject>();
-            Fill(c, 0, made);
+            Component c = null;
+            foreach (Type type in types)
+            {
+                c = type == typeof(Transform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type);
+                Fill(c, 0, made);
+            }
             foreach (GameObject m in made) m.SetActive(true);
             go.SetActive(true);
             return c;
@@ -219,7 +226,7 @@ namespace Host
         {
             if (type.IsEnum) return Enum.Parse(type, text, true);
             if (type == typeof(string)) return text;
-            if (text.StartsWith("{")) return JsonConvert.DeserializeObject(text, type);
+            if (text.StartsWith("{") || text.StartsWith("[")) return JsonConvert.DeserializeObject(text, type);
             return System.Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 

@@ -10,6 +10,6 @@ public class ModVersionCheck : MonoBehaviour
 	private void Start()
 	{
 		text = GetComponent<TMP_Text>();
-		text.text = "V" + VersionInput.currentVersion.ToString().Replace(".0", "");
+		text.text = "V" + System.Text.RegularExpressions.Regex.Replace(VersionInput.currentVersion.ToString(), @"(\.0)+$", "");
 	}
 }

@@ -47,7 +47,15 @@ namespace UnityEngine
         public Component AddComponent(Type type) => Add(type, true);
         Component Add(Type type, bool wake)
         {
-            if (type == typeof(Transform) && Components.Count > 0) return null;
+            if (typeof(Transform).IsAssignableFrom(type) && Components.Count > 0)
+            {
+                if (type.IsInstanceOfType(transform)) return transform;
+                var t = (Transform)Activator.CreateInstance(type, true);
+                t.gameObject = this;
+                transform.MoveTo(t);
+                Components[0] = t;
+                return t;
+            }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);

@@ -52,7 +52,12 @@ namespace UnityEngine
         public static bool anyKey => held.Count > 0;
         public static bool anyKeyDown => down.Count > 0;
         public static Vector3 mousePosition { get; set; }
-        public static int touchCount => 0;
+        static Touch[] touches = new Touch[0];
+        /// <summary>Sets the fingers on the screen, from the next read on (none by default).</summary>
+        public static void SetTouches(params Touch[] current) => touches = current ?? new Touch[0];
+        public static int touchCount => touches.Length;
+        public static Touch GetTouch(int index) => touches[index];
+        public static bool touchSupported { get; set; }
         public static string[] GetJoystickNames() => Joysticks.ToArray();
 
         public static float GetAxis(string axisName) => GetAxisRaw(axisName);

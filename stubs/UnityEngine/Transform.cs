@@ -19,6 +19,17 @@ namespace UnityEngine
             parent?.Children.Add(this);
         }
 
+        // A RectTransform added to an object takes the place of its plain Transform.
+        internal void MoveTo(Transform t)
+        {
+            t.localPosition = localPosition; t.localRotation = localRotation; t.localScale = localScale;
+            t.parentTransform = parentTransform;
+            if (parentTransform != null) parentTransform.Children[parentTransform.Children.IndexOf(this)] = t;
+            t.Children = Children;
+            foreach (Transform c in Children) c.parentTransform = t;
+            destroyed = true;
+        }
+
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
         public Transform root => parentTransform == null ? this : parentTransform.root;
         public int childCount => Children.Count;
