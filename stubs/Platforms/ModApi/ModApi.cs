@@ -1,2 +1,5 @@
-// Stand-in for the Platforms.ModApi namespace that LoadingAccessories imports; nothing in it is called.
-namespace Platforms.ModApi { }
+// Stand-in for the Platforms.ModApi namespace that LoadingAccessories imports (a namespace exists through a type).
+namespace Platforms.ModApi
+{
+    internal static class Namespace { }
+}
