@@ -104,7 +104,7 @@ namespace Host
 
         static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
-            for (Type t = type; t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
+            for (Type t = type; t != null && !(t.Namespace ?? "").StartsWith("UnityEngine") && t.Namespace != "TMPro"; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly && !f.IsDefined(typeof(HideInInspector)))
                         yield return f;
@@ -120,7 +120,17 @@ namespace Host
                 object blank = Blank(f.FieldType, f.Name, depth, made);
                 if (blank != null) f.SetValue(target, blank);
             }
+            // The engine's own components hold their references (a toggle's graphic, a slider's fill) as properties.
+            if (target is Component && ((target.GetType().Namespace ?? "").StartsWith("UnityEngine") || target.GetType().Namespace == "TMPro"))
+                foreach (PropertyInfo p in target.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+                    if (p.SetMethod?.IsPublic == true && p.GetIndexParameters().Length == 0 && (p.PropertyType == typeof(GameObject) || typeof(Component).IsAssignableFrom(p.PropertyType))
+                        && p.PropertyType != typeof(Transform) && !(p.GetValue(target) is Object o && o))
+                        p.SetValue(target, Blank(p.PropertyType, p.Name, depth, made));
         }
+
+        // A blank of an abstract component type is its first concrete kind by name (a Graphic is an Image).
+        static Type Concrete(Type type) => !type.IsAbstract ? type :
+            Assemblies.SelectMany(a => a.GetTypes()).Where(t => type.IsAssignableFrom(t) && !t.IsAbstract).OrderBy(t => t.Name).FirstOrDefault();
 
         static object Blank(Type type, string name, int depth, List<GameObject> made)
         {
@@ -129,7 +139,8 @@ namespace Host
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                if (type.IsAbstract || depth > 2) return null;
+                type = Concrete(type);
+                if (type == null || depth > 2) return null;
                 var go = new GameObject(name);
                 go.SetActive(false);
                 made.Add(go);

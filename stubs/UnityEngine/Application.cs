@@ -33,7 +33,7 @@ namespace UnityEngine
         public static string dataPath => Folder("Data");
 
         public static int targetFrameRate { get; set; } = -1;
-        public static string version => "1.0";
+        public static string version { get; set; } = "1.0";
         public static string productName => "Game";
         public static string companyName => "DefaultCompany";
         public static string unityVersion => "2021.3.0f1";

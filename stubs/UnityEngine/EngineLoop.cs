@@ -45,6 +45,7 @@ namespace UnityEngine
             ResumeCoroutines(false);
             RunInvokes();
             Broadcast("LateUpdate");
+            SendGUIEvents();
             ResumeCoroutines(true);
             RunDestroys();
             Input.EndFrame();
@@ -57,6 +58,18 @@ namespace UnityEngine
             foreach (GameObject g in Objects.ToList()) g.DestroyNow();
             coroutines.Clear(); invokes.Clear(); destroys.Clear();
             QuitRequested = false;
+        }
+
+        // OnGUI: a layout pass, then one key event for each key pressed this frame, on one shared Event as the engine does.
+        static void SendGUIEvents()
+        {
+            Event.current.keyCode = KeyCode.None;
+            Broadcast("OnGUI");
+            foreach (KeyCode k in Input.KeysDown.Where(k => k < KeyCode.Mouse0).ToList())
+            {
+                Event.current.keyCode = k;
+                Broadcast("OnGUI");
+            }
         }
 
         static void RunStarts()

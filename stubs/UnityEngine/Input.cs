@@ -43,6 +43,7 @@ namespace UnityEngine
             tapped.Clear();
         }
 
+        internal static IEnumerable<KeyCode> KeysDown => down;
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);

@@ -1,0 +1,108 @@
+using System;
+using System.Globalization;
+using Platforms;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    // Section B: menus and local services, added as the scenes hold them and driven as a player would.
+    public class MenuTests
+    {
+        readonly Host.Engine engine = Game.Start();
+
+        [Fact]
+        public void RebindsAKeyOrMouseButtonFromTheKeyBindScreenAndResetsIt()
+        {
+            var config = (KeyBindsConfigurtion)engine.Add("KeyBindsConfigurtion");
+            var main = (Button)engine.Add("Button");
+            var alt = (Button)engine.Add("Button");
+            new GameObject("Label").AddComponent<Text>().transform.SetParent(main.transform);
+            new GameObject("Label").AddComponent<Text>().transform.SetParent(alt.transform);
+            config.keyBinds.Add(new KeyBindsConfigurtion.KeyBind { KeyName = "Jump", MainButton = main, AlternativeButton = alt });
+            config.textInput = main.GetComponentInChildren<Text>();
+            EngineLoop.Frame();
+
+            config.StartAssignment("Jump");
+            UnityEngine.Input.Press(KeyCode.K);
+            EngineLoop.Run(0.1f);
+            Assert.Equal("K", PlayerPrefs.GetString("Jump_pASKey"));
+            Assert.Equal("K", config.textInput.text);
+
+            config.textInput = alt.GetComponentInChildren<Text>();
+            config.StartAssignmentAlt("Jump");
+            UnityEngine.Input.Press(KeyCode.Mouse2);
+            EngineLoop.Run(0.1f);
+            Assert.Equal("MouseButton_Middle", PlayerPrefs.GetString("Jump_pASAltKey"));
+            Assert.Equal("Middle Mouse Button", config.textInput.text);
+
+            config.ResetKeyBinds();
+            Assert.False(PlayerPrefs.HasKey("Jump_pASKey"));
+            Assert.Equal("Space", main.GetComponentInChildren<Text>().text);
+
+            config.textInput = main.GetComponentInChildren<Text>();
+            config.StartAssignment("Teleport");
+            UnityEngine.Input.Press(KeyCode.L);
+            EngineLoop.Run(0.1f);
+            Assert.Equal("Contact Game Owner", config.textInput.text);
+            Assert.Contains(Game.Log, l => l.Contains("Unable to locate axis Teleport"));
+        }
+
+        [Fact]
+        public void TheDailyRewardCountsDownADayOnceClaimed()
+        {
+            Settings.DeleteKey("_DailyTime");
+            var reward = (DailyReward)engine.Add("DailyReward");
+            EngineLoop.Frame();
+            Assert.Equal("GET DAILY MYSTERY DOOR!", reward.timeLabel.text);
+
+            reward.ClaimReward();
+            EngineLoop.Frame();
+            double next = double.Parse(Settings.GetString("_DailyTime"), CultureInfo.InvariantCulture);
+            Assert.InRange(next - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 86390, 86400);
+            Assert.False(reward.timerButton.interactable);
+            Assert.StartsWith("Ready in\n23:59:", reward.timeLabel.text);
+        }
+
+        [Fact]
+        public void OnScreenControlsFeedTheNamedInputs()
+        {
+            var stick = engine.Add("FixedJoystick JoystickSetAxis").GetComponent<FixedJoystick>();
+            RectTransform background = (RectTransform)typeof(Joystick).GetField("background", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(stick);
+            background.sizeDelta = new Vector2(200, 200);
+            background.anchoredPosition = new Vector2(100, 100);
+            stick.OnPointerDown(new PointerEventData(null) { position = new Vector2(100, 150) });
+            EngineLoop.Frame();
+            Assert.Equal(0.5f, JoystickSetAxis.forward, 3);
+            Assert.Equal(0f, JoystickSetAxis.strafe, 3);
+            stick.OnPointerUp(new PointerEventData(null));
+            EngineLoop.Frame();
+            Assert.Equal(0f, JoystickSetAxis.forward);
+
+            var run = (VirtualButton)engine.Add("VirtualButton");
+            run.buttonName = "Run";
+            run.OnPointerDown(new PointerEventData(null));
+            Assert.True(PlatTools.GetPlatformPlayer().GetButtonDown("Run"));
+            Assert.True(PlatTools.GetPlatformPlayer().GetButton("Run"));
+            run.OnPointerUp(new PointerEventData(null));
+            Assert.False(PlatTools.GetPlatformPlayer().GetButton("Run"));
+        }
+
+        [Fact]
+        public void TheVersionLabelDropsOnlyTrailingZeros()
+        {
+            Application.version = "2.0.1";
+            var label = (ModVersionCheck)engine.Add("TextMeshProUGUI ModVersionCheck");
+            EngineLoop.Frame();
+            Assert.Equal("V2.0.1", label.GetComponent<TMP_Text>().text);
+            Application.version = "3.0";
+            label = (ModVersionCheck)engine.Add("TextMeshProUGUI ModVersionCheck");
+            EngineLoop.Frame();
+            Assert.Equal("V3", label.GetComponent<TMP_Text>().text);
+            Application.version = "1.0";
+        }
+    }
+}
