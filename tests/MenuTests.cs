@@ -104,5 +104,23 @@ namespace Tests
             Assert.Equal("V3", label.GetComponent<TMP_Text>().text);
             Application.version = "1.0";
         }
+
+        [Fact]
+        public void AVolumeSliderSetsTheMixerInDecibelsAndIsSaved()
+        {
+            var volume = (AudioManagerSlider)engine.Add("Slider AudioManagerSlider");
+            volume.VolumeValue = "MusicVolume";
+            volume.PercentageText.text = "Music: 100.0%";
+            EngineLoop.Frame();
+            var slider = volume.GetComponent<Slider>();
+            slider.value = 0.5f;
+            Assert.True(volume.gameMixer.GetFloat("MusicVolume", out float db));
+            Assert.Equal(-6.02f, db, 2);
+            Assert.Equal("Music: 50.0%", volume.PercentageText.text);
+            slider.value = 0f;
+            volume.gameMixer.GetFloat("MusicVolume", out db);
+            Assert.Equal(-80f, db);
+            Assert.Equal(0f, Settings.GetFloat("Volume_MusicVolume", 1f));
+        }
     }
 }

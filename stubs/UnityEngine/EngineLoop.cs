@@ -33,6 +33,7 @@ namespace UnityEngine
         {
             Time.BeginFrame(frameTime);
             Input.BeginFrame();
+            Networking.UnityWebRequest.Poll();
             SceneManagement.SceneManager.ProcessPending();
             RunStarts();
             fixedAccumulator += Time.deltaTime;
@@ -40,8 +41,10 @@ namespace UnityEngine
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Broadcast("FixedUpdate");
+                Physics.Simulate(Time.fixedDeltaTime);
             }
             Broadcast("Update");
+            AI.NavMeshAgent.Step(Time.deltaTime);
             ResumeCoroutines(false);
             RunInvokes();
             Broadcast("LateUpdate");
