@@ -19,6 +19,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
+using PitStop;
 
 public class StarterScript : MonoBehaviour
 {

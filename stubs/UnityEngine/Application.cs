@@ -20,6 +20,9 @@ namespace UnityEngine
         public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
         public static bool isPlaying => true;
         public static bool isFocused => true;
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static string absoluteURL => "";
+        public static event Action<string> deepLinkActivated;
 
         static string Folder(string name)
         {
@@ -41,6 +44,8 @@ namespace UnityEngine
         public static void Quit() => EngineLoop.QuitRequested = true;
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
     }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public enum RuntimePlatform
     {
