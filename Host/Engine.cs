@@ -224,13 +224,19 @@ namespace Host
             int dot = target.LastIndexOf('.');
             Type type = FindType(target.Substring(0, dot)) ?? throw new ArgumentException("No such type: " + target.Substring(0, dot));
             string[] words = args.Length == 0 ? new string[0] : args.Split(' ');
-            MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-                .FirstOrDefault(x => x.Name == target.Substring(dot + 1) && x.GetParameters().Count(p => !p.IsOptional) <= words.Length && x.GetParameters().Length >= words.Length)
-                ?? throw new ArgumentException("No public method " + target);
-            ParameterInfo[] ps = m.GetParameters();
-            object[] values = ps.Select((p, i) => i < words.Length ? Convert(words[i], p.ParameterType) : p.DefaultValue).ToArray();
-            object result = m.Invoke(m.IsStatic ? null : Live(type.Name), values);
-            if (m.ReturnType != typeof(void)) output.WriteLine(target + " = " + Show(result));
+            // The first public overload whose parameters take the words.
+            foreach (MethodInfo m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(x => x.Name == target.Substring(dot + 1)))
+            {
+                ParameterInfo[] ps = m.GetParameters();
+                if (ps.Count(p => !p.IsOptional) > words.Length || ps.Length < words.Length) continue;
+                object[] values;
+                try { values = ps.Select((p, i) => i < words.Length ? Convert(words[i], p.ParameterType) : p.DefaultValue).ToArray(); }
+                catch (FormatException) { continue; }
+                object result = m.Invoke(m.IsStatic ? null : Live(type.Name), values);
+                if (m.ReturnType != typeof(void)) output.WriteLine(target + " = " + Show(result));
+                return;
+            }
+            throw new ArgumentException("No public method " + target + " takes " + (args.Length == 0 ? "no arguments" : args));
         }
 
         static object Convert(string text, Type type)

@@ -122,5 +122,29 @@ namespace Tests
             Assert.Equal(-80f, db);
             Assert.Equal(0f, Settings.GetFloat("Volume_MusicVolume", 1f));
         }
+
+        [Fact]
+        public void TheAvatarCustomiserRecoloursAPartAndSavesTheLook()
+        {
+            var settings = (PlayerAvatarSettings)engine.Add("PlayerAvatarSettings");
+            PlayerAvatarApplier avatar = settings.Avatar;
+            MeshRenderer Part(string name) => new GameObject(name).AddComponent<MeshRenderer>();
+            avatar.Arms = new[] { Part("Arm") };
+            avatar.Legs = new[] { Part("Leg") };
+            avatar.Body = new[] { Part("Body") };
+            avatar.Hair = new[] { Part("Hair") };
+            EngineLoop.Frame();
+
+            settings.SetCurrent("Hair");
+            settings.ActivateColorPicker();
+            Assert.Equal("#604222", settings.ColorPickerText.text);
+            settings.UpdateCustomAvatarColor("#FF8000");
+            settings.UpdateCustomAvatarColor("#nothex");
+            settings.Done();
+            settings.SaveColors();
+            Assert.Equal("#FF8000", Settings.GetString("Avatar_Hair"));
+            Assert.Equal("#1479C8", Settings.GetString("Avatar_Arms"));
+            Assert.Equal(0, Settings.GetInt("Avatar_Cosmetic", -1));
+        }
     }
 }
