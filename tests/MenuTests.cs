@@ -146,5 +146,35 @@ namespace Tests
             Assert.Equal("#1479C8", Settings.GetString("Avatar_Arms"));
             Assert.Equal(0, Settings.GetInt("Avatar_Cosmetic", -1));
         }
+
+        [Fact]
+        public void AnOnScreenButtonDraggedAfterAHoldKeepsItsPlaceUntilReset()
+        {
+            Settings.DeleteKey("MobileC_Jump");
+            var canvas = new GameObject("Mobile Controls");
+            canvas.SetActive(false);
+            canvas.AddComponent<RectTransform>();
+            var layout = canvas.AddComponent<MBPlacement>();
+            var jump = engine.Add("Image MBMovement").GetComponent<MBMovement>();
+            jump.name = "Jump";
+            jump.transform.SetParent(layout.transform);
+            ((RectTransform)jump.transform).anchoredPosition = new Vector2(50, 60);
+            canvas.SetActive(true);
+            EngineLoop.Frame();
+
+            jump.OnPointerDown(new PointerEventData(null));
+            UnityEngine.Input.SetTouches(new Touch { position = new Vector2(300, 400), phase = TouchPhase.Moved });
+            EngineLoop.Run(1.2f);
+            UnityEngine.Input.SetTouches();
+            jump.OnPointerUp(new PointerEventData(null));
+            Assert.Equal("300,400|1,1", Settings.GetString("MobileC_Jump"));
+
+            ((RectTransform)jump.transform).anchoredPosition = Vector2.zero;
+            layout.RefreshPlacement();
+            Assert.Equal(new Vector3(300, 400, 0), (Vector3)((RectTransform)jump.transform).anchoredPosition);
+            var manager = (SimpleManager)engine.Add("SimpleManager");
+            manager.Reset();
+            Assert.Equal(new Vector3(50, 60, 0), (Vector3)((RectTransform)jump.transform).anchoredPosition);
+        }
     }
 }
