@@ -176,5 +176,26 @@ namespace Tests
             manager.Reset();
             Assert.Equal(new Vector3(50, 60, 0), (Vector3)((RectTransform)jump.transform).anchoredPosition);
         }
+
+        [Fact]
+        public void ALoadingScreenTypesATipAndTheBusScreenShowsProgressUntilTheSceneLoads()
+        {
+            Settings.DeleteKey("TimeSpeed");
+            Time.timeScale = 0f;
+            var loading = (LoadingScreen)engine.Add("LoadingScreen");
+            Assert.Equal(1f, Time.timeScale);
+            EngineLoop.Run(2f);
+            Assert.StartsWith("<u>TIP: </u>", loading.tipText.text);
+            Assert.DoesNotContain("<color=white>_", loading.tipText.text);
+
+            var bus = (LoadingBusScreen)engine.Add("LoadingBusScreen");
+            bus.LoadScene("School");
+            EngineLoop.Frame();
+            Assert.Equal("100%", bus.progressText.text);
+            Assert.Equal(0f, bus.image.fillAmount);
+            EngineLoop.Frame();
+            Assert.Equal("School", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.True(bus == null);
+        }
     }
 }
