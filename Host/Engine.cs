@@ -28,13 +28,12 @@ namespace Host
         {
             AddSceneObjects();
             SceneManager.activeSceneChanged += (from, to) => AddSceneObjects();
+            // The manager first: its Start takes the scene's bindings as the defaults before saved binds are applied.
             var input = new GameObject("InputManager");
             input.SetActive(false);
-            var axes = input.AddComponent<PlatformAxisInput>();
-            Load(axes, Path.Combine(AppContext.BaseDirectory, "InputAxes.json"));
+            input.AddComponent<InputPlatformManager>().dontDestroyOnLoad = true;
+            Load(input.AddComponent<PlatformAxisInput>(), Path.Combine(AppContext.BaseDirectory, "InputAxes.json"));
             input.AddComponent<GetAxisScript>();
-            if (FindType("InputPlatformManager") is Type manager) ((dynamic)input.AddComponent(manager)).dontDestroyOnLoad = true;
-            Object.DontDestroyOnLoad(input);
             input.SetActive(true);
             if (FindType(BootScript) != null) Add(BootScript);
         }

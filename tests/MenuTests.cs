@@ -189,11 +189,12 @@ namespace Tests
             Assert.DoesNotContain("<color=white>_", loading.tipText.text);
 
             var bus = (LoadingBusScreen)engine.Add("LoadingBusScreen");
+            TMP_Text progress = bus.progressText;
             bus.LoadScene("School");
             EngineLoop.Frame();
-            Assert.Equal("100%", bus.progressText.text);
-            Assert.Equal(0f, bus.image.fillAmount);
+            Assert.Equal("0%", progress.text);
             EngineLoop.Frame();
+            Assert.Equal("100%", progress.text);
             Assert.Equal("School", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.True(bus == null);
         }

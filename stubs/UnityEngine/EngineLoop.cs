@@ -34,7 +34,6 @@ namespace UnityEngine
             Time.BeginFrame(frameTime);
             Input.BeginFrame();
             Networking.UnityWebRequest.Poll();
-            SceneManagement.SceneManager.ProcessPending();
             RunStarts();
             fixedAccumulator += Time.deltaTime;
             while (fixedAccumulator >= Time.fixedDeltaTime)
@@ -51,6 +50,7 @@ namespace UnityEngine
             SendGUIEvents();
             ResumeCoroutines(true);
             RunDestroys();
+            SceneManagement.SceneManager.ProcessPending();
             Input.EndFrame();
             FrameDone?.Invoke();
         }

@@ -53,8 +53,8 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        // Called by EngineLoop at the start of each frame: a load takes a frame to get ready (progress 0.9),
-        // waits there while allowSceneActivation is false, then activates.
+        // Called by EngineLoop at the end of each frame: a load asked for in a frame happens at its end (an async
+        // one a frame later, after reaching progress 0.9), and waits there while allowSceneActivation is false.
         internal static void ProcessPending()
         {
             foreach (var p in pending.ToList())
