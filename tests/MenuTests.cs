@@ -198,5 +198,28 @@ namespace Tests
             Assert.Equal("School", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.True(bus == null);
         }
+
+        [Fact]
+        public void AnOptionsToggleOrDropdownLoadsAndSavesItsSetting()
+        {
+            Settings.SetString("Hud", "false");
+            var toggle = (HudToggle)engine.Add("HudToggle");
+            toggle.toggle.isOn = true;
+            EngineLoop.Frame();
+            Assert.False(toggle.toggle.isOn);
+            toggle.toggle.isOn = true;
+            Assert.Equal("true", Settings.GetString("Hud"));
+
+            Settings.DeleteKey("HudType");
+            var dropdown = (HudToggle)engine.Add("HudToggle");
+            dropdown.IsTypeHud = true;
+            dropdown.Setting = "HudType";
+            dropdown.Dropdown.options.Add(new TMP_Dropdown.OptionData("Classic", null));
+            dropdown.Dropdown.options.Add(new TMP_Dropdown.OptionData("Remastered", null));
+            EngineLoop.Frame();
+            Assert.Equal(1, dropdown.Dropdown.value);
+            dropdown.Dropdown.value = 0;
+            Assert.Equal(0, Settings.GetInt("HudType", 1));
+        }
     }
 }
