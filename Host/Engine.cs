@@ -119,10 +119,10 @@ namespace Host
                 object blank = Blank(f.FieldType, f.Name, depth, made);
                 if (blank != null) f.SetValue(target, blank);
             }
-            // The engine's own components hold their references (a toggle's graphic, a slider's fill) as properties.
+            // The engine's own components hold their references (a toggle's graphic, a source's clip) as properties.
             if (target is Component && ((target.GetType().Namespace ?? "").StartsWith("UnityEngine") || target.GetType().Namespace == "TMPro"))
                 foreach (PropertyInfo p in target.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
-                    if (p.SetMethod?.IsPublic == true && p.GetIndexParameters().Length == 0 && (p.PropertyType == typeof(GameObject) || typeof(Component).IsAssignableFrom(p.PropertyType))
+                    if (p.SetMethod?.IsPublic == true && p.GetIndexParameters().Length == 0 && typeof(Object).IsAssignableFrom(p.PropertyType)
                         && p.PropertyType != typeof(Transform) && !(p.GetValue(target) is Object o && o))
                         p.SetValue(target, Blank(p.PropertyType, p.Name, depth, made));
         }

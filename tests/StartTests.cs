@@ -26,5 +26,21 @@ namespace Tests
             Assert.Contains("PlatformAxisInput.isReady = True", output);
             Assert.Contains("No live ManageScenes in the scene", output);
         }
+
+        [Fact]
+        public void TheTitleFadesToTheStarterAndThe3AmEggPlaysLoudThenQuits()
+        {
+            string start = Game.RunHost(Path.Combine(Game.DataDir, "title"),
+                "add StarterTransition", "set StarterTransition.TransitionTime 0.5", "wait 3", "quit");
+            Assert.Contains("[Scene] Starter", start);
+
+            string egg = Game.RunHost(Path.Combine(Game.DataDir, "egg"),
+                "add threeAMJumpscare", "set threeAMJumpscare.test true", "wait 0.5",
+                "print AudioListener.volume", "print threeAMJumpscare.audioDevice.isPlaying", "wait 1", "print Time.frameCount");
+            Assert.Contains("AudioListener.volume = 2", egg);
+            Assert.Contains("audioDevice.isPlaying = True", egg);
+            Assert.Contains("Application quitted.", egg);
+            Assert.DoesNotContain("Time.frameCount", egg);
+        }
     }
 }
