@@ -19,8 +19,6 @@ namespace UnityEngine
 
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
-        /// <summary>Raised after each frame, for the Host.</summary>
-        public static event Action FrameDone;
 
         /// <summary>Runs frames for that much game (unscaled) time.</summary>
         public static void Run(float seconds, float frameTime = 1f / 60f)
@@ -52,15 +50,6 @@ namespace UnityEngine
             RunDestroys();
             SceneManagement.SceneManager.ProcessPending();
             Input.EndFrame();
-            FrameDone?.Invoke();
-        }
-
-        /// <summary>Destroys every object, as a new start would find (for tests).</summary>
-        public static void Reset()
-        {
-            foreach (GameObject g in Objects.ToList()) g.DestroyNow();
-            coroutines.Clear(); invokes.Clear(); destroys.Clear();
-            QuitRequested = false;
         }
 
         // OnGUI: a layout pass, then one key event for each key pressed this frame, on one shared Event as the engine does.

@@ -46,14 +46,13 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, null, null, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, position, rotation);
         public static Object Instantiate(Object original) => Clone(original, null, null, null);
         public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, position, rotation);
 
-        static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation, bool worldPositionStays = false)
+        static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
             if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -67,7 +66,7 @@ namespace UnityEngine
             GameObject clone = source.CopyHierarchy(map, null);
             clone.name = source.name + "(Clone)";
             foreach (Component c in map.Values.OfType<Component>().ToList()) Remap(c, map);
-            if (parent != null) clone.transform.SetParent(parent, worldPositionStays);
+            if (parent != null) clone.transform.SetParent(parent, false);
             if (position.HasValue) clone.transform.position = position.Value;
             if (rotation.HasValue) clone.transform.rotation = rotation.Value;
             clone.Activate();
@@ -100,12 +99,9 @@ namespace UnityEngine
                 }
         }
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => (T)Live(typeof(T), false).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Live(typeof(T), includeInactive).Cast<T>().ToArray();
-        public static Object FindObjectOfType(Type type) => Live(type, false).FirstOrDefault();
-        public static Object[] FindObjectsOfType(Type type) => Live(type, false).ToArray();
         public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>();
 
