@@ -63,6 +63,14 @@ public class ElevatorScript : MonoBehaviour
 		}
 	}
 
+	public static bool usingElevator;
+
+	public static void SetElevatorMusicMute(bool mute)
+	{
+		foreach (string name in new[] { "ElevatorMusic", "ElevatorMusic (1)" })
+			if (GameObject.Find(name)) GameObject.Find(name).GetComponent<AudioSource>().mute = mute;
+	}
+
 	public static void U(bool u)
 	{
 		foreach(var i in FindObjectsOfType<ElevatorScript>()){

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using PitStop;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -1,3 +1,4 @@
+using PitStop;
 using UnityEngine;
 
 public class NullExit : MonoBehaviour

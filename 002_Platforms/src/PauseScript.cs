@@ -1,3 +1,4 @@
+using PitStop;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;

@@ -5,6 +5,7 @@
  * use received from the network without sending it again or touching NULL.
  */
 using Multiplayer;
+using PitStop;
 using UnityEngine;
 
 public class TapePlayerScript : MonoBehaviour

@@ -46,6 +46,8 @@ namespace UnityEngine
         internal static IEnumerable<KeyCode> KeysDown => down;
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+        /// <summary>Key by its input-manager name ("return", "enter" = the keypad's, "a", "space").</summary>
+        public static bool GetKeyDown(string name) => GetKeyDown(name == "enter" ? KeyCode.KeypadEnter : (KeyCode)System.Enum.Parse(typeof(KeyCode), name.Replace(" ", ""), true));
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BsodaEffectScript : MonoBehaviour
+{
+    public void Gummed() { }
+}

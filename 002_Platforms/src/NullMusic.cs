@@ -1,0 +1,9 @@
+using PitStop;
+using UnityEngine;
+
+public class NullMusic : MonoBehaviour
+{
+    public NullRotationManager SchoolRhythm;
+
+    public void Drums(float duration) { }
+}

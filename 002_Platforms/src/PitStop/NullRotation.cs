@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace PitStop
+{
+    public class NullRotation : MonoCache
+    {
+        public NullRotationManager Manager;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PlaytimeScript : MonoBehaviour
+{
+    public float playCool;
+    public bool IsFlatten;
+}

@@ -1,0 +1,5 @@
+public class WordsFilter
+{
+    public string Filter(string text) { return text; }
+    public bool CheckIfFiltered(string text) { return false; }
+}
