@@ -34,6 +34,7 @@ namespace Host
             input.AddComponent<InputPlatformManager>().dontDestroyOnLoad = true;
             Load(input.AddComponent<PlatformAxisInput>(), Path.Combine(AppContext.BaseDirectory, "InputAxes.json"));
             input.AddComponent<GetAxisScript>();
+            input.AddComponent(FindType("InputManager"));
             input.SetActive(true);
             if (FindType(BootScript) != null) Add(BootScript);
         }
@@ -83,12 +84,26 @@ namespace Host
         public static Type FindType(string name) =>
             Assemblies.Select(a => a.GetType(name) ?? a.GetTypes().FirstOrDefault(t => t.Name == name)).FirstOrDefault(t => t != null);
 
-        /// <summary>Puts scripts into the scene on one object, as the scene would hold them: unset references are blank placeholders.</summary>
+        /// <summary>Puts scripts into the scene on one object, as the scene would hold them: unset references are blank placeholders.
+        /// "add Script.field Type..." puts them on the object a live script references; "add Type... in Name" under a parent object.</summary>
         public Component Add(string typeNames)
         {
-            Type[] types = typeNames.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(n => FindType(n) ?? throw new ArgumentException("No such type: " + n)).ToArray();
-            var go = new GameObject(types.Last().Name);
+            List<string> names = typeNames.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
+            int at = names.IndexOf("in");
+            string parent = at > 0 ? names[at + 1] : null;
+            if (at > 0) names.RemoveRange(at, names.Count - at);
+            GameObject onto = null;
+            if (names[0].Contains('.'))
+            {
+                object target = Resolve(names[0], out _, out _);
+                onto = target as GameObject ?? (target as Component)?.gameObject ?? throw new ArgumentException(names[0] + " is no object");
+                names.RemoveAt(0);
+            }
+            Type[] types = names.Select(n => FindType(n) ?? throw new ArgumentException("No such type: " + n)).ToArray();
+            var go = onto ?? new GameObject(types.Last().Name);
+            bool wasActive = go.activeSelf;
             go.SetActive(false);
+            if (parent != null) go.transform.SetParent((GameObject.Find(parent) ?? new GameObject(parent)).transform);
             var made = new List<GameObject>();
             Component c = null;
             foreach (Type type in types)
@@ -97,7 +112,7 @@ namespace Host
                 Fill(c, 0, made);
             }
             foreach (GameObject m in made) m.SetActive(true);
-            go.SetActive(true);
+            go.SetActive(onto == null || wasActive);
             return c;
         }
 
@@ -140,6 +155,8 @@ namespace Host
             {
                 type = Concrete(type);
                 if (type == null || depth > 2) return null;
+                // A game script that the scene already holds is the one wired in.
+                if (type.Assembly == Assemblies[0] && Object.FindObjectsOfType<Component>(true).FirstOrDefault(type.IsInstanceOfType) is Component live) return live;
                 var go = new GameObject(name);
                 go.SetActive(false);
                 made.Add(go);
@@ -221,7 +238,9 @@ namespace Host
         void Call(string target, string args)
         {
             int dot = target.LastIndexOf('.');
-            Type type = FindType(target.Substring(0, dot)) ?? throw new ArgumentException("No such type: " + target.Substring(0, dot));
+            // "Type.member.path.Method" calls it on what the path holds (a button's onClick).
+            object on = target.IndexOf('.') < dot ? Resolve(target.Substring(0, dot), out _, out _) : null;
+            Type type = on?.GetType() ?? FindType(target.Substring(0, dot)) ?? throw new ArgumentException("No such type: " + target.Substring(0, dot));
             string[] words = args.Length == 0 ? new string[0] : args.Split(' ');
             // The first public overload whose parameters take the words.
             foreach (MethodInfo m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(x => x.Name == target.Substring(dot + 1)))
@@ -231,7 +250,7 @@ namespace Host
                 object[] values;
                 try { values = ps.Select((p, i) => i < words.Length ? Convert(words[i], p.ParameterType) : p.DefaultValue).ToArray(); }
                 catch (FormatException) { continue; }
-                object result = m.Invoke(m.IsStatic ? null : Live(type.Name), values);
+                object result = m.Invoke(m.IsStatic ? null : on ?? Live(type.Name), values);
                 if (m.ReturnType != typeof(void)) output.WriteLine(target + " = " + Show(result));
                 return;
             }

@@ -39,5 +39,6 @@ public class ResetAchievementsScript : MonoBehaviour
         delayDone = false;
         loadStatus.SetActive(true);
         Settings.SetString("threeamAchieve", "NotEarned");
+        for (int i = 0; i < AchievementManager.Instance.achievements.Length; i++) AchievementManager.Instance.RemoveEarned(i);
     }
 }

@@ -17,7 +17,7 @@ namespace UnityEngine
 
         internal static void Write(LogType type, string message, string stackTrace)
         {
-            Console.WriteLine((type == LogType.Log ? "" : "[" + type + "] ") + message);
+            Console.WriteLine((type == LogType.Log ? "" : "[" + type + "] ") + message + (type == LogType.Exception ? "\n" + stackTrace : ""));
             Application.RaiseLog(message, stackTrace, type);
         }
     }
