@@ -154,9 +154,9 @@ namespace Host
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 type = Concrete(type);
-                if (type == null || depth > 2) return null;
-                // A game script that the scene already holds is the one wired in.
-                if (type.Assembly == Assemblies[0] && Object.FindObjectsOfType<Component>(true).FirstOrDefault(type.IsInstanceOfType) is Component live) return live;
+                // A game script that the scene already holds is the one wired in; a blank one's own scripts stay unset.
+                if (type != null && type.Assembly == Assemblies[0] && Object.FindObjectsOfType<Component>(true).FirstOrDefault(type.IsInstanceOfType) is Component live) return live;
+                if (type == null || depth > 2 || depth > 0 && type.Assembly == Assemblies[0]) return null;
                 var go = new GameObject(name);
                 go.SetActive(false);
                 made.Add(go);
@@ -246,9 +246,12 @@ namespace Host
             foreach (MethodInfo m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(x => x.Name == target.Substring(dot + 1)))
             {
                 ParameterInfo[] ps = m.GetParameters();
-                if (ps.Count(p => !p.IsOptional) > words.Length || ps.Length < words.Length) continue;
+                // A last text parameter takes the rest of the line ("scene load TestRoom").
+                string[] given = ps.Length > 0 && ps.Length < words.Length && ps.Last().ParameterType == typeof(string)
+                    ? words.Take(ps.Length - 1).Append(string.Join(" ", words.Skip(ps.Length - 1))).ToArray() : words;
+                if (ps.Count(p => !p.IsOptional) > given.Length || ps.Length < given.Length) continue;
                 object[] values;
-                try { values = ps.Select((p, i) => i < words.Length ? Convert(words[i], p.ParameterType) : p.DefaultValue).ToArray(); }
+                try { values = ps.Select((p, i) => i < given.Length ? Convert(given[i], p.ParameterType) : p.DefaultValue).ToArray(); }
                 catch (FormatException) { continue; }
                 object result = m.Invoke(m.IsStatic ? null : on ?? Live(type.Name), values);
                 if (m.ReturnType != typeof(void)) output.WriteLine(target + " = " + Show(result));
