@@ -221,5 +221,45 @@ namespace Tests
             dropdown.Dropdown.value = 0;
             Assert.Equal(0, Settings.GetInt("HudType", 1));
         }
+        [Fact]
+        public void TheServiceObjectShowsAPopUpWithItsButtonReadsMovementAndClearsPopUps()
+        {
+            // The pop-up prefab as the scene holds it: a box with the text, a slider, a timer and a button.
+            var prefab = new GameObject("Event Message");
+            prefab.AddComponent<EventMessage>();
+            prefab.AddComponent<Animator>();
+            var box = new GameObject("Box");
+            box.AddComponent<Image>();
+            box.transform.SetParent(prefab.transform);
+            new GameObject("Text").AddComponent<TextMeshProUGUI>().transform.SetParent(box.transform);
+            new GameObject("Slider").AddComponent<Slider>().transform.SetParent(box.transform);
+            new GameObject("Timer").AddComponent<TextMeshProUGUI>().transform.SetParent(box.transform);
+            var button = new GameObject("Button").AddComponent<Button>();
+            button.transform.SetParent(box.transform);
+            new GameObject("Label").AddComponent<TextMeshProUGUI>().transform.SetParent(button.transform);
+            typeof(InputManager).GetField("eventScreenGameObject", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, prefab);
+
+            EventMessage clicked = null;
+            EventMessage shown = InputManager.DisplayEvent("Welcome!", Color.green, 5f, m => clicked = m, "Logout");
+            Transform shownBox = shown.transform.GetChild(0);
+            Assert.Equal("Welcome!", shownBox.GetChild(0).GetComponent<TMP_Text>().text);
+            Assert.Equal("Logout", shownBox.GetChild(3).GetComponentInChildren<TMP_Text>().text);
+            shownBox.GetChild(3).GetComponent<Button>().onClick.Invoke();
+            Assert.Same(shown, clicked);
+
+            EventMessage timed = InputManager.DisplayEvent("Saved", 1f);
+            Assert.False(timed.transform.GetChild(0).GetChild(3).gameObject.activeSelf);
+            EngineLoop.Run(1.1f);
+            Assert.True(timed.IsDestroying);
+            InputManager.ClearMessages();
+            EngineLoop.Frame();
+            Assert.True(shown == null);
+
+            UnityEngine.Input.Hold(KeyCode.W);
+            EngineLoop.Frame();
+            Assert.Equal(1f, InputManager.Forward());
+            UnityEngine.Input.Release(KeyCode.W);
+            Assert.StartsWith("FPS: ", InputManager.Stats);
+        }
     }
 }
