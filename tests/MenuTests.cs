@@ -1,3 +1,4 @@
+using System.IO;
 using System;
 using System.Globalization;
 using Platforms;
@@ -260,6 +261,27 @@ namespace Tests
             Assert.Equal(1f, InputManager.Forward());
             UnityEngine.Input.Release(KeyCode.W);
             Assert.StartsWith("FPS: ", InputManager.Stats);
+        }
+        [Fact]
+        public void TheCreditsTakeCustomTextsFromTheirConfigOnlyWhenItSaysSo()
+        {
+            string dir = Path.Combine(Application.dataPath, "Credits Data");
+            Directory.CreateDirectory(Path.Combine(dir, "SlideShow"));
+            File.WriteAllText(Path.Combine(dir, "FullCredits.txt"), "Everyone");
+            File.WriteAllText(Path.Combine(dir, "SlideShow", "1.txt"), "Slide one");
+            var credits = (Credits)engine.Add("Credits");
+            credits.fonts = new[] { new TMP_FontAsset(), new TMP_FontAsset(), new TMP_FontAsset() };
+            credits.slideshowTexts = new TMP_Text[] { new GameObject("Slide").AddComponent<TextMeshProUGUI>() };
+
+            File.WriteAllText(Path.Combine(dir, "config.ini"), "custom_credits=false\n");
+            credits.ReadConfigAndModify();
+            Assert.Equal("", credits.fullText.text);
+
+            File.WriteAllText(Path.Combine(dir, "config.ini"), "custom_credits=true\ntext_font=COMIC\n");
+            credits.ReadConfigAndModify();
+            Assert.Equal("Everyone", credits.fullText.text.Trim());
+            Assert.Equal("Slide one", credits.slideshowTexts[0].text.Trim());
+            Assert.Same(credits.fonts[1], credits.slideshowTexts[0].font);
         }
     }
 }
