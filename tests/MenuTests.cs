@@ -283,5 +283,39 @@ namespace Tests
             Assert.Equal("Slide one", credits.slideshowTexts[0].text.Trim());
             Assert.Same(credits.fonts[1], credits.slideshowTexts[0].font);
         }
+        [Fact]
+        public void DisplaySettingsApplyACustomResolutionAndRevertUnlessConfirmedWithin15Seconds()
+        {
+            var display = (ApplicationSettings)engine.Add("ApplicationSettings");
+            EngineLoop.Frame();
+            int width = Screen.width, height = Screen.height;
+            display.fullScreenMode.options.Add(new TMP_Dropdown.OptionData("Resizeable Window", null));
+            display.resolulation.SetValueWithoutNotify(display.resolutions.Length);
+            display.widthField.text = "800";
+            display.heightField.text = "600";
+            display.hzField.text = "59.94";
+            display.Save();
+            Assert.Equal(800, Screen.width);
+            Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
+            Assert.True(display.screenWarning.activeSelf);
+            EngineLoop.Run(15.2f);
+            Assert.Equal(width, Screen.width);
+            Assert.Equal(height, Screen.height);
+            Assert.False(display.screenWarning.activeSelf);
+
+            display.resolulation.SetValueWithoutNotify(display.resolutions.Length);
+            display.Save();
+            display.SaveScreenChanges();
+            EngineLoop.Run(15.2f);
+            Assert.Equal(600, Screen.height);
+
+            for (int i = 0; i < 9; i++) display.FPSDropdown.options.Add(new TMP_Dropdown.OptionData(i.ToString(), null));
+            display.FPSDropdown.value = 5;
+            Assert.Equal(144, Application.targetFrameRate);
+            display.VSyncToggle.isOn = true;
+            Assert.Equal("VSynced", display.FPSDropdown.captionText.text);
+            Assert.False(display.FPSDropdown.interactable);
+            display.VSyncToggle.isOn = false;
+        }
     }
 }
