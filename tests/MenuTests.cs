@@ -317,5 +317,33 @@ namespace Tests
             Assert.False(display.FPSDropdown.interactable);
             display.VSyncToggle.isOn = false;
         }
+        [Fact]
+        public void ASoundWithACaptionShowsItWhilePlayingFromTheCaptionsFile()
+        {
+            File.WriteAllText(Path.Combine(Application.dataPath, "Captions.ini"), "[Settings]\nFile=1\nVersion=2.2\n[Captions]\nhello=Hello\\nthere\n");
+            var captions = (CaptionsManager)engine.Add("CaptionsManager");
+            captions.Template2D.AddComponent<TextMeshProUGUI>();
+            EngineLoop.Frame();
+            Assert.Equal("Hello\\nthere", captions.CaptionItems["hello"]);
+
+            var source = new GameObject("Teacher").AddComponent<AudioSource>();
+            var hello = new AudioClip { name = "hello" };
+            source.PlayOneShotWC(hello);
+            Transform shown = captions.Captions2DManager.Find("Teacher:hello");
+            Assert.Equal("Hello\nthere", shown.GetComponent<TMP_Text>().text);
+            source.PlayOneShotWC(new AudioClip { name = "silence" });
+            Assert.Equal(1, captions.Captions2DManager.childCount);
+            EngineLoop.Run(1.1f);
+            Assert.True(shown == null);
+
+            source.clip = hello;
+            source.Play();
+            EngineLoop.Run(0.1f);
+            Assert.NotNull(captions.Captions2DManager.Find("Teacher:hello"));
+            captions.DestroyAllCaptions(true);
+            EngineLoop.Frame();
+            Assert.Equal(0, captions.Captions2DManager.childCount);
+            Assert.False(captions.ActivateIntensiveAudioSourceChecking);
+        }
     }
 }

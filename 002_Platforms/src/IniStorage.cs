@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 
 /// <summary>
-/// Reads an ini file: [Group] headers, Name=Value lines, '#' or ';' comments; "\n" in a value is a line break.
+/// Reads an ini file: [Group] headers, Name=Value lines, '#' or ';' comments; values are kept as written.
 /// </summary>
 public class IniStorage
 {
@@ -27,7 +27,7 @@ public class IniStorage
             else if (group != null && line.Contains("="))
             {
                 int split = line.IndexOf('=');
-                group.Entries.Add(new IniEntry(line.Substring(0, split).Trim(), line.Substring(split + 1).Replace("\\n", "\n")));
+                group.Entries.Add(new IniEntry(line.Substring(0, split).Trim(), line.Substring(split + 1)));
             }
         }
     }
