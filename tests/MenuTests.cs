@@ -345,5 +345,31 @@ namespace Tests
             Assert.Equal(0, captions.Captions2DManager.childCount);
             Assert.False(captions.ActivateIntensiveAudioSourceChecking);
         }
+        [Fact]
+        public void CollectedPrizesAreListedWithoutGapsAndAtMostSixArePicked()
+        {
+            Settings.SetInt("ItemsCollected", 8);
+            for (int i = 0; i < 8; i++) Settings.SetInt("ItemCollected" + i, i == 2 ? 0 : i + 1);
+            var items = (CollectedItems)engine.Add("CollectedItems");
+            for (int b = 0; b < 9; b++)
+            {
+                items.itemButtons[b] = new GameObject("Item" + b).AddComponent<Button>();
+                new GameObject("Icon").AddComponent<Image>().transform.SetParent(items.itemButtons[b].transform);
+                new GameObject("Name").AddComponent<TextMeshProUGUI>().transform.SetParent(items.itemButtons[b].transform);
+            }
+            EngineLoop.Frame();
+            Assert.Equal(7, Settings.GetInt("ItemsCollected"));
+            Assert.Equal(4, Settings.GetInt("ItemCollected2"));
+            Assert.False(Settings.HasKey("ItemCollected7"));
+            Assert.Equal("BSODA", items.itemButtons[2].transform.GetChild(1).GetComponent<TMP_Text>().text);
+            Assert.False(items.itemButtons[7].interactable);
+
+            for (int b = 0; b < 7; b++) items.itemButtons[b].onClick.Invoke();
+            Assert.Equal("Used 6 of 6", items.itemsUsed.text);
+            items.itemButtons[0].onClick.Invoke();
+            Assert.Equal("Used 5 of 6", items.itemsUsed.text);
+            Assert.Equal(2, CollectedItems.itemIdsToUse[0].id);
+            Assert.Null(CollectedItems.itemIdsToUse[5]);
+        }
     }
 }

@@ -8,6 +8,9 @@ namespace UnityEngine
 {
     public static class Application
     {
+        // Unity's runtime still reads and writes BinaryFormatter files (saves); .NET 10 has it only from its package, switched on.
+        static Application() => AppContext.SetSwitch("System.Runtime.Serialization.EnableUnsafeBinaryFormatterSerialization", true);
+
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         internal static void RaiseLog(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
