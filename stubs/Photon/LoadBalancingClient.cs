@@ -1,4 +1,5 @@
 // Stand-in for Photon Realtime's client state, settings and callback interfaces (the work is done by PhotonNetwork).
+using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using Photon.Pun;
 
@@ -20,6 +21,7 @@ namespace Photon.Realtime
         public Player LocalPlayer { get; } = new Player("", true);
         public Room CurrentRoom { get; internal set; }
         public TypedLobby CurrentLobby { get; internal set; }
+        public bool EnableLobbyStatistics;
         public bool IsConnected => State != ClientState.PeerCreated && State != ClientState.Disconnected && State != ClientState.ConnectingToMasterServer;
         public bool IsConnectedAndReady => State == ClientState.ConnectedToMasterServer || State == ClientState.JoinedLobby || State == ClientState.Joined;
         public void Disconnect(DisconnectCause cause = DisconnectCause.DisconnectByClientLogic) => PhotonNetwork.Drop(cause);
@@ -35,6 +37,7 @@ namespace Photon.Realtime
     public interface ILobbyCallbacks
     {
         void OnJoinedLobby();
+        void OnLobbyStatisticsUpdate(List<TypedLobbyInfo> lobbyStatistics);
     }
 
     public interface IMatchmakingCallbacks

@@ -1,4 +1,5 @@
 // Stand-in for PUN 2's PhotonHandler (the kept object that runs the network each frame) and MonoBehaviourPunCallbacks.
+using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using Photon.Realtime;
 using UnityEngine;
@@ -30,6 +31,7 @@ namespace Photon.Pun
         public virtual void OnConnectedToMaster() { }
         public virtual void OnDisconnected(DisconnectCause cause) { }
         public virtual void OnJoinedLobby() { }
+        public virtual void OnLobbyStatisticsUpdate(List<TypedLobbyInfo> lobbyStatistics) { }
         public virtual void OnCreatedRoom() { }
         public virtual void OnCreateRoomFailed(short returnCode, string message) { }
         public virtual void OnJoinedRoom() { }

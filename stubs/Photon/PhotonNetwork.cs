@@ -67,6 +67,7 @@ namespace Photon.Pun
                 NetworkingClient.State = ClientState.ConnectedToMasterServer;
                 Dispatch<IConnectionCallbacks>(t => t.OnConnected());
                 Dispatch<IConnectionCallbacks>(t => t.OnConnectedToMaster());
+                LobbyStatistics();
             });
             return true;
         }
@@ -134,6 +135,7 @@ namespace Photon.Pun
                 NetworkingClient.State = ClientState.ConnectedToMasterServer;
                 Dispatch<IMatchmakingCallbacks>(t => t.OnLeftRoom());
                 Dispatch<IConnectionCallbacks>(t => t.OnConnectedToMaster());
+                LobbyStatistics();
             });
             return true;
         }
@@ -292,6 +294,14 @@ namespace Photon.Pun
                 try { call(t); }
                 catch (Exception e) { Debug.LogException(e); }
             }
+        }
+
+        // With EnableLobbyStatistics, a client arriving on the master server hears each lobby's player and room counts.
+        static void LobbyStatistics()
+        {
+            if (!NetworkingClient.EnableLobbyStatistics) return;
+            var stats = rooms.Values.GroupBy(r => r.Lobby).Select(g => new TypedLobbyInfo(g.Key) { PlayerCount = g.Sum(r => r.PlayerCount), RoomCount = g.Count() }).ToList();
+            Dispatch<ILobbyCallbacks>(t => t.OnLobbyStatisticsUpdate(stats));
         }
 
         static string LobbyName(TypedLobby typedLobby) => (typedLobby ?? NetworkingClient.CurrentLobby ?? TypedLobby.Default).Name;

@@ -24,6 +24,12 @@ namespace Photon.Realtime
         public TypedLobby(string name, LobbyType type) { Name = name ?? ""; Type = type; }
     }
 
+    public class TypedLobbyInfo : TypedLobby
+    {
+        public int PlayerCount, RoomCount;
+        public TypedLobbyInfo(string name) : base(name, LobbyType.Default) { }
+    }
+
     public class RoomOptions
     {
         public int MaxPlayers;

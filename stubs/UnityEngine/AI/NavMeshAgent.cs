@@ -30,6 +30,9 @@ namespace UnityEngine.AI
             return true;
         }
 
+        // Moves the agent by offset, keeping its path.
+        public void Move(Vector3 offset) => transform.position += offset;
+
         // Puts the agent there and clears its path.
         public bool Warp(Vector3 newPosition)
         {
