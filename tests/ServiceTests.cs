@@ -97,5 +97,19 @@ namespace Tests
             Assert.Contains("[Scene] RestartError", output);
             Assert.Contains("GameAbortedScript.errorCode = E01", output);
         }
+        [Fact]
+        public void OptionsTogglesSaveTheirSettingsTheShaderOptionReachesDoorsAndDeleteDataWipesEverything()
+        {
+            string output = Run("options", "add SettingsManager", "wait 0.1", "set SettingsManager.optimizer.isOn false",
+                "set SettingsManager.NoYCTP.isOn false", "call Settings.GetBool Optimize", "call Settings.GetBool NoYCTP",
+                "add DoorScript", "add ShadersManager", "set ShadersManager.DiffuseShader.name Diffuse", "wait 0.1",
+                "call Settings.SetBool 1.4Shaders true", "print DoorScript.open.shader.name",
+                "call SettingsManager.DeleteData", "wait 0.1", "call PlayerPrefs.HasKey Optimize");
+            Assert.Contains("Settings.GetBool = False\nSettings.GetBool = True", output.Replace("\r", ""));
+            Assert.Contains("DoorScript.open.shader.name = Diffuse", output);
+            Assert.Contains("[Data] Data has been deleted.", output);
+            Assert.Contains("[Scene] GameRestarter", output);
+            Assert.Contains("PlayerPrefs.HasKey = False", output);
+        }
     }
 }
