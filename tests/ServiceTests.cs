@@ -111,5 +111,18 @@ namespace Tests
             Assert.Contains("[Scene] GameRestarter", output);
             Assert.Contains("PlayerPrefs.HasKey = False", output);
         }
+        [Fact]
+        public void TheFirstNullRunHoldsTheMenuThenShowsItsBackgroundAndCanBeAborted()
+        {
+            string output = Run("null-style", "call Settings.SetString ModeType NULL", "call Settings.SetInt NULL_FirstTime 1",
+                "call Settings.SetBool NULL_Discovery true", "call Settings.SetBool SkipUpdatesAndGaps true", "call Settings.SetBool ModeChoosen true",
+                "add StarterScript in Canvas", "set StarterScript.hoverText.texts [\"\",\"\",\"\",\"\",\"\",\"\"]", "set StarterScript.hoverText.enabled false",
+                "add StarterScript.slider RectTransform", "wait 2", "print StarterScript.SHHModes.activeSelf", "call StarterScript.Play", "wait 1",
+                "call Settings.GetInt NULL_FirstTime", "print StarterScript.NULLBG.activeSelf", "call StarterScript.AbortNullStyle",
+                "call Settings.GetInt NULL_FirstTime", "call StarterScript.OpenSaves", "wait 0.1");
+            Assert.Contains("SHHModes.activeSelf = True", output);
+            Assert.Contains("Settings.GetInt = 2\nStarterScript.NULLBG.activeSelf = True\nSettings.GetInt = 0", output.Replace("\r", ""));
+            Assert.Contains("[Scene] SaveSystem (additive)", output);
+        }
     }
 }
