@@ -371,5 +371,32 @@ namespace Tests
             Assert.Equal(2, CollectedItems.itemIdsToUse[0].id);
             Assert.Null(CollectedItems.itemIdsToUse[5]);
         }
+        [Fact]
+        public void AMainMenuButtonHighlightsUnderTheMouseAndClicksWhileTheSoundtrackMovesOn()
+        {
+            new GameObject("Main Canvas");
+            var button = (MainMenuButton)engine.Add("BoxCollider SpriteRenderer MainMenuButton");
+            bool clicked = false;
+            button.onClick.AddListener(() => clicked = true);
+            Camera.main.transform.position = button.transform.position - Vector3.forward * 10f;
+            UnityEngine.Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f);
+            EngineLoop.Frame();
+            Assert.Same(button.hoveredSprite, button.GetComponentInChildren<SpriteRenderer>().sprite);
+            UnityEngine.Input.Press(KeyCode.Mouse0);
+            EngineLoop.Frame();
+            Assert.True(clicked);
+            UnityEngine.Input.mousePosition = Vector3.zero;
+            EngineLoop.Frame();
+            Assert.NotSame(button.hoveredSprite, button.GetComponentInChildren<SpriteRenderer>().sprite);
+
+            Settings.SetFloat("TimeSpeed", 1f);
+            var music = (KickstarterSoundtrack)engine.Add("KickstarterSoundtrack");
+            music.music = new[] { new AudioClip { name = "a" }, new AudioClip { name = "b" } };
+            music.StartMusic();
+            AudioClip first = music.currentMusic, next = music.nextMusic;
+            EngineLoop.Run(1.05f);
+            Assert.Same(next, music.GetComponent<AudioSource>().clip);
+            Assert.Same(first, music.previousMusic);
+        }
     }
 }
