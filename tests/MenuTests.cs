@@ -398,5 +398,24 @@ namespace Tests
             Assert.Same(next, music.GetComponent<AudioSource>().clip);
             Assert.Same(first, music.previousMusic);
         }
+        [Fact]
+        public void ABackButtonClosesItsScreenAndAnIntroGivesWayToItsLoop()
+        {
+            var back = (BackButtonScript)engine.Add("Button BackButtonScript");
+            EngineLoop.Frame();
+            back.GetComponent<Button>().onClick.Invoke();
+            Assert.False(back.screen.activeSelf);
+
+            var intro = (AudioIntroAndLoop)engine.Add("AudioIntroAndLoop");
+            AudioSource source = intro.GetComponent<AudioSource>();
+            source.clip = new AudioClip { name = "intro" };
+            source.Play();
+            EngineLoop.Run(0.5f);
+            Assert.Equal("intro", source.clip.name);
+            EngineLoop.Run(0.6f);
+            Assert.Same(intro.Loop, source.clip);
+            Assert.True(source.loop && source.isPlaying);
+            Assert.True(intro == null);
+        }
     }
 }
