@@ -23,9 +23,10 @@ namespace Host
 
         public Engine(TextWriter output) { this.output = output; }
 
-        /// <summary>What every run has: the scene objects, the input manager with the game's axes, and the boot script.</summary>
+        /// <summary>What every run has: the game's site (unless GAME_SITE_URL names one), the scene objects, the input manager with the game's axes, and the boot script.</summary>
         public void Start()
         {
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SITE_URL"))) Environment.SetEnvironmentVariable("GAME_SITE_URL", WebSite.Site.Start());
             AddSceneObjects();
             SceneManager.activeSceneChanged += (from, to) => AddSceneObjects();
             // The manager first: its Start takes the scene's bindings as the defaults before saved binds are applied.
@@ -264,6 +265,15 @@ namespace Host
         {
             if (type.IsEnum) return Enum.Parse(type, text, true);
             if (type == typeof(string)) return text;
+            // A reference is wired to a live object by its name (an array by names: A,B), as a scene wires them (a pop-up's prefab).
+            Type element = type.IsArray ? type.GetElementType() : type;
+            GameObject[] found = typeof(Object).IsAssignableFrom(element) ? text.Split(',').Select(GameObject.Find).ToArray() : null;
+            if (found != null && found.All(g => g != null))
+            {
+                Array refs = Array.CreateInstance(element, found.Length);
+                for (int i = 0; i < found.Length; i++) refs.SetValue(element == typeof(GameObject) ? found[i] : found[i].GetComponent(element), i);
+                return type.IsArray ? refs : refs.GetValue(0);
+            }
             if (text.StartsWith("{") || text.StartsWith("[")) return JsonConvert.DeserializeObject(text, type);
             return System.Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }

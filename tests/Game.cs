@@ -42,6 +42,7 @@ namespace Tests
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
             };
             info.Environment["GAME_DATA_DIR"] = dataDir;
+            info.Environment.Remove("GAME_SITE_URL"); // each run starts its own site
             using Process p = Process.Start(info);
             foreach (string c in commands) p.StandardInput.WriteLine(c);
             p.StandardInput.Close();

@@ -19,22 +19,22 @@ namespace Tests
             {
                 Settings.SetBool("Vibrate", true);
                 Settings.SetBool("Vibrate", true);
-                Settings.SetInt("TimeSpeed", 2);
+                Settings.SetInt("VibrateSetupTimes", 2);
                 Settings.SetFloat("Volume_Music", 0.5f);
                 Settings.SetString("MP_DefUser", "Guest");
             }
             finally { Settings.OnSettingChanged -= handler; }
-            Assert.Equal(new[] { "Vibrate=True", "TimeSpeed=2", "Volume_Music=0.5", "MP_DefUser=Guest" }, changes);
+            Assert.Equal(new[] { "Vibrate=True", "VibrateSetupTimes=2", "Volume_Music=0.5", "MP_DefUser=Guest" }, changes);
             Assert.Equal(1, PlayerPrefs.GetInt("Vibrate"));
 
             Settings.Clear();
             Assert.True(Settings.GetBool("Vibrate"));
-            Assert.Equal(2, Settings.GetInt("TimeSpeed"));
+            Assert.Equal(2, Settings.GetInt("VibrateSetupTimes"));
             Assert.Equal(0.5f, Settings.GetFloat("Volume_Music"));
             Assert.Equal("Guest", Settings.GetString("MP_DefUser"));
-            Settings.DeleteKey("TimeSpeed");
-            Assert.False(Settings.HasKey("TimeSpeed"));
-            Assert.Equal(1, Settings.GetInt("TimeSpeed", 1));
+            Settings.DeleteKey("VibrateSetupTimes");
+            Assert.False(Settings.HasKey("VibrateSetupTimes"));
+            Assert.Equal(1, Settings.GetInt("VibrateSetupTimes", 1));
         }
     }
 }

@@ -212,7 +212,7 @@ public class AccountManager : MonoBehaviour
             }
             else
             {
-                data += "\"" + System.Text.RegularExpressions.Regex.Escape(key.Value.ToString()) + "\"";
+                data += "\"" + System.Web.HttpUtility.JavaScriptStringEncode(key.Value.ToString()) + "\"";
             }
 
             data += ",";

@@ -38,7 +38,7 @@ public class AccountScript : MonoBehaviour
         public int errorCode;
         public string message;
         public string toSessionCreate;
-        public string error = "Uh oh! Servers are too busy right now. Please login again. If it still fails, wait a bit before retrying.";
+        public string error;
     }
     
     public class RequestResponse2
@@ -152,7 +152,7 @@ public class AccountScript : MonoBehaviour
                 valid = false
             };
         }
-        if (!requestResponse.valid)
+        if (!requestResponse.valid && webRequest.result != UnityWebRequest.Result.ConnectionError)
         {
             LogonServers.thisLogonScreen.SetActive(true);
             if (requestResponse.error != "Servers are too busy!")

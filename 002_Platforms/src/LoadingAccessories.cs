@@ -344,6 +344,7 @@ public class LoadingAccessories : MonoBehaviour
 						Settings.SetString("AccountSession", sessionId);
 						continue;
 					}
+					if (webRequest.result == UnityWebRequest.Result.ConnectionError) { Settings.SetString("Account", previousUser); Settings.SetString("AccountSession", sessionId); }
 					float t_l = 3f;
 					while (t_l > 0f)
 					{
@@ -485,7 +486,7 @@ public class LoadingAccessories : MonoBehaviour
     }
     public void NoticeYes_Button()
     {
-        UpdateOK_Button();
+        NoticeOK_Button();
         AccountScript.LOAD_TO_SCENE = "Logon";
     }
     public void UpdateOK_Button()

@@ -58,6 +58,7 @@ public class LogonServers : MonoBehaviour
             InputManager.DisplayException(new Exception(request.error), 5f);
             connection.SetActive(false);
             failure.SetActive(true);
+            yield break;
         }
         StatusResponse response;
         try {

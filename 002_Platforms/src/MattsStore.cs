@@ -173,6 +173,6 @@ public class MattsStore : MonoBehaviour
             }
 
             File.WriteAllText(SaveFilePath, Json.ToString());
-        }
+        } else CoinSaveSystem.Save(CoinSaveSystem.Load() - Cost);
     }
 }

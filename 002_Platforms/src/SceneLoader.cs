@@ -144,7 +144,8 @@ public class SceneLoader : MonoBehaviour
             sceneLoaderStatus.allowSceneActivation = true;
             yield break;
         }
-        while (!sceneLoaderStatus.isDone && !dontLoadUntilReady || sceneLoaderStatus.progress >= 0.9f && dontLoadUntilReady)
+        sceneLoaderStatus.allowSceneActivation = !dontLoadUntilReady;
+        while (!sceneLoaderStatus.isDone && !dontLoadUntilReady || sceneLoaderStatus.progress < 0.9f && dontLoadUntilReady)
         {
             this.progress = Mathf.Clamp01(sceneLoaderStatus.progress / 0.9f);
             this.slider.value = this.progress;

@@ -296,7 +296,7 @@ public class Shop : MonoBehaviour
         if (!SkipNetworkProcess)
         {
             StartCoroutine(FetchJohnnyStore());
-            while (!FoundJohnnyItems || MaxWaitingTime > 0f)
+            while (!FoundJohnnyItems && MaxWaitingTime > 0f)
             {
                 MaxWaitingTime -= Time.unscaledDeltaTime;
                 yield return null;

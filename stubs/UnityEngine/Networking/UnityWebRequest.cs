@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Networking.UnityWebRequest: real HTTP with one HttpClient on a background task, finished
-// on the main thread by Poll (once a frame). The game's site host is sent to the base address in GAME_SITE_URL.
+// on the main thread by Poll on the next frame, which waits for it so that a run does not hang on timing.
+// The game's site host is sent to the base address in GAME_SITE_URL.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -120,6 +121,7 @@ namespace UnityEngine.Networking
         {
             foreach (UnityWebRequest r in running.ToArray())
             {
+                ((IAsyncResult)r.task).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(r.timeout > 0 ? r.timeout : 30));
                 if (!r.task.IsCompleted) { r.op.progress = r.downloadProgress; continue; }
                 running.Remove(r);
                 r.Finish();
