@@ -357,7 +357,7 @@ public class Connection : MonoBehaviour
         {
             MPAV = JsonUtility.FromJson<MPAV1>(www.downloadHandler.text);
             if (MPAV == null)
-                throw new Exception($"Non-type JSON response received: {www.downloadHandler.text.Substring(0, 30)}");
+                throw new Exception($"Non-type JSON response received: {www.downloadHandler.text.Substring(0, Math.Min(30, www.downloadHandler.text.Length))}");
         }
         catch (Exception e)
         {

@@ -629,12 +629,12 @@ namespace Multiplayer
                 Player_2.SetActive(false);
                 Player_3.SetActive(false);
 
-                Player_1.GetComponentInChildren<TMP_Text>().text = "";
-                Player_1.GetComponentInChildren<RawImage>().texture = null;
-                Player_2.GetComponentInChildren<TMP_Text>().text = "";
-                Player_2.GetComponentInChildren<RawImage>().texture = null;
-                Player_3.GetComponentInChildren<TMP_Text>().text = "";
-                Player_3.GetComponentInChildren<RawImage>().texture = null;
+                Player_1.GetComponentInChildren<TMP_Text>(true).text = "";
+                Player_1.GetComponentInChildren<RawImage>(true).texture = null;
+                Player_2.GetComponentInChildren<TMP_Text>(true).text = "";
+                Player_2.GetComponentInChildren<RawImage>(true).texture = null;
+                Player_3.GetComponentInChildren<TMP_Text>(true).text = "";
+                Player_3.GetComponentInChildren<RawImage>(true).texture = null;
                 return;
             }
 
@@ -650,16 +650,16 @@ namespace Multiplayer
                     // StartCoroutine runs the fetch up to its first yield before the next line, so
                     // the plain nickname set below is later replaced by the coloured name when the
                     // fetch succeeds.
-                    StartCoroutine(FetchProfilePicture(PlayerList[0].NickName, Player_1.GetComponentInChildren<RawImage>(), Player_1.GetComponentInChildren<TMP_Text>()));
+                    StartCoroutine(FetchProfilePicture(PlayerList[0].NickName, Player_1.GetComponentInChildren<RawImage>(true), Player_1.GetComponentInChildren<TMP_Text>(true)));
 
-                    Player_1.GetComponentInChildren<TMP_Text>().text = PlayerList[0].NickName != null ? PlayerList[0].NickName : "(null)";
+                    Player_1.GetComponentInChildren<TMP_Text>(true).text = PlayerList[0].NickName != null ? PlayerList[0].NickName : "(null)";
                 }
                 Player_1.SetActive(true);
             } else
             {
                 Player_1.SetActive(false);
-                Player_1.GetComponentInChildren<TMP_Text>().text = "";
-                Player_1.GetComponentInChildren<RawImage>().texture = null;
+                Player_1.GetComponentInChildren<TMP_Text>(true).text = "";
+                Player_1.GetComponentInChildren<RawImage>(true).texture = null;
             }
 
             // Player_2
@@ -668,17 +668,17 @@ namespace Multiplayer
                 // The second and third slots follow the same rule for PlayerList entries 1 and 2.
                 if (!Player_2.activeSelf || (Player_2.GetComponentInChildren<TMP_Text>().text != "" && RemoveTags(Player_2.GetComponentInChildren<TMP_Text>().text) != RemoveTags(PlayerList[1].NickName)))
                 {
-                    StartCoroutine(FetchProfilePicture(PlayerList[1].NickName, Player_2.GetComponentInChildren<RawImage>(), Player_2.GetComponentInChildren<TMP_Text>()));
+                    StartCoroutine(FetchProfilePicture(PlayerList[1].NickName, Player_2.GetComponentInChildren<RawImage>(true), Player_2.GetComponentInChildren<TMP_Text>(true)));
 
-                    Player_2.GetComponentInChildren<TMP_Text>().text = PlayerList[1].NickName != null ? PlayerList[1].NickName : "(null)";
+                    Player_2.GetComponentInChildren<TMP_Text>(true).text = PlayerList[1].NickName != null ? PlayerList[1].NickName : "(null)";
                 }
                 Player_2.SetActive(true);
             }
             else
             {
                 Player_2.SetActive(false);
-                Player_2.GetComponentInChildren<TMP_Text>().text = "";
-                Player_2.GetComponentInChildren<RawImage>().texture = null;
+                Player_2.GetComponentInChildren<TMP_Text>(true).text = "";
+                Player_2.GetComponentInChildren<RawImage>(true).texture = null;
             }
 
             // Player_3
@@ -686,17 +686,17 @@ namespace Multiplayer
             {
                 if (!Player_3.activeSelf || (Player_3.GetComponentInChildren<TMP_Text>().text != "" && RemoveTags(Player_3.GetComponentInChildren<TMP_Text>().text) != RemoveTags(PlayerList[2].NickName)))
                 {
-                    StartCoroutine(FetchProfilePicture(PlayerList[2].NickName, Player_3.GetComponentInChildren<RawImage>(), Player_3.GetComponentInChildren<TMP_Text>()));
+                    StartCoroutine(FetchProfilePicture(PlayerList[2].NickName, Player_3.GetComponentInChildren<RawImage>(true), Player_3.GetComponentInChildren<TMP_Text>(true)));
 
-                    Player_3.GetComponentInChildren<TMP_Text>().text = PlayerList[2].NickName != null ? PlayerList[2].NickName : "(null)";
+                    Player_3.GetComponentInChildren<TMP_Text>(true).text = PlayerList[2].NickName != null ? PlayerList[2].NickName : "(null)";
                 }
                 Player_3.SetActive(true);
             }
             else
             {
                 Player_3.SetActive(false);
-                Player_3.GetComponentInChildren<TMP_Text>().text = "";
-                Player_3.GetComponentInChildren<RawImage>().texture = null;
+                Player_3.GetComponentInChildren<TMP_Text>(true).text = "";
+                Player_3.GetComponentInChildren<RawImage>(true).texture = null;
             }
         }
 
