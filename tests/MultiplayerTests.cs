@@ -595,6 +595,12 @@ namespace Tests
             pickup.AddComponent<PickupScript>();
             Action("item:10,4,20:Pickup_BSODA", host);
             Assert.False(pickup.activeSelf);
+            var dropped = new GameObject("Dropped");
+            dropped.AddComponent<SpriteRenderer>();
+            typeof(GameControllerScript).GetField("pickupPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(gc, dropped);
+            gc.itemSprites = new Sprite[26];
+            PhotonNetwork.SimulateEvent(10, new object[] { "ItemDropped", 4, new[] { 5f, 4f, 6f } }, host.ActorNumber);
+            Assert.Equal(new Vector3(5, 4, 6), GameObject.Find("Pickup_BSODA").transform.position);
         }
 
         [Fact]

@@ -300,15 +300,15 @@ public class GameControllerScript : MonoBehaviour
             ClientSend.SendActionToOtherPlayer("select:" + (sentItem = item[itemSelected]));
     }
 
-    // Leaves an item as a pickup; a dropped hammer is the one Doctor Reflex goes after.
-    private void Drop(int id, Vector3 pos)
+    // Leaves an item as a pickup (also one another player dropped); a dropped hammer is the one Doctor Reflex goes after.
+    public void Drop(int id, Vector3 pos, bool send = true)
     {
         GameObject pickup = Instantiate(pickupPrefab, pos, Quaternion.identity);
         pickup.name = "Pickup_" + (id == 24 ? "HammerReflex" : PickupNames[id]);
         pickup.GetComponentInChildren<SpriteRenderer>().sprite = itemSprites[id];
         pickup.SetActive(true);
         if (id == 24) HammerReflex = pickup;
-        if (MultiplayerManager.isActive) ClientSend.DropItem(id, pos.ToFloat());
+        if (MultiplayerManager.isActive && send) ClientSend.DropItem(id, pos.ToFloat());
     }
 
     private static string V(Vector3 v) => string.Join(",", v.ToFloat().Select(f => f.ToString(CultureInfo.InvariantCulture)));

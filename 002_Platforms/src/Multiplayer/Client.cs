@@ -221,6 +221,7 @@ namespace Multiplayer
                 case "StateCharacterSet": GameObject.Find((string)d[1]).GetComponent<DrReflex>().MP_CharacterState((int)d[2]); break;
                 case "PUN_Action": ClientHandle.ReceiveAction((string)d[1], (string)d[2], (string)d[3]); break;
                 case "PUN_Message": ClientHandle.MessageReceive((string)d[1], (string)d[2]); break;
+                case "ItemDropped": M.gc.Drop((int)d[1], ToVector(d[2]), false); break;
             }
         }
 
