@@ -28,6 +28,7 @@ public class AdvancedMap : MonoBehaviour
         // movement pause.
         if (platInput.GetButtonDown("OpenMap"))
         {
+            if (advancedOn && !MultiplayerManager.isActive) Time.timeScale = Settings.GetFloat("TimeSpeed", 1f);
             advancedOn = false;
             if (MultiplayerManager.isActive)
             {
@@ -37,12 +38,16 @@ public class AdvancedMap : MonoBehaviour
 
         if (platInput.GetButtonDown("AdvancedMap"))
         {
-            // While PauseMovement is already set, this toggle is ignored.
-            if (MultiplayerManager.isActive && MultiplayerManager.instance.PauseMovement) return;
+            // While PauseMovement is already set (chat, a quiz), advanced mode cannot be turned on.
+            if (MultiplayerManager.isActive && MultiplayerManager.instance.PauseMovement && !advancedOn) return;
             advancedOn = !advancedOn;
             if(MultiplayerManager.isActive)
             {
                 MultiplayerManager.instance.PauseMovement = advancedOn;
+            }
+            else if (!advancedOn)
+            {
+                Time.timeScale = Settings.GetFloat("TimeSpeed", 1f);
             }
         }
         if(advancedOn)

@@ -84,7 +84,7 @@ public class Daylight : MonoBehaviour
                 {
                     RenderSettings.skybox = night;
                 }
-                seconds = secondsOfToday - 86400;
+                seconds = secondsOfToday;
             }
             else
             {

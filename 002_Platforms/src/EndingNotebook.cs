@@ -22,18 +22,16 @@ public class EndingNotebook : MonoBehaviour
             if(interactable)
             {
                 hit.transform.name = "ENDING_NOTEBOOKPLACED";                
+                if(Done[0] && Done[1] && Done[2] && Done[3] && Done[4] && Done[5] && Done[6])
+                {
+                    Done = new bool[7];
+                }
                 int Num = Random.Range(0, NotebooksSprites.Length);
                 while(Done[Num])
                 {
                     Num = Random.Range(0, NotebooksSprites.Length);
                 }
-                if(Done[0] && Done[1] && Done[2] && Done[3] && Done[4] && Done[5] && Done[6])
-                {
-                    Done = new bool[7];
-                } else
-				{
-                    Done[Num] = true;
-                }
+                Done[Num] = true;
                 Max++;
                 if(Max >= 7)
                 {

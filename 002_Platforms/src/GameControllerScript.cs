@@ -84,6 +84,8 @@ public class GameControllerScript : MonoBehaviour
     private void Awake()
     {
         input = PlatTools.GetPlatformPlayer();
+        // The save screen saves the round of the scene's controller.
+        SaveSystemScript.gameController = this;
         scene = SceneManager.GetActiveScene().name;
         mode = Settings.GetString("CurrentMode", "story");
         HudVersion = Settings.GetInt("TypeHud", 1).ToString();

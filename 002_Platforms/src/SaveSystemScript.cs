@@ -87,7 +87,8 @@ public class SaveSystemScript : MonoBehaviour
 
         try
         {
-            Process.Start("open", arguments);
+            if (Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor) Process.Start("open", arguments);
+            else Application.OpenURL(new System.Uri(path).AbsoluteUri);
         }
         catch (Win32Exception e)
         {

@@ -93,7 +93,7 @@ public class SystemTimeScript : MonoBehaviour
       {
         creepySound3.Play();
       }
-      if (survival >= 90 && !creepySound4.isPlaying)
+      if (survival >= 90 && !jumpscare && !creepySound4.isPlaying)
       {
         creepySound4.Play();
       }
