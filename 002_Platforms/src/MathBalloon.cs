@@ -135,7 +135,7 @@ public class MathBalloon : MonoBehaviour
 					{
 						beingUsed = false;
 						balloonBeingUsed = false;
-						if (raycastHit.transform == machine.transform && (raycastHit.transform.position - player.position).magnitude < 20f)
+						if (raycastHit.transform == machine.transform && (raycastHit.transform.position - player.position).magnitude < 20f && !machine.notebook.gc.cheatingConsole.schoolEventSystem.codeRed)
 						{
 							machine.AnswerProblem(number);
 							Destroy(gameObject, 0f);

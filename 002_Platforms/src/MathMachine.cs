@@ -196,7 +196,7 @@ public class MathMachine : MonoBehaviour
 			GameControllerScript gameControllerScript = UnityEngine.Object.FindObjectOfType<GameControllerScript>();
 			if (gameControllerScript.cheatingConsole.schoolEventSystem.codeRed)
 			{
-				throw new Exception("SCHOOL IS OFFLINE!");
+				return;
 			}
 			texts[3].text = "";
 			if (answer == solution)

@@ -71,10 +71,10 @@ public class ModeDetector : MonoBehaviour
 			NotebookScript[] array2 = FindObjectsOfType<NotebookScript>();
 			for (int j = 0; j < array2.Length - component.maxNotebooks; j++)
 			{
-				int num4 = Mathf.RoundToInt(Random.Range(0f, Mathf.Min(num, 7f)));
+				int num4 = Mathf.RoundToInt(Random.Range(0f, Mathf.Min(num - 1, 7f)));
 				while (!((Behaviour)array2[num4]).isActiveAndEnabled || array2[num4].notebookType == "Math" || array2[num4].notebookType == "Questions")
 				{
-					num4 = Mathf.RoundToInt(Random.Range(0f, Mathf.Min(num, 7f)));
+					num4 = Mathf.RoundToInt(Random.Range(0f, Mathf.Min(num - 1, 7f)));
 				}
 				((Component)array2[num4]).gameObject.SetActive(false);
 			}

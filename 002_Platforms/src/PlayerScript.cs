@@ -187,7 +187,7 @@ public class PlayerScript : MonoBehaviour
 			this.healthBar.gameObject.SetActive(this.health < this.maxHealth);
 			if (this.health > 0f)
 			{
-				this.healthBar.GetComponentInChildren<TMP_Text>().text = "Health " + Mathf.RoundToInt(this.health).ToString() + "%";
+				this.healthBar.GetComponentInChildren<TMP_Text>(true).text = "Health " + Mathf.RoundToInt(this.health).ToString() + "%";
 			}
 			if (this.health > 0f && this.health < this.maxHealth)
 			{
@@ -220,7 +220,7 @@ public class PlayerScript : MonoBehaviour
 			GameObject.Find("Hud").GetComponent<HudScreenTextScript>().ShowHudText(3f, "You are already at max health.");
 			return;
 		}
-		this.health += health;
+		this.health = Mathf.Min(this.health + health, this.maxHealth);
 	}
 
 	public void TakeDamage(float damage)
@@ -237,8 +237,8 @@ public class PlayerScript : MonoBehaviour
 		if (this.health <= 0f)
 		{
 			this.health = 0f;
-			this.healthBar.GetComponentInChildren<TMP_Text>().text = "DEAD 0%";
-			this.healthBar.GetComponentInChildren<TMP_Text>().color = Color.red;
+			this.healthBar.GetComponentInChildren<TMP_Text>(true).text = "DEAD 0%";
+			this.healthBar.GetComponentInChildren<TMP_Text>(true).color = Color.red;
 			base.StartCoroutine(this.DeathDelay());
 			return;
 		}
@@ -247,21 +247,21 @@ public class PlayerScript : MonoBehaviour
 
 	private IEnumerator FlashRed()
 	{
-		this.healthBar.GetComponentInChildren<TMP_Text>().color = Color.red;
+		this.healthBar.GetComponentInChildren<TMP_Text>(true).color = Color.red;
 		yield return new WaitForSeconds(0.1f);
-		this.healthBar.GetComponentInChildren<TMP_Text>().color = Color.green;
+		this.healthBar.GetComponentInChildren<TMP_Text>(true).color = Color.green;
 		yield return new WaitForSeconds(0.1f);
-		this.healthBar.GetComponentInChildren<TMP_Text>().color = Color.red;
+		this.healthBar.GetComponentInChildren<TMP_Text>(true).color = Color.red;
 		yield return new WaitForSeconds(0.1f);
-		this.healthBar.GetComponentInChildren<TMP_Text>().color = Color.green;
+		this.healthBar.GetComponentInChildren<TMP_Text>(true).color = Color.green;
 		yield return new WaitForSeconds(0.1f);
-		this.healthBar.GetComponentInChildren<TMP_Text>().color = Color.red;
+		this.healthBar.GetComponentInChildren<TMP_Text>(true).color = Color.red;
 		yield return new WaitForSeconds(0.1f);
-		this.healthBar.GetComponentInChildren<TMP_Text>().color = Color.green;
+		this.healthBar.GetComponentInChildren<TMP_Text>(true).color = Color.green;
 		yield return new WaitForSeconds(0.1f);
-		this.healthBar.GetComponentInChildren<TMP_Text>().color = Color.red;
+		this.healthBar.GetComponentInChildren<TMP_Text>(true).color = Color.red;
 		yield return new WaitForSeconds(0.1f);
-		this.healthBar.GetComponentInChildren<TMP_Text>().color = Color.green;
+		this.healthBar.GetComponentInChildren<TMP_Text>(true).color = Color.green;
 		yield break;
 	}
 

@@ -42,11 +42,11 @@ namespace PitStop
                 {
                     this.baldi.Hear(this.transform.position, 1f);
                 }
+                this.OpenDoor();
                 if (this.silentOpens > 0)
                     this.silentOpens -= 1;
 
                 playerScript.ResetGuilt("lockers", 1f);
-                this.OpenDoor();
             }
             if (Physics.Raycast(Camera.main.ScreenPointToRay(ReticleScript.Position()), out RaycastHit raycastHit2) & raycastHit2.collider == this.trigger && Vector3.Distance(this.player.position, this.transform.position) < 10f)
             {

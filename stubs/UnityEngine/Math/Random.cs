@@ -3,7 +3,9 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static readonly System.Random rng = new System.Random();
+        static System.Random rng = new System.Random();
+
+        public static void InitState(int seed) => rng = new System.Random(seed);
 
         static float Value01() => rng.Next(0x1000001) / (float)0x1000000;
 
