@@ -26,10 +26,7 @@ public class AILocationSelectorScript : MonoBehaviour
     /// </summary>
     public Vector3 GetNewTarget()
     {
-        // The combined range spans both lists. With 4 hallways and 3 rooms it runs from 0 to 5, so
-        // ids 0 to 3 pick a hallway and ids 4 and 5 become rooms[0] and rooms[1] after the
-        // subtraction.
-        id = Mathf.RoundToInt(Random.Range(0f, hallways.Length - 1 + rooms.Length - 1));
+        id = Mathf.RoundToInt(Random.Range(0f, hallways.Length + rooms.Length - 1));
 
         if (id < hallways.Length)
         {

@@ -73,7 +73,7 @@ public class AnimalPrizes : MonoBehaviour
 			PlayerPrefs.SetInt("ItemCollected" + (PlayerPrefs.GetInt("ItemsCollected", 0) - 1), medium);
 			num += Random.Range(10, 21);
 		}
-		if (PlayerPrefs.GetFloat("FarmBestScore") > (float)animalFarm.score || PlayerPrefs.GetFloat("FarmBestScore") == 0f)
+		if (PlayerPrefs.GetFloat("FarmBestScore") < (float)animalFarm.score || PlayerPrefs.GetFloat("FarmBestScore") == 0f)
 		{
 			starImages[1].sprite = starLit;
 			if (!CheatScript.cheated)

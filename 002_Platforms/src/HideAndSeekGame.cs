@@ -193,7 +193,7 @@ public class HideAndSeekGame : MonoBehaviour
         string secondsStr;
         float m = minutes;
         float s = seconds;
-        if (s <= 0) {
+        if (timer <= 0) {
             return "0:00";
         } else if (s > 59) {
             s = 0;

@@ -412,7 +412,7 @@ public class NPC : MonoBehaviour
 		{
 			return es[1];
 		}
-		if ((this.position - es[0].transform.position).magnitude >= (this.position - es[1].transform.position).magnitude)
+		if ((this.position - es[0].transform.position).magnitude <= (this.position - es[1].transform.position).magnitude)
 		{
 			return es[0];
 		}

@@ -49,6 +49,7 @@ public class PlaytimeScript : NPC
                 if (jumps >= 5)
                 {
                     audioDevice.PlayOneShotWC(aud_Congrats);
+                    playCool = 15f;
                     ps.DeactivateJumpRope();
                 }
             }

@@ -19,6 +19,7 @@ public class TutorBaldi : MonoBehaviour
 			return;
 		}
 		this.animator.SetTrigger("Wave");
+		this.SaidHi = true;
 		base.GetComponentInParent<AudioSource>().Play();
 		if (Object.FindObjectOfType<GameControllerScript>().HookManager != null)
 		{

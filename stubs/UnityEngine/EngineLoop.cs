@@ -37,8 +37,10 @@ namespace UnityEngine
             while (fixedAccumulator >= Time.fixedDeltaTime)
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
+                Time.inFixedStep = true;
                 Broadcast("FixedUpdate");
                 Physics.Simulate(Time.fixedDeltaTime);
+                Time.inFixedStep = false;
             }
             Broadcast("Update");
             AI.NavMeshAgent.Step(Time.deltaTime);

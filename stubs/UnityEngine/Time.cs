@@ -4,7 +4,10 @@ namespace UnityEngine
     public static class Time
     {
         public static float timeScale { get; set; } = 1f;
-        public static float deltaTime { get; private set; }
+        // In FixedUpdate and the physics step it is the fixed step, as in Unity.
+        public static float deltaTime { get => inFixedStep ? fixedDeltaTime : frameDelta; private set => frameDelta = value; }
+        internal static bool inFixedStep;
+        static float frameDelta;
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.AI.NavMeshAgent: there is no mesh; the agent walks straight toward its destination
-// at its speed (no acceleration) and turns to face where it walks.
+// at its speed (no acceleration) and turns to face where it walks (a stopped agent does not turn).
 using System.Linq;
 
 namespace UnityEngine.AI
@@ -58,7 +58,7 @@ namespace UnityEngine.AI
             float step = Mathf.Min(speed * dt, left);
             transform.position += dir * step;
             velocity = dir * (step / dt);
-            if (dir.x != 0f || dir.z != 0f) transform.rotation = Quaternion.LookRotation(new Vector3(dir.x, 0f, dir.z));
+            if (step > 0f && (dir.x != 0f || dir.z != 0f)) transform.rotation = Quaternion.LookRotation(new Vector3(dir.x, 0f, dir.z));
         }
     }
 }
