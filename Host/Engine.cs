@@ -66,6 +66,8 @@ namespace Host
                     case "hold": UnityEngine.Input.Hold(Key(arg)); break;
                     case "release": UnityEngine.Input.Release(Key(arg)); break;
                     case "click": UnityEngine.Input.Press(KeyCode.Mouse0); break;
+                    case "type": GUILayout.Type(arg); break;
+                    case "press": GUILayout.Press(arg); break;
                     case "load": Load(Live(words[1]), words[2]); break;
                     case "platform": Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), arg, true); break;
                     case "wait": EngineLoop.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;

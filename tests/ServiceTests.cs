@@ -124,5 +124,15 @@ namespace Tests
             Assert.Contains("Settings.GetInt = 2\nStarterScript.NULLBG.activeSelf = True\nSettings.GetInt = 0", output.Replace("\r", ""));
             Assert.Contains("[Scene] SaveSystem (additive)", output);
         }
+
+        [Fact]
+        public void TheConsoleWindowSendsATypedCommandClearsItsLogAndCloses()
+        {
+            string output = Run("console-window", "wait 0.1", "key F8", "wait 0.1", "type scene load TestRoom", "press Send", "wait 0.1",
+                "print ConsoleTraceInGame.commandText", "press Clear", "wait 0.1", "print ConsoleTraceInGame.logs.Count", "press Close", "wait 0.1",
+                "print ConsoleTraceInGame.shown");
+            Assert.Contains("[Scene] TestRoom", output);
+            Assert.Contains("commandText = \nConsoleTraceInGame.logs.Count = 0\nConsoleTraceInGame.shown = False", output.Replace("\r", ""));
+        }
     }
 }

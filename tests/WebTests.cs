@@ -307,10 +307,28 @@ namespace Tests
                 "set WinOrLoseScreen.win true", "wait 0.2", "print WinOrLoseScreen.coinsText.text", "call Settings.GetInt ItemCollected2",
                 "call Settings.SetInt coins 1", "call AccountManager.GetProfilePicture DefaultMP", "wait 0.2", "call CoinSaveSystem.Load", "call WinOrLoseScreen.MainMenu", "wait 0.1");
             int coins = int.Parse(Regex.Match(output, @"coinsText.text = \+(\d+) coins.").Groups[1].Value);
-            Assert.InRange(coins, 113, 171);
+            Assert.InRange(coins, 3 + 10 + 100, 9 + 20 + 150);
             Assert.Contains("Settings.GetInt = 3", output);
             Assert.Contains("CoinSaveSystem.Load = " + (100 + coins), output);
             Assert.EndsWith("[Scene] Starter\n", output);
+        }
+
+        [Fact]
+        public void LosingFocusSendsAnIdlePingAndRegainingItPingsAgainAtOnce()
+        {
+            string output = Run("gj-focus", GameJoltLogon, "set AccountScript.password.text tok1", "call AccountScript.Logon", "wait 2.5",
+                "set Application.isFocused false", "wait 31", "print GameJoltManager.Instance.CurrentGameJoltStatus", "set Application.isFocused true",
+                "wait 0.1", "print GameJoltManager.Instance.CurrentGameJoltStatus", "print GameJoltManager.Instance.NextSessionPing");
+            Assert.Contains("CurrentGameJoltStatus = idle\n", output);
+            Assert.Matches(@"CurrentGameJoltStatus = active\nGameJoltManager.Instance.NextSessionPing = 29\.", output);
+        }
+
+        [Fact]
+        public void ShiftRAtBootResetsTheDataAndTheSettingsReadEarlier()
+        {
+            string output = Run("reset", UpdateUrl, "call Settings.SetInt coins 42", "hold LeftShift", "hold R", "wait 0.5", "release LeftShift",
+                "release R", "wait 4", "call Settings.HasKey coins", "call CoinSaveSystem.Load");
+            Assert.Contains("Settings.HasKey = False\nCoinSaveSystem.Load = 500", output);
         }
     }
 }

@@ -100,6 +100,7 @@ public class LoadingAccessories : MonoBehaviour
 		if (Input.GetKey(KeyCode.LeftShift) && Input.GetKey(KeyCode.R))
 		{
 			PlayerPrefs.DeleteAll();
+			Settings.Clear();
 			Screen.SetResolution(Screen.currentResolution.width, Screen.currentResolution.height, FullScreenMode.FullScreenWindow);
 			t_l = 3f;
 		}

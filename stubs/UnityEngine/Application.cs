@@ -22,7 +22,7 @@ namespace UnityEngine
         public static bool isConsolePlatform => platform == RuntimePlatform.XboxOne || platform == RuntimePlatform.PS4 || platform == RuntimePlatform.PS5 || platform == RuntimePlatform.Switch;
         public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
         public static bool isPlaying => true;
-        public static bool isFocused => true;
+        public static bool isFocused { get; set; } = true;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string absoluteURL => "";
         public static event Action<string> deepLinkActivated;

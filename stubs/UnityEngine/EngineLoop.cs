@@ -1,5 +1,6 @@
 // Stand-in for the engine's player loop (not a Unity type): runs frames in Unity's order for the Host and the tests.
-// Awake/OnEnable on add, Start before the first Update, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end of frame, destroys.
+// Awake/OnEnable on add, OnApplicationFocus when the focus changes, Start before the first Update, FixedUpdate, Update, coroutines,
+// Invoke, LateUpdate, end of frame, destroys.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,6 +17,7 @@ namespace UnityEngine
         static readonly List<(Object obj, float at)> destroys = new List<(Object, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static float fixedAccumulator;
+        static bool focused = true;
 
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
@@ -32,6 +34,7 @@ namespace UnityEngine
             Time.BeginFrame(frameTime);
             Input.BeginFrame();
             Networking.UnityWebRequest.Poll();
+            if (focused != Application.isFocused) Broadcast("OnApplicationFocus", focused = Application.isFocused);
             RunStarts();
             fixedAccumulator += Time.deltaTime;
             while (fixedAccumulator >= Time.fixedDeltaTime)
@@ -54,11 +57,12 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        // OnGUI: a layout pass, then one key event for each key pressed this frame, on one shared Event as the engine does.
+        // OnGUI: a layout pass (with what was typed or pressed), then one key event for each key pressed this frame, on one shared Event as the engine does.
         static void SendGUIEvents()
         {
             Event.current.keyCode = KeyCode.None;
             Broadcast("OnGUI");
+            GUILayout.EndPass();
             foreach (KeyCode k in Input.KeysDown.Where(k => k < KeyCode.Mouse0).ToList())
             {
                 Event.current.keyCode = k;
@@ -79,10 +83,10 @@ namespace UnityEngine
         static IEnumerable<MonoBehaviour> Behaviours() =>
             Objects.ToList().Where(g => !g.destroyed && g.activeInHierarchy).SelectMany(g => g.Components.OfType<MonoBehaviour>().ToList());
 
-        static void Broadcast(string message)
+        static void Broadcast(string message, object arg = null)
         {
             foreach (MonoBehaviour m in Behaviours().ToList())
-                if (m.started && m.isActiveAndEnabled) Call(m, message, null);
+                if (m.started && m.isActiveAndEnabled) Call(m, message, arg);
         }
 
         internal static MethodInfo FindMethod(Type type, string name)

@@ -27,7 +27,7 @@ namespace WebSite
         public static List<Offer> Offers = new List<Offer> { new Offer { itemId = 4, coins = 400 }, new Offer { itemId = 11, coins = 1000, sale = 25 } };
 
         public class Offer { public int itemId, type, coins, sale; public string title, description; }
-        class Account { public string Name, Hash, GameJolt, Tag = "Member"; public int Coins = 500; public List<string> Trophies = new List<string>(); }
+        class Account { public string Name, Hash, GameJolt, Tag = ""; public int Coins = 500; public List<string> Trophies = new List<string>(); }
         class Score { public string User, Text, Details; public long Sort, Stored; }
 
         const string Url = "https://studio-site.example/site/_functions/";
@@ -61,6 +61,12 @@ namespace WebSite
         public static void AddAccount(string name, string password)
         {
             lock (sync) accounts[name] = new Account { Name = name, Hash = Md5(password) };
+        }
+
+        /// <summary>The site's staff give an account a tag (shown with its name in the game); an account has none until then.</summary>
+        public static void SetTag(string name, string tag)
+        {
+            lock (sync) accounts[name].Tag = tag;
         }
 
         static string Md5(string s) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(s))).ToLowerInvariant();
