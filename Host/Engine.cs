@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
+using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using Platforms;
 using UnityEngine;
@@ -35,9 +36,40 @@ namespace Host
             input.AddComponent<InputPlatformManager>().dontDestroyOnLoad = true;
             Load(input.AddComponent<PlatformAxisInput>(), Path.Combine(AppContext.BaseDirectory, "InputAxes.json"));
             input.AddComponent<GetAxisScript>();
-            input.AddComponent(FindType("InputManager"));
+            GiveAssets(input.AddComponent<InputManager>());
             input.SetActive(true);
             if (FindType(BootScript) != null) Add(BootScript);
+        }
+
+        // What the scene and the build give the service object (its pop-up prefabs and mixer), and the platform library's Resources prefab.
+        static void GiveAssets(InputManager service)
+        {
+            service.errorScreenObject = Prefab(Path.Combine(AppContext.BaseDirectory, "ErrorScreen.json"));
+            service.eventScreenObject = Prefab(Path.Combine(AppContext.BaseDirectory, "EventScreen.json"));
+            service.MainAudioMan = new UnityEngine.Audio.AudioMixer { name = "Main" };
+            Resources.Add("Error Message", Prefab(Path.Combine(AppContext.BaseDirectory, "Error Message.json")));
+        }
+
+        /// <summary>Builds a prefab from a data file: an object tree of "name", "active" (default true), "components" by type with
+        /// their serialized fields (a reference is the path of an object under the prefab's root) and "children".</summary>
+        static GameObject Prefab(string file)
+        {
+            var fills = new List<(Component, JToken)>();
+            GameObject root = Build(JObject.Parse(File.ReadAllText(file)), null, fills);
+            foreach ((Component c, JToken fields) in fills) Populate(c, fields.ToString(), root.transform);
+            EngineLoop.MakeAsset(root);
+            return root;
+        }
+
+        static GameObject Build(JToken data, Transform parent, List<(Component, JToken)> fills)
+        {
+            var go = new GameObject((string)data["name"]);
+            go.SetActive(parent != null && (bool?)data["active"] != false);
+            go.transform.SetParent(parent, false);
+            foreach (JProperty c in data["components"]?.Children<JProperty>() ?? Enumerable.Empty<JProperty>())
+                fills.Add((go.AddComponent(FindType(c.Name) ?? throw new ArgumentException("No such type: " + c.Name)), c.Value));
+            foreach (JToken child in data["children"] ?? new JArray()) Build(child, go.transform, fills);
+            return go;
         }
 
         static void AddSceneObjects()
@@ -193,12 +225,28 @@ namespace Host
             }
         }
 
+        // A reference in a data file is the path of an object under the root (a prefab's, or the loaded component's own object).
+        class Reference : JsonConverter
+        {
+            readonly Transform root;
+            public Reference(Transform root) { this.root = root; }
+            public override bool CanConvert(Type type) => type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+            public override object ReadJson(JsonReader reader, Type type, object existing, JsonSerializer serializer)
+            {
+                GameObject found = root.Find((string)reader.Value)?.gameObject ?? throw new ArgumentException("No object " + reader.Value + " under " + root.name);
+                return type == typeof(GameObject) ? found : found.GetComponent(type);
+            }
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
+        }
+
         /// <summary>Fills a live component's serialized fields from a data file, as a scene or prefab would.</summary>
-        public static void Load(object target, string file) =>
-            JsonConvert.PopulateObject(File.ReadAllText(file), target, new JsonSerializerSettings
+        public static void Load(object target, string file) => Populate(target, File.ReadAllText(file), (target as Component)?.transform);
+
+        static void Populate(object target, string json, Transform root) =>
+            JsonConvert.PopulateObject(json, target, new JsonSerializerSettings
             {
                 ContractResolver = new SerializedContract(),
-                Converters = { new StringEnumConverter() },
+                Converters = { new StringEnumConverter(), new Reference(root) },
                 ObjectCreationHandling = ObjectCreationHandling.Replace,
             });
 

@@ -223,38 +223,28 @@ namespace Tests
             Assert.Equal(0, Settings.GetInt("HudType", 1));
         }
         [Fact]
-        public void TheServiceObjectShowsAPopUpWithItsButtonReadsMovementAndClearsPopUps()
+        public void TheServiceObjectShowsItsShippedPopUpsAppliesTheSavedVolumeReadsMovementAndClearsPopUps()
         {
-            // The pop-up prefab as the scene holds it: a box with the text, a slider, a timer and a button.
-            var prefab = new GameObject("Event Message");
-            prefab.AddComponent<EventMessage>();
-            prefab.AddComponent<Animator>();
-            var box = new GameObject("Box");
-            box.AddComponent<Image>();
-            box.transform.SetParent(prefab.transform);
-            new GameObject("Text").AddComponent<TextMeshProUGUI>().transform.SetParent(box.transform);
-            new GameObject("Slider").AddComponent<Slider>().transform.SetParent(box.transform);
-            new GameObject("Timer").AddComponent<TextMeshProUGUI>().transform.SetParent(box.transform);
-            var button = new GameObject("Button").AddComponent<Button>();
-            button.transform.SetParent(box.transform);
-            new GameObject("Label").AddComponent<TextMeshProUGUI>().transform.SetParent(button.transform);
-            typeof(InputManager).GetField("eventScreenGameObject", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, prefab);
+            EventMessage shown = InputManager.DisplayEvent("Welcome!", Color.green, 5f, m => m.Disappear(), "Logout");
+            Transform box = shown.transform.GetChild(0);
+            Assert.Equal("Welcome!", box.GetChild(0).GetComponent<TMP_Text>().text);
+            Assert.Equal("Logout", box.GetChild(3).GetComponentInChildren<TMP_Text>().text);
+            box.GetChild(3).GetComponent<Button>().onClick.Invoke();
+            EngineLoop.Run(2.1f);
+            Assert.True(shown == null);
 
-            EventMessage clicked = null;
-            EventMessage shown = InputManager.DisplayEvent("Welcome!", Color.green, 5f, m => clicked = m, "Logout");
-            Transform shownBox = shown.transform.GetChild(0);
-            Assert.Equal("Welcome!", shownBox.GetChild(0).GetComponent<TMP_Text>().text);
-            Assert.Equal("Logout", shownBox.GetChild(3).GetComponentInChildren<TMP_Text>().text);
-            shownBox.GetChild(3).GetComponent<Button>().onClick.Invoke();
-            Assert.Same(shown, clicked);
-
-            EventMessage timed = InputManager.DisplayEvent("Saved", 1f);
-            Assert.False(timed.transform.GetChild(0).GetChild(3).gameObject.activeSelf);
-            EngineLoop.Run(1.1f);
-            Assert.True(timed.IsDestroying);
+            InputManager.DisplayException(new IOException("Disk full"));
+            ErrorMessage error = Array.Find(GameObject.FindObjectsOfType<ErrorMessage>(), e => e.errorMessage == "Disk full");
+            Assert.Equal("Disk full", error.transform.GetChild(0).GetComponentInChildren<TMP_Text>().text);
+            error.transform.GetChild(0).GetChild(1).GetComponent<Button>().onClick.Invoke();
+            Assert.StartsWith("IOException: Disk full", error.stackText.text);
             InputManager.ClearMessages();
             EngineLoop.Frame();
-            Assert.True(shown == null);
+            Assert.True(error == null);
+
+            Settings.SetFloat("Volume_MusicVolume", 0.1f);
+            Assert.Contains("{\"Key\":\"MusicVolume\",\"Value\":-20.0}", Game.RunHost(Game.DataDir, "wait 0.1", "print InputManager.MainAudioMan.values"));
+            Settings.DeleteKey("Volume_MusicVolume");
 
             UnityEngine.Input.Hold(KeyCode.W);
             EngineLoop.Frame();

@@ -23,10 +23,8 @@ namespace Tests
     public class MultiplayerTests : IDisposable
     {
         const string Open = "{\"available\":true,\"MultiplayerAvailability\":0,\"CooperativeAvailable\":true}";
-        static readonly FieldInfo Popups = typeof(InputManager).GetField("eventScreenGameObject", BindingFlags.NonPublic | BindingFlags.Static);
         readonly Host.Engine engine = Game.Start();
         readonly List<(Player to, EventData e)> sent = new List<(Player, EventData)>();
-        readonly object popupsBefore = Popups.GetValue(null);
         HttpListener site;
         Component account;
         MultiplayerManager mm;
@@ -37,7 +35,6 @@ namespace Tests
             PhotonNetwork.ResetStandIn();
             PhotonNetwork.SimulatedEventReceived += (p, e) => sent.Add((p, e));
             SceneManager.activeSceneChanged += School;
-            Popups.SetValue(null, PopupPrefab());
         }
 
         public void Dispose()
@@ -49,8 +46,6 @@ namespace Tests
             PlayerPrefs.DeleteKey("Region");
             (InputManager.MPID, InputManager.MPJoin, InputManager.MPLobby, AccountScript.LOAD_TO_SCENE) = ("", false, -1, "Warning");
             InputManager.ClearMessages();
-            GameObject.Destroy((GameObject)Popups.GetValue(null));
-            Popups.SetValue(null, popupsBefore);
             if (account) GameObject.Destroy(account.gameObject);
             SceneManager.LoadScene("Boot");
             EngineLoop.Run(0.1f);
@@ -189,23 +184,6 @@ namespace Tests
         }
 
         static TMP_Text Label() => new GameObject("Text").AddComponent<TextMeshProUGUI>();
-
-        // The pop-up prefab as the scene holds it: a box with the text, a slider, a timer and a button.
-        static GameObject PopupPrefab()
-        {
-            var prefab = new GameObject("Event Message");
-            prefab.AddComponent<EventMessage>();
-            prefab.AddComponent<Animator>();
-            Transform box = new GameObject("Box").AddComponent<Image>().transform, button = new GameObject("Button").AddComponent<Button>().transform;
-            box.SetParent(prefab.transform);
-            Label().transform.SetParent(box);
-            new GameObject("Slider").AddComponent<Slider>().transform.SetParent(box);
-            Label().transform.SetParent(box);
-            button.SetParent(box);
-            Label().transform.SetParent(button);
-            GameObject.DontDestroyOnLoad(prefab);
-            return prefab;
-        }
 
         static EventMessage Popup(string text) => GameObject.FindObjectsOfType<EventMessage>().Single(m => m.Message == text && !m.IsDestroying);
 

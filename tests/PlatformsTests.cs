@@ -156,6 +156,8 @@ namespace Tests
             try { Assert.Throws<PlatformsErrorInputException>(() => ConsoleLogger.RunInputException("no axis")); }
             finally { ConsoleLogger.exceptionReceived -= hook; }
             Assert.StartsWith("[Unity Input Platforms, EXCEPTION ERROR] no axis", received.Message);
+            // The input manager shows it in the library's error pop-up.
+            Assert.Contains(GameObject.FindObjectsOfType<PlatformsErrorMessage>(), p => p.transform.GetChild(2).GetComponent<UnityEngine.UI.Text>().text == received.Message);
         }
 
         [Fact]

@@ -13,9 +13,6 @@ namespace Tests
     {
         const string UpdateUrl = "set LoadingAccessories.GET_UPDATE_URL https://studio-site.example/site/_functions/latestVersion";
 
-        // The event pop-up's prefab as the input manager holds it (text, slider, timer, button), kept across scenes.
-        static readonly string[] PopUps = { "add Animator EventMessage", "add Image in EventMessage", "add TextMeshProUGUI in Image", "add Slider in Image",
-            "add TextMeshProUGUI in Image", "add Button in Image", "set InputManager.eventScreenGameObject EventMessage", "call Object.DontDestroyOnLoad EventMessage" };
         static readonly string[] Logon = { "add AccountManager", "add CanvasGroup AccountScript", "add LogonServers", "add TextMeshProUGUI in connection" };
         static readonly string[] GameJoltLogon = Logon.Concat(new[] { "add TextMeshProUGUI in GameJoltButton", "add AccountScript.username.placeholder TextMeshProUGUI",
             "add AccountScript.password.placeholder TextMeshProUGUI", "wait 0.1", "set AccountScript.GJRegister1.text bob", "set AccountScript.GJRegister2.text tok1",
@@ -145,7 +142,7 @@ namespace Tests
         [Fact]
         public void TheProfileShowsTheSitesPictureAndLoggingOutDeletesTheSession()
         {
-            string output = Run("profile", PopUps, LogIn("alice"), "add AccountUI", "wait 0.2", "print AccountUI.accountUsername.text",
+            string output = Run("profile", LogIn("alice"), "add AccountUI", "wait 0.2", "print AccountUI.accountUsername.text",
                 "print AccountUI.profilePicture.texture.width", "call AccountUI.LogoutAccount", "wait 0.2", "print AccountUI.accountUsername.text",
                 "call AccountUI.CheckLoggedIn", "wait 0.1");
             Assert.Contains("accountUsername.text = alice\nAccountUI.profilePicture.texture.width = 64", output);
@@ -229,7 +226,7 @@ namespace Tests
         [Fact]
         public void TheLeaderboardRanksEachPlayersBestScoreAndShowsOwnRank()
         {
-            string output = Run("leaderboard", PopUps, LogIn("alice"), "call AccountManager.SubmitCampingScore 50 30.5", "wait 0.2", "call AccountManager.LogoutSession",
+            string output = Run("leaderboard", LogIn("alice"), "call AccountManager.SubmitCampingScore 50 30.5", "wait 0.2", "call AccountManager.LogoutSession",
                 "wait 0.2", LogIn("bob"), "call AccountManager.SubmitCampingScore 80 12", "wait 0.2", "call AccountManager.SubmitCampingScore 60 12", "wait 0.2",
                 "add Leaderboards", "set Leaderboards.Dropdown.options [{\"text\":\"Endless\"},{\"text\":\"Classic\"},{\"text\":\"Camping\"},{\"text\":\"Maze\"},{\"text\":\"Barn\"}]",
                 "set Leaderboards.ColorRank {}", "add TextMeshProUGUI in GB", "add TextMeshProUGUI in GB", "add TextMeshProUGUI in GB", "add TextMeshProUGUI in GB",
@@ -245,7 +242,7 @@ namespace Tests
         [Fact]
         public void ScoresAreSentOnlyWhenAllowedAndTextWithADotStillUploads()
         {
-            string output = Run("submit", PopUps, LogIn("alice"), "call Settings.SetBool AllowLeaderboardStats false", "call AccountManager.SubmitFarmScore 95.5 3",
+            string output = Run("submit", LogIn("alice"), "call Settings.SetBool AllowLeaderboardStats false", "call AccountManager.SubmitFarmScore 95.5 3",
                 "wait 0.2", "call Settings.SetBool AllowLeaderboardStats true", "call AccountManager.SubmitEndless School.2 7 300.5 true false", "wait 0.2");
             Assert.Contains("Leaderboard stats are ignored.", output);
             Assert.Contains("DATA={\"time\":95.5,\"maze\":3}", output);

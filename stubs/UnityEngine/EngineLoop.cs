@@ -111,6 +111,14 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>Makes an object built inactive a prefab asset, as a data file gives one: out of every scene (nothing finds, wakes,
+        /// updates or unloads it) and active, so that Instantiate gives a live copy.</summary>
+        public static void MakeAsset(GameObject prefab)
+        {
+            foreach (Transform t in prefab.GetComponentsInChildren<Transform>(true)) Objects.Remove(t.gameObject);
+            prefab.active = true;
+        }
+
         internal static void Wake(Component c)
         {
             if (!c.awoken) { c.awoken = true; Call(c, "Awake", null); }

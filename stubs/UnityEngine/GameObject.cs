@@ -9,7 +9,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> Components = new List<Component>();
-        bool active = true;
+        internal bool active = true;
         Scene ownScene;
 
         public GameObject() : this("New Game Object") { }
