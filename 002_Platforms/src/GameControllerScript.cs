@@ -120,6 +120,7 @@ public class GameControllerScript : MonoBehaviour
         UpdateExitCount();
         UpdateItems();
         LockMouse();
+        if (mode == "hideAndSeekGame") HASManager.StartGame();
     }
 
     private void Update()

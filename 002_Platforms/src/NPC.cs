@@ -426,7 +426,6 @@ public class NPC : MonoBehaviour
 		Vector3 position = nearestElevator.transform.position;
 		if (Vector3.Distance(base.transform.position, position) <= 100f && nearestElevator.CurrentFloor == this.floor && !nearestElevator.elevating && !wantsElevate)
 		{
-			wantsElevate = true;
 			if (floor == 1)
 			{
 				this.SetTarget(this.upstairHiding);
@@ -439,6 +438,7 @@ public class NPC : MonoBehaviour
 			{
 				this.SetTarget(new Vector3(110f, 0f, 230f));
 			}
+			wantsElevate = true;
 		}
 		else
 		{
