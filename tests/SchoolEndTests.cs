@@ -917,5 +917,99 @@ namespace Tests
             Assert.Equal(expected, ((Color)values["_Tint"]).r, 3);
             Assert.Same(seconds >= 18000 && seconds < 75600 ? daylight.day : daylight.night, RenderSettings.skybox);
         }
+
+        // F5 opens the save screen over the round, which holds it until it closes. The school loaded with a save (new or old
+        // format) resumes its round: the player, notebooks, items, exits, spoop mode and Baldi's anger; a broken save aborts.
+        [Fact]
+        public void F5SavesTheRoundAndALoadedSaveResumesItOrABrokenOneAborts()
+        {
+            var gc = School();
+            gc.maxNotebooks = 7;
+            gc.notebooksActive = new[] { new GameObject("Notebook").AddComponent<NotebookScript>() };
+            Key(KeyCode.F5);
+            EngineLoop.Frame();
+            Assert.Equal(2, SceneManager.sceneCount);
+            var screen = SaveScreen();
+            screen.gameObject.AddComponent<SaveSystemStopper>();
+            EngineLoop.Frame();
+            Assert.True(Time.timeScale == 0f && !gc.mouseLocked);
+            gc.notebooks = 3;
+            gc.exitsReached = 1;
+            gc.player.stamina = 42f;
+            gc.player.health = 55f;
+            gc.GetItem(2, 4);
+            gc.baldiScrpt.baldiAnger = 3.5f;
+            gc.notebooksActive[0].SetDown(true);
+            gc.playerTransform.position = new Vector3(10f, 4f, 20f);
+            gc.ActivateSpoopMode();
+            SaveSystem.SavePlayer(gc, "Resume");
+            gc.notebooks = 1;
+            gc.player.stamina = 80f;
+            using (FileStream old = File.Create(Path.Combine(SaveSystem.directoryPath, "Old.dat")))
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(old, new PlayerData(gc, "Old"));
+            UnityEngine.Object.Destroy(screen.gameObject);
+            EngineLoop.Run(0.05f);
+            Assert.True(Time.timeScale == 1f && gc.mouseLocked);
+
+            GameControllerScript Load(string file)
+            {
+                PlayerPrefs.SetString("Save", file);
+                SceneManager.LoadScene("School");
+                EngineLoop.Frame();
+                GameControllerScript round = School();
+                round.maxNotebooks = 7;
+                round.notebooksActive = new[] { new GameObject("Notebook").AddComponent<NotebookScript>() };
+                EngineLoop.Run(0.05f);
+                return round;
+            }
+            gc = Load("Resume.sav");
+            Assert.Equal(new Vector3(10f, 4f, 20f), gc.playerTransform.position);
+            Assert.Equal("3/7 Notebooks|1/4 Exits|BSODA|42|55|3.5", string.Join("|", gc.notebookCount.text, gc.exitCount.text, gc.item.Contains(4) ? "BSODA" : "", gc.player.stamina, gc.player.health, gc.baldiScrpt.baldiAnger));
+            Assert.True(gc.spoopMode && !gc.notebooksActive[0].isUp && gc.exitModeCheatActive);
+            gc = Load("Old.dat");
+            Assert.Equal("1/7 Notebooks|80", gc.notebookCount.text + "|" + gc.player.stamina);
+
+            File.WriteAllText(Path.Combine(SaveSystem.directoryPath, "Broken.sav"), "not a save");
+            Load("Broken.sav");
+            Assert.Equal("SAVE_LOAD_CORRUPTED", GameAbortedScript.errorCode);
+            Assert.Equal("RestartError", SceneManager.GetActiveScene().name);
+            Assert.False(PlayerPrefs.HasKey("Save"));
+            foreach (string file in new[] { "Resume.sav", "Old.dat", "Broken.sav" }) File.Delete(Path.Combine(SaveSystem.directoryPath, file));
+        }
+
+        // The back quote key opens the cheat menu (mouse free, reticle hidden, its speed field filled) and closes it; the
+        // custom game's menu holds the round until Play gives time back, and its temporary anger is Baldi's own; saves stay off.
+        [Fact]
+        public void TheBackQuoteKeyTogglesTheCheatMenuAndPlayingACustomGameGivesTimeBack()
+        {
+            var gc = School();
+            gc.cheatConsole.SetActive(false);
+            gc.player.walkSpeed = 12f;
+            EngineLoop.Frame();
+            Key(KeyCode.BackQuote);
+            Assert.True(gc.cheatConsoleActive && gc.cheatConsole.activeSelf && !gc.reticle.activeSelf && !gc.mouseLocked);
+            Assert.Equal("12", gc.cheatingConsole.speedField.text);
+            Key(KeyCode.Escape);
+            Assert.False(gc.gamePaused);
+            Key(KeyCode.BackQuote);
+            Assert.True(!gc.cheatConsoleActive && !gc.cheatConsole.activeSelf && gc.reticle.activeSelf && gc.mouseLocked);
+
+            var custom = (CustomSettings)engine.Add("CustomSettings");
+            custom.baldi = gc.baldiScrpt;
+            custom.SetBaldiAnger("2.5");
+            custom.SetTempBaldiAnger("0.5");
+            Assert.Equal(2.5f, gc.baldiScrpt.angerMultiplier);
+            Assert.Equal(2f, gc.baldiScrpt.tempAngerMultiplier);
+            EngineLoop.Frame();
+            Key(KeyCode.BackQuote);
+            Assert.True(Time.timeScale == 0f && !gc.cheatConsole.activeSelf);
+            custom.Play();
+            EngineLoop.Frame();
+            Assert.True(Time.timeScale == 1f && gc.mouseLocked);
+            Key(KeyCode.F5);
+            EngineLoop.Frame();
+            Assert.Equal(1, SceneManager.sceneCount);
+            CheatScript.cheated = false;
+        }
     }
 }

@@ -170,7 +170,7 @@ public class CustomSettings : MonoBehaviour
             text = "0.25";
         }
         float newAnger = float.Parse(text);
-        baldi.angerMultiplier = newAnger / 0.25f;
+        baldi.tempAngerMultiplier = newAnger / 0.25f;
     }
 
     public void SetSpeed(string text)

@@ -6,6 +6,7 @@
  * over delay. Items are numbered as their pickups are named (Pickup_<name>, the order of PickupNames).
  */
 using System;
+using System.Collections;
 using System.Globalization;
 using System.Linq;
 using Multiplayer;
@@ -78,6 +79,7 @@ public class GameControllerScript : MonoBehaviour
     private float gameOverDelay = 0.5f, itemCooldown, invisibleTime;
     private bool gameOverStarted, sliderRaised;
     private int sentItem = -1;
+    private bool menuHeld;
 
     private static float Speed => MultiplayerManager.isActive ? 1f : Settings.GetFloat("TimeSpeed", 1f);
 
@@ -121,6 +123,57 @@ public class GameControllerScript : MonoBehaviour
         UpdateItems();
         LockMouse();
         if (mode == "hideAndSeekGame") HASManager.StartGame();
+        // A save loaded from the save screen (a missing or broken one ends at the abort screen).
+        if (PlayerPrefs.HasKey("Save")) StartCoroutine(Resume(SaveSystem.LoadPlayer(PlayerPrefs.GetString("Save"))));
+    }
+
+    // Puts the round back as it was saved, once every script has started.
+    private IEnumerator Resume(SchoolSaves.PlayerData save)
+    {
+        yield return null;
+        player.stamina = save.Stamina;
+        player.health = save.Health;
+        GameObject[] characters = SchoolSaves.PlayerData.Characters(this);
+        for (int i = 0; i < characters.Length; i++) characters[i].transform.position = new Vector3(save.Positions[i][0], save.Positions[i][1], save.Positions[i][2]);
+        player.SetPosition(player.transform.position);
+        player.SetRotation(Quaternion.Euler(save.PlayerRotation[0], save.PlayerRotation[1], save.PlayerRotation[2]));
+        notebooks = save.Notebooks;
+        failedNotebooks = save.FailedNotebooks;
+        for (int i = 0; i < notebooksActive.Length; i++)
+            if (save.NotebooksUp[i]) notebooksActive[i].SetUp();
+            else notebooksActive[i].SetDown(true);
+        for (int i = 0; i < itemsActive.Length; i++) itemsActive[i].SetActive(save.ItemsActive[i]);
+        save.Items.CopyTo(item, 0);
+        itemSelected = save.ItemSelected;
+        exitsReached = save.ExitsReached;
+        if (exitsReached > 0) EnableExitMode(true);
+        if (save.SpoopMode) ActivateSpoopMode();
+        if (save.FinaleMode) ActivateFinaleMode();
+        baldiScrpt.baldiAnger = save.BaldiAnger;
+        baldiScrpt.baldiTempAnger = save.BaldiTempAnger;
+        baldiScrpt.baldiWait = save.BaldiWait;
+        UpdateNotebookCount();
+        UpdateExitCount();
+        UpdateItems();
+    }
+
+    // The save screen over the round (F5, or the touch layout's SaveButton), unless this round is not to be saved.
+    public void OpenSaves()
+    {
+        if (SaveSystemStopper.Enabled || SaveSystemStopper.isOn) return;
+        UnlockMouse();
+        SceneManager.LoadSceneAsync("SaveSystem", LoadSceneMode.Additive);
+    }
+
+    // The cheat menu (the back quote key) frees the mouse and hides the reticle while it is open.
+    public void ToggleCheatConsole()
+    {
+        cheatConsoleActive = !cheatConsole.activeSelf;
+        cheatConsole.SetActive(cheatConsoleActive);
+        if (!cheatConsoleActive) return;
+        reticle.SetActive(false);
+        UnlockMouse();
+        cheatingConsole.OnCheatEnable();
     }
 
     private void Update()
@@ -138,6 +191,20 @@ public class GameControllerScript : MonoBehaviour
         {
             if (gamePaused) UnpauseGame();
             else PauseGame();
+        }
+        if (!gamePaused && !learningActive)
+        {
+            if (Input.GetKeyDown(KeyCode.F5)) OpenSaves();
+            if (Input.GetKeyDown(KeyCode.BackQuote) && cheatConsole.activeSelf == cheatConsoleActive) ToggleCheatConsole();
+            // The save screen, the cheat menu and the custom game hold the round; once the last closes it goes on.
+            bool held = SaveSystemStopper.isOn || cheatConsoleActive;
+            if (menuHeld && !held)
+            {
+                Time.timeScale = Speed;
+                reticle.SetActive(true);
+                LockMouse();
+            }
+            menuHeld = held;
         }
         if (!finaleMode && mode != "endless" && notebooks > 0 && notebooks >= maxNotebooks) AllNotebooks();
         if (gamePaused || learningActive || Time.timeScale == 0f || !scene.StartsWith("School")) return;

@@ -1,6 +1,6 @@
 /*
  * Save helpers: a vector as three floats, and an old-format save (before SchoolSaves) as a new one, a
- * story round in the School with the old title, version and stamina.
+ * story round in the School with all the old save's progress.
  */
 using UnityEngine;
 
@@ -17,7 +17,22 @@ namespace SchoolSaves
             Stamina = old.stamina,
             Param_ModeSelected = "story",
             Param_ModeType = "Normal",
-            Param_Scene = "School"
+            Param_Scene = "School",
+            Health = old.playerHealth,
+            PlayerRotation = old.playerRotation,
+            Positions = new[] { old.playerPos, old.baldiPos, old.prinPos, old.playtimePos, old.firstPos, old.fifthPos, old.beansPos, old.pompPos, old.sweepPos, old.craftersPos },
+            Notebooks = old.notebooks,
+            FailedNotebooks = old.failedNotebooks,
+            NotebooksUp = old.notebooksActive,
+            Items = old.itemsHas,
+            ItemSelected = old.itemSelected,
+            ItemsActive = old.itemsActive,
+            ExitsReached = old.exitsTaken,
+            SpoopMode = old.spoopMode,
+            FinaleMode = old.finaleMode,
+            BaldiAnger = old.baldiAngry,
+            BaldiTempAnger = old.baldiTempAngry,
+            BaldiWait = old.baldiWait
         };
     }
 }
