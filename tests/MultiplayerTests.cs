@@ -480,7 +480,7 @@ namespace Tests
             Assert.Contains("Late", gc.MultiplayerEvents.GetComponentInChildren<MiniEventMessage>().Message);
             PhotonNetwork.NetworkingClient.Disconnect(DisconnectCause.Exception);
             EngineLoop.Run(0.1f);
-            Assert.Equal("Starter", SceneManager.GetActiveScene().name);
+            Assert.Equal("MM_Disconnected", SceneManager.GetActiveScene().name);
         }
 
         [Fact]
@@ -846,6 +846,47 @@ namespace Tests
             field.SetParent(new GameObject("Canvas").AddComponent<Canvas>().transform);
             (field.sizeDelta, field.position) = (new Vector2(100, 40), new Vector3(200, 100, 0));
             Assert.Equal(new Rect(150, 80, 100, 40), WebGLSupport.Detail.Support.GetScreenCoordinates(field));
+        }
+
+        // F15: this player's alarm clock ticks and rings for the other students but not for the Baldi player; another's rings here.
+        [Fact]
+        public void AnAlarmClockTicksAndRingsForTheOtherStudentsAndAnothersRingsHere()
+        {
+            Player[] others = Join(1, null, null, "Host", "Amy");
+            Player baldi = others[0], amy = others[1];
+            var clock = new GameObject("Clock").AddComponent<AudioSource>();
+            (clock.clip, clock.playOnAwake) = (new AudioClip(), false);
+            clock.gameObject.SetActive(false);
+            typeof(GameControllerScript).GetField("alarmClock", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(gc, clock);
+            gc.GetItem(0, 7);
+            UnityEngine.Input.Press(KeyCode.E);
+            EngineLoop.Run(15.5f);
+            Assert.Equal(0, gc.item[0]);
+            object[] tick = Sent(amy, 9);
+            Assert.Equal(1, tick[0]);
+            Assert.Equal(tick[1], sent.Last(s => s.to == amy && s.e.Code == 8).e.CustomData);
+            Assert.DoesNotContain(sent, s => s.to == baldi && (s.e.Code == 8 || s.e.Code == 9));
+            PhotonNetwork.SimulateEvent(9, new object[] { 5, new[] { 5f, 4f, 6f } }, amy.ActorNumber);
+            AudioSource theirs = GameObject.Find("AlarmClock 5,4,6").GetComponent<AudioSource>();
+            Assert.False(theirs.isPlaying);
+            PhotonNetwork.SimulateEvent(8, new[] { 5f, 4f, 6f }, amy.ActorNumber);
+            Assert.True(theirs.isPlaying);
+        }
+
+        // G1: a notebook this player collects shows its new count on Discord.
+        [Fact]
+        public void ACollectedNotebookShowsTheNewCountOnDiscord()
+        {
+            Join(1, new Settings_ { Notebooks = 2 }, null, "Host", "Amy");
+            engine.Add("InteractScript");
+            NotebookScript notebook = GameObject.Find("Notebook 1").GetComponent<NotebookScript>();
+            notebook.gameObject.AddComponent<BoxCollider>();
+            notebook.transform.position = new Vector3(0, 0, 3);
+            notebook.enabled = true;
+            UnityEngine.Input.Press(KeyCode.Mouse0);
+            EngineLoop.Run(0.1f);
+            Assert.Equal(1, gc.notebooks);
+            Assert.EndsWith("1/2 Notebooks", Discord.Discord.LastActivity.Value.Details);
         }
     }
 }

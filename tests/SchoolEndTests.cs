@@ -829,6 +829,7 @@ namespace Tests
             RandomEvent events = gc.cheatingConsole.schoolEventSystem;
             LockDownDoor[] doors = Lockdown(events);
             var music = new GameObject("ElevatorMusic").AddComponent<AudioSource>();
+            events.lockDownDoorMain.ElevatorMusics = new[] { music.gameObject };
             var notebook = new GameObject("Notebook").AddComponent<NotebookScript>();
             gc.notebooks = 3;
             gc.maxNotebooks = 7;

@@ -9,7 +9,7 @@ namespace Platforms.HandheldDevice.Mobile {
         public static void Vibrate() {
             if (!started) SetupVibration();
             if (CurrentDevice.currentPlatform == PFPlatform.Android)
-                vibrator.Call("vibrate");
+                vibrator.Call("vibrate", 1000L);
         }
         public static void Vibrate(long milliseconds) {
             if (!started) SetupVibration();

@@ -107,6 +107,8 @@ public class AdvancedMap : MonoBehaviour
         if (InputManager.usingTouch)
         {
             advancedOn = !advancedOn;
+            if (MultiplayerManager.isActive) MultiplayerManager.instance.PauseMovement = advancedOn;
+            else if (!advancedOn) Time.timeScale = Settings.GetFloat("TimeSpeed", 1f);
         }
     }
 }

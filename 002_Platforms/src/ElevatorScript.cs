@@ -67,8 +67,8 @@ public class ElevatorScript : MonoBehaviour
 
 	public static void SetElevatorMusicMute(bool mute)
 	{
-		foreach (string name in new[] { "ElevatorMusic", "ElevatorMusic (1)" })
-			if (GameObject.Find(name)) GameObject.Find(name).GetComponent<AudioSource>().mute = mute;
+		foreach (GameObject music in FindObjectOfType<LockDownDoorMain>().ElevatorMusics)
+			music.GetComponent<AudioSource>().mute = mute;
 	}
 
 	public static void U(bool u)

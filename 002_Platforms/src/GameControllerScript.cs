@@ -64,9 +64,10 @@ public class GameControllerScript : MonoBehaviour
     public float ItemCooldownDuration, TestDuration;
     public string scene, mode, HudVersion;
 
-    // The frame that marks the selected slot, the prefabs items create, the prize lines of the tutor,
-    // the learning music of each question, the noise of each exit and the buzzes of a capture.
+    // The frame that marks the selected slot, the prefabs items create (the alarm clock rings with its clip), the prize
+    // lines of the tutor, the learning music of each question, the noise of each exit and the buzzes of a capture.
     [SerializeField] private Transform itemSelect;
+    [SerializeField] private AudioSource alarmClock;
     [SerializeField] private GameObject pickupPrefab, cloudPrefab, bananaPeel;
     [SerializeField] private AudioClip aud_Prize, aud_Prize2;
     [SerializeField] private AudioClip[] learnStages, exitNoises, buzzes, loudBuzzes;
@@ -427,10 +428,15 @@ public class GameControllerScript : MonoBehaviour
                 }
                 else if (aimed && aimed.name.Contains("BSODAMachine")) GetItem(s, 4);
                 else if (aimed && aimed.name.Contains("ZestyMachine")) GetItem(s, 1);
+                // Online the portal poster machine is out of order (PortalPosterMPChecker renames it).
+                else if (aimed && aimed.name.Contains("PortalMachine") && !aimed.name.EndsWith("_OutOf")) GetItem(s, 21);
                 return;
             case 6:
                 if (!(Get<TapePlayerScript>(aimed) is TapePlayerScript tape)) return;
                 tape.Play();
+                break;
+            case 7:
+                StartCoroutine(Alarm(pos));
                 break;
             case 8:
                 if (!(Get<OpenLockerScript>(aimed) is OpenLockerScript locker)) return;
@@ -444,6 +450,14 @@ public class GameControllerScript : MonoBehaviour
             case 10:
                 if (player.bigBootsTime > 0f) return;
                 player.ActivateBoots();
+                break;
+            case 12:
+                // Baldi stops to eat the legendary apple wherever he is, as when he catches a player holding an apple.
+                if (!spoopMode || player.appleEat) return;
+                player.appleEat = true;
+                baldiScrpt.baldiPriority = baldiScrpt.currentPriority;
+                AchievementManager.Instance?.Earn(Achievements.LegendaryApple);
+                if (mp) ClientSend.SendActionToOtherPlayer("apple");
                 break;
             case 13:
                 if (!(FindObjectOfType<DangerousTeleporter>() is DangerousTeleporter teleporter)) return;
@@ -477,6 +491,13 @@ public class GameControllerScript : MonoBehaviour
                 hook.gameObject.SetActive(true);
                 hook.StartGrappling();
                 break;
+            case 21:
+                // The poster opens the wall aimed at: the player comes out as far beyond its middle as they stood before it.
+                if (!aimed || !(aimed.GetComponent<Collider>() is Collider wall) || Get<NPC>(aimed)) return;
+                Vector3 through = Vector3.Project(wall.bounds.center - pos, cameraTransform.forward);
+                through.y = 0f;
+                player.SetPosition(pos + through * 2f);
+                break;
             case 22:
                 player.NoFacultyAlert = 30f;
                 break;
@@ -509,6 +530,35 @@ public class GameControllerScript : MonoBehaviour
         if (CollabItems.Active) CollabItems.Instance.CheckForUseItem(s, id);
         if (infiniteItems) itemCooldown = ItemCooldownDuration;
         else if (id != 10 && id != 24) LoseItem(s);
+    }
+
+    // A clock left where the player stood counts down, then rings, and Baldi goes to it; other players see and hear it.
+    private System.Collections.IEnumerator Alarm(Vector3 pos)
+    {
+        for (int left = 15; left > 0; left--)
+        {
+            AlarmClock(pos, left);
+            if (MultiplayerManager.isActive) ClientSend.Tick(left, pos);
+            yield return new WaitForSeconds(1f);
+        }
+        AlarmClock(pos, 0);
+        if (MultiplayerManager.isActive) ClientSend.SetAlarm(pos);
+        if (baldiScrpt.isActiveAndEnabled) baldiScrpt.Hear(pos, baldiScrpt.currentPriority);
+    }
+
+    // The clock at pos (placed if missing) with that many seconds left; at none it rings and goes.
+    public void AlarmClock(Vector3 pos, int seconds)
+    {
+        AudioSource clock = GameObject.Find("AlarmClock " + V(pos))?.GetComponent<AudioSource>();
+        if (!clock)
+        {
+            clock = Instantiate(alarmClock, pos, Quaternion.identity);
+            clock.name = "AlarmClock " + V(pos);
+            clock.gameObject.SetActive(true);
+        }
+        if (seconds > 0) return;
+        clock.Play();
+        Destroy(clock.gameObject, clock.clip.length);
     }
 
     public void UseApple()

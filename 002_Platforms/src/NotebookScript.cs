@@ -1,10 +1,11 @@
 /*
  * A notebook. The player collects it by aiming at it within 10 units and interacting: it counts on
  * the game controller, goes down (SetDown(true)), starts its learning game if it has one (handing it
- * the controller, Baldi, the player's position, its type and, for question notes, its questions) and,
- * online, tells the others ("notebook:name:count:quiz"). SetDown(false) only hides it, as a math
- * machine does until solved; SetUp shows it. isUp stays true until it is collected. In endless mode,
- * or online with notebook respawning, a collected notebook comes back after respawnTime.
+ * the controller, Baldi, the player's position, its type and, for question notes, its questions), shows
+ * the new count on Discord and, online, tells the others ("notebook:name:count:quiz"). SetDown(false)
+ * only hides it, as a math machine does until solved; SetUp shows it. isUp stays true until it is
+ * collected. In endless mode, or online with notebook respawning, a collected notebook comes back
+ * after respawnTime.
  */
 using Multiplayer;
 using UnityEngine;
@@ -33,6 +34,7 @@ public class NotebookScript : MonoBehaviour
     {
         gc.notebooks++;
         gc.UpdateNotebookCount();
+        if (DiscordInstancer.CurrentInstance) DiscordInstancer.CurrentInstance.UpdateActivity(new int[] { gc.notebooks, gc.maxNotebooks, 0 });
         SetDown(true);
         if (learningGame)
         {

@@ -7,6 +7,7 @@
  * (nickname, user id, pos, rot) moving an "EMP_<user id>" model, 4 match start for one player
  * (isBaldi, "name,device|..." with that player first, main player, settings JSON, join-in-progress
  * JSON or null), 5 a faculty NPC saw a player (NPC name, pos), 6 elevator (up, cooldown, by Baldi),
+ * 8 another player's alarm clock rings (its pos is the whole content), 9 it ticks (seconds left, pos),
  * 10 an RPC (name, arguments...).
  */
 using System;
@@ -165,7 +166,7 @@ namespace Multiplayer
         public override void OnDisconnected(DisconnectCause cause)
         {
             Started = false;
-            Action<Exception, DisconnectCause> action = DisconnectAction ?? ((e, c) => { InputManager.DisplayException(e, 10f); SceneManager.LoadScene("Starter"); });
+            Action<Exception, DisconnectCause> action = DisconnectAction ?? ((e, c) => { InputManager.DisplayException(e, 10f); SceneManager.LoadScene("MM_Disconnected"); });
             DisconnectAction = null;
             action(new Exception("Disconnected from server (" + cause + ")"), cause);
         }
@@ -206,6 +207,8 @@ namespace Multiplayer
                 case 4: OnStart(d); break;
                 case 5: OnPlayerSeen(photonEvent.Sender, (string)d[0], ToVector(d[1])); break;
                 case 6: ClientHandle.OnElevatorEventFromPlayer((bool)d[0], (bool)d[1], (bool)d[2]); break;
+                case 8: ClientHandle.OnAlarm((float[])photonEvent.CustomData); break;
+                case 9: ClientHandle.OnTick((int)d[0], (float[])d[1]); break;
                 case 10: OnRPC(d); break;
             }
         }

@@ -243,6 +243,10 @@ namespace Multiplayer
             R.ChooseEvent(EventID);
         }
 
+        public static void OnAlarm(float[] position) => MultiplayerManager.instance.gc.AlarmClock(new Vector3(position[0], position[1], position[2]), 0);
+
+        public static void OnTick(int seconds, float[] position) => MultiplayerManager.instance.gc.AlarmClock(new Vector3(position[0], position[1], position[2]), seconds);
+
         public static void OnElevatorEventFromPlayer(bool Up, bool IsCooldown, bool IsBaldi)
         {
             var E = GameObject.Find("Floor 1 Elevator").GetComponent<ElevatorScript>();

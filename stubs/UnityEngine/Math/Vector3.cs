@@ -40,6 +40,7 @@ namespace UnityEngine
 
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+        public static Vector3 Project(Vector3 v, Vector3 onNormal) => onNormal * ((v.x * onNormal.x + v.y * onNormal.y + v.z * onNormal.z) / (onNormal.x * onNormal.x + onNormal.y * onNormal.y + onNormal.z * onNormal.z));
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
