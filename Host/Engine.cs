@@ -19,35 +19,52 @@ namespace Host
     public class Engine
     {
         static readonly Assembly[] Assemblies = { Assembly.Load("Assembly-CSharp"), typeof(PlatTools).Assembly, typeof(GameObject).Assembly };
-        public const string BootScript = "LoadingAccessories";
+        public const string BootScript = "LoadingAccessories", ServiceObject = "InputManager";
         readonly TextWriter output;
 
         public Engine(TextWriter output) { this.output = output; }
 
-        /// <summary>What every run has: the game's site (unless GAME_SITE_URL names one), the scene objects, the input manager with the game's axes, and the boot script.</summary>
+        /// <summary>What every run has: the game's site (unless GAME_SITE_URL names one), then what each scene gets as it loads.</summary>
         public void Start()
         {
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SITE_URL"))) Environment.SetEnvironmentVariable("GAME_SITE_URL", WebSite.Site.Start());
-            AddSceneObjects();
-            SceneManager.activeSceneChanged += (from, to) => AddSceneObjects();
+            string first = SceneManager.GetActiveScene().name;
+            SceneManager.activeSceneChanged += (from, to) => SceneLoaded(to.name == first);
+            Resources.Add("Error Message", Prefab(Path.Combine(AppContext.BaseDirectory, "Error Message.json")));
+            SceneLoaded(true);
+        }
+
+        /// <summary>What a scene holds as it loads: the objects every scene has; the first scene (each time it loads) the input manager
+        /// with the game's axes and the boot script with its data; a later scene the game's service object, kept across scenes, unless
+        /// one is live (it wakes after the boot's link check, as in the game's scenes).</summary>
+        void SceneLoaded(bool first)
+        {
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            camera.AddComponent<AudioListener>();
+            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+            if (!first)
+            {
+                if (FindType(ServiceObject) is Type service && !Object.FindObjectsOfType<Component>().Any(service.IsInstanceOfType))
+                    Add(ServiceObject, c => GiveAssets((InputManager)c));
+                return;
+            }
             // The manager first: its Start takes the scene's bindings as the defaults before saved binds are applied.
             var input = new GameObject("InputManager");
             input.SetActive(false);
             input.AddComponent<InputPlatformManager>().dontDestroyOnLoad = true;
             Load(input.AddComponent<PlatformAxisInput>(), Path.Combine(AppContext.BaseDirectory, "InputAxes.json"));
             input.AddComponent<GetAxisScript>();
-            GiveAssets(input.AddComponent<InputManager>());
             input.SetActive(true);
-            if (FindType(BootScript) != null) Add(BootScript);
+            if (FindType(BootScript) != null) Load(Add(BootScript), Path.Combine(AppContext.BaseDirectory, BootScript + ".json"));
         }
 
-        // What the scene and the build give the service object (its pop-up prefabs and mixer), and the platform library's Resources prefab.
+        // What the scene and the build give the service object (its pop-up prefabs and mixer), before it wakes.
         static void GiveAssets(InputManager service)
         {
             service.errorScreenObject = Prefab(Path.Combine(AppContext.BaseDirectory, "ErrorScreen.json"));
             service.eventScreenObject = Prefab(Path.Combine(AppContext.BaseDirectory, "EventScreen.json"));
             service.MainAudioMan = new UnityEngine.Audio.AudioMixer { name = "Main" };
-            Resources.Add("Error Message", Prefab(Path.Combine(AppContext.BaseDirectory, "Error Message.json")));
         }
 
         /// <summary>Builds a prefab from a data file: an object tree of "name", "active" (default true), "components" by type with
@@ -72,14 +89,6 @@ namespace Host
             return go;
         }
 
-        static void AddSceneObjects()
-        {
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>();
-            camera.AddComponent<AudioListener>();
-            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
-        }
-
         public void Execute(string line)
         {
             line = line.Trim();
@@ -92,7 +101,7 @@ namespace Host
                 {
                     case "add": Add(arg); break;
                     case "call": Call(words[1], words.Length > 2 ? words[2] : ""); break;
-                    case "set": Set(words[1], words[2]); break;
+                    case "set": Set(words[1], words.Length > 2 ? words[2] : ""); break;
                     case "print": output.WriteLine(words[1] + " = " + Show(Resolve(words[1], out _, out _))); break;
                     case "key": UnityEngine.Input.Press(Key(arg)); break;
                     case "hold": UnityEngine.Input.Hold(Key(arg)); break;
@@ -120,8 +129,9 @@ namespace Host
             Assemblies.Select(a => a.GetType(name) ?? a.GetTypes().FirstOrDefault(t => t.Name == name)).FirstOrDefault(t => t != null);
 
         /// <summary>Puts scripts into the scene on one object, as the scene would hold them: unset references are blank placeholders.
-        /// "add Script.field Type..." puts them on the object a live script references; "add Type... in Name" under a parent object.</summary>
-        public Component Add(string typeNames)
+        /// "add Script.field Type..." puts them on the object a live script references; "add Type... in Name" under a parent object.
+        /// give hands each component what the scene or build gives it, before its references are filled and it wakes.</summary>
+        public Component Add(string typeNames, Action<Component> give = null)
         {
             List<string> names = typeNames.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
             int at = names.IndexOf("in");
@@ -144,6 +154,7 @@ namespace Host
             foreach (Type type in types)
             {
                 c = type == typeof(Transform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type);
+                give?.Invoke(c);
                 Fill(c, 0, made);
             }
             foreach (GameObject m in made) m.SetActive(true);
@@ -293,8 +304,9 @@ namespace Host
             object on = target.IndexOf('.') < dot ? Resolve(target.Substring(0, dot), out _, out _) : null;
             Type type = on?.GetType() ?? FindType(target.Substring(0, dot)) ?? throw new ArgumentException("No such type: " + target.Substring(0, dot));
             string[] words = args.Length == 0 ? new string[0] : args.Split(' ');
-            // The first public overload whose parameters take the words.
-            foreach (MethodInfo m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(x => x.Name == target.Substring(dot + 1)))
+            // The first public overload whose parameters take the words, one with as many parameters as words before the others.
+            foreach (MethodInfo m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(x => x.Name == target.Substring(dot + 1))
+                .OrderBy(x => x.GetParameters().Length != words.Length))
             {
                 ParameterInfo[] ps = m.GetParameters();
                 // A last text parameter takes the rest of the line ("scene load TestRoom").
@@ -303,7 +315,7 @@ namespace Host
                 if (ps.Count(p => !p.IsOptional) > given.Length || ps.Length < given.Length) continue;
                 object[] values;
                 try { values = ps.Select((p, i) => i < given.Length ? Convert(given[i], p.ParameterType) : p.DefaultValue).ToArray(); }
-                catch (FormatException) { continue; }
+                catch (SystemException) { continue; }
                 object result = m.Invoke(m.IsStatic ? null : on ?? Live(type.Name), values);
                 if (m.ReturnType != typeof(void)) output.WriteLine(target + " = " + Show(result));
                 return;
@@ -315,6 +327,9 @@ namespace Host
         {
             if (type.IsEnum) return Enum.Parse(type, text, true);
             if (type == typeof(string)) return text;
+            if (text.Length == 0 && !type.IsValueType) return null;
+            // A JSON value for an object (an event's content) arrives as the plain values a receiver reads.
+            if (type == typeof(object)) try { return Plain(JToken.Parse(text)); } catch (JsonReaderException) { return text; }
             // A reference is wired to a live object by its name (an array by names: A,B), as a scene wires them (a pop-up's prefab).
             Type element = type.IsArray ? type.GetElementType() : type;
             GameObject[] found = typeof(Object).IsAssignableFrom(element) ? text.Split(',').Select(GameObject.Find).ToArray() : null;
@@ -327,6 +342,11 @@ namespace Host
             if (text.StartsWith("{") || text.StartsWith("[")) return JsonConvert.DeserializeObject(text, type);
             return System.Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }
+
+        // Whole numbers as int, decimals as float, arrays of numbers as float[], other arrays as object[].
+        static object Plain(JToken t) =>
+            t is JArray a ? a.Count > 0 && a.All(x => x.Type == JTokenType.Integer || x.Type == JTokenType.Float) ? a.Select(x => (float)x).ToArray() : a.Select(Plain).ToArray()
+            : t.Type == JTokenType.Integer ? (int)t : t.Type == JTokenType.Float ? (float)t : t is JValue v ? v.Value : t;
 
         static string Show(object value)
         {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>One run of the game in this process, started as the Host starts it, with its data in a temp folder.</summary>
+    /// <summary>One run of the game in this process, started as the Host starts it and past the boot, with its data in a temp folder.</summary>
     public static class Game
     {
         public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
@@ -24,7 +24,7 @@ namespace Tests
             Application.logMessageReceived += (message, stack, type) => Log.Add(type + ": " + message);
             engine = new Host.Engine(Output);
             engine.Start();
-            EngineLoop.Run(0.1f);
+            EngineLoop.Run(2f);
             return engine;
         }
 
@@ -33,6 +33,9 @@ namespace Tests
             Start();
             foreach (string c in commands) engine.Execute(c);
         }
+
+        /// <summary>The start's boot taken out, for a run that builds its own scene in the first one.</summary>
+        public const string NoBoot = "call Object.Destroy " + Host.Engine.BootScript;
 
         /// <summary>Runs the Host program itself in a new process, as a player would, and gives what it printed.</summary>
         public static string RunHost(string dataDir, params string[] commands)

@@ -47,7 +47,7 @@ namespace Tests
             (InputManager.MPID, InputManager.MPJoin, InputManager.MPLobby, AccountScript.LOAD_TO_SCENE) = ("", false, -1, "Warning");
             InputManager.ClearMessages();
             if (account) GameObject.Destroy(account.gameObject);
-            SceneManager.LoadScene("Boot");
+            SceneManager.LoadScene("Empty");
             EngineLoop.Run(0.1f);
             PhotonNetwork.ResetStandIn();
         }

@@ -429,7 +429,7 @@ namespace Tests
         [Fact]
         public void TheGameOverScreenReturnsToTheStarterOrWithTheRarePictureQuits()
         {
-            string Over(string name, string chance) => Game.RunHost(Path.Combine(Game.DataDir, name), "call Settings.SetFloat TimeSpeed 1",
+            string Over(string name, string chance) => Game.RunHost(Path.Combine(Game.DataDir, name), Game.NoBoot, "call Settings.SetFloat TimeSpeed 1",
                 "add RawImage AudioSource GameOverScript", "wait 0.1", "set GameOverScript.chance " + chance, "wait 4.8",
                 "print Time.timeScale", "wait 0.2", "print RawImage.color", "print AudioSource.isPlaying", "wait 5", "print Time.frameCount");
             string normal = Over("gameover", "50"), rare = Over("gameover-rare", "98.5");
@@ -437,7 +437,7 @@ namespace Tests
             Assert.Contains("Time.timeScale = 1", normal);
             Assert.Contains(threeAM ? "[Scene] THREEAM" : "[Scene] Starter", normal);
             if (threeAM) return;
-            Assert.DoesNotContain("[Scene]", rare.Replace("[Scene] " + Host.Engine.BootScript, ""));
+            Assert.DoesNotContain("[Scene]", rare);
             Assert.Contains("RawImage.color = {\"r\":1.0,\"g\":0.0,\"b\":0.0,\"a\":1.0}", rare);
             Assert.Contains("AudioSource.isPlaying = True", rare);
             Assert.Contains("Application quitted.", rare);

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -6,7 +7,7 @@ namespace Tests
     // Section B: the intro, menus and the game's local services, run through the Host as a player runs them.
     public class ServiceTests
     {
-        static string Run(string name, params string[] commands) => Game.RunHost(Path.Combine(Game.DataDir, name), commands);
+        static string Run(string name, params string[] commands) => Game.RunHost(Path.Combine(Game.DataDir, name), commands.Prepend(Game.NoBoot).ToArray());
 
         [Fact]
         public void TheWarningScreenStepsThroughItsTextsThenLoadsTheMainMenu()

@@ -42,5 +42,22 @@ namespace Tests
             Assert.Contains("Application quitted.", egg);
             Assert.DoesNotContain("Time.frameCount", egg);
         }
+
+        [Fact]
+        public void ALaunchLinkLeadsTheBootToTheLobbyAndTheServiceObjectThatWakesThereJoinsItsRoom()
+        {
+            string output = Game.RunHost(Path.Combine(Game.DataDir, "link"), "set Application.absoluteURL _discord/join?secret=join-ABCDEF-eu_coop",
+                "wait 2", "print InputManager.MPJoin", "print InputManager.MPID");
+            Assert.Contains("[Scene] MM_Connect\nInputManager.MPJoin = True\nInputManager.MPID = ABCDEF", output.Replace("\r", ""));
+        }
+
+        [Fact]
+        public void ARestartComesBackThroughTheBootToAWorkingServiceObject()
+        {
+            string output = Game.RunHost(Path.Combine(Game.DataDir, "restart"), "wait 2", "add RestartManager", "wait 1", "print InputManager.instance",
+                "wait 2", "print InputManager.instance", "hold W", "wait 0.1", "call InputManager.Forward");
+            Assert.Contains("[Scene] Warning\n[Scene] Loading\n", output.Replace("\r", ""));
+            Assert.Contains("InputManager.instance = null\n[Scene] Warning\nInputManager.instance = InputManager (InputManager)\nInputManager.Forward = 1", output.Replace("\r", ""));
+        }
     }
 }

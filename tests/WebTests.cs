@@ -21,7 +21,10 @@ namespace Tests
         static string[] LogIn(string name) => Logon.Concat(new[] { "call Site.AddAccount " + name + " pw", "set AccountScript.username.text " + name,
             "set AccountScript.password.text pw", "wait 0.1", "call AccountScript.Logon", "wait 1.5" }).ToArray();
 
-        static string Run(string name, params object[] commands) =>
+        static string Run(string name, params object[] commands) => Boot(name, commands.Prepend(Game.NoBoot).ToArray());
+
+        // A run through the start's boot.
+        static string Boot(string name, params object[] commands) =>
             Game.RunHost(Path.Combine(Game.DataDir, "web-" + name), commands.SelectMany(c => c as string[] ?? new[] { (string)c }).ToArray()).Replace("\r", "");
 
         static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
@@ -39,13 +42,13 @@ namespace Tests
         [Fact]
         public void ABootWithAnExpiredSessionLogsOutButAnOfflineBootKeepsTheSession()
         {
-            string[] saved = { "add AccountManager", UpdateUrl, "call Settings.SetString GameFirstUse3 _", "call Settings.SetString Account alice",
+            string[] saved = { "add AccountManager", "call Settings.SetString GameFirstUse3 _", "call Settings.SetString Account alice",
                 "call Settings.SetString AccountSession gone" };
-            string expired = Run("boot-expired", saved, "wait 5", "call Settings.HasKey AccountSession");
+            string expired = Boot("boot-expired", saved, "wait 5", "call Settings.HasKey AccountSession");
             Assert.Contains("[Error] This session is not valid or has expired.", expired);
             Assert.Contains("[Scene] Warning\nSettings.HasKey = False", expired);
 
-            string offline = Run("boot-offline", saved, "call Site.Stop", "wait 0.5", "call LoadingAccessories.OK_Button", "wait 5", "call Settings.HasKey AccountSession");
+            string offline = Boot("boot-offline", saved, "call Site.Stop", "wait 0.5", "call LoadingAccessories.OK_Button", "wait 5", "call Settings.HasKey AccountSession");
             Assert.Contains("Connection to update URL failed: Connection refused", offline);
             Assert.Contains("[Scene] Warning\nSettings.HasKey = True", offline);
         }
@@ -53,13 +56,13 @@ namespace Tests
         [Fact]
         public void TheUpdateCheckOffersANewerVersionNotesABetaAndTheFirstRunNoticeLeadsToTheLogon()
         {
-            string newer = Run("update", UpdateUrl, "set Site.LatestVersion 1.1", "call Settings.SetString GameFirstUse3 _", "wait 0.5",
+            string newer = Boot("update", "set Site.LatestVersion 1.1", "call Settings.SetString GameFirstUse3 _", "wait 0.5",
                 "print LoadingAccessories.updateTitle.text", "call LoadingAccessories.GoToUpdate", "wait 2");
             Assert.Contains("updateTitle.text = A minor update is available!", newer);
             Assert.Contains("OpenURL: https://downloads.example/site/tud-download?rtm=update", newer);
             Assert.Contains("[Scene] Warning", newer);
 
-            string beta = Run("beta", UpdateUrl, "set Site.LatestVersion 0.9", "call Settings.SetString Account alice", "wait 0.5",
+            string beta = Boot("beta", "set Site.LatestVersion 0.9", "call Settings.SetString Account alice", "wait 0.5",
                 "print LoadingAccessories.dialogTitle.text", "call LoadingAccessories.OK_Button", "wait 0.5", "call LoadingAccessories.NoticeYes_Button",
                 "wait 0.1", "call LoadingAccessories.noticeDialog.GetBool Shown", "wait 2", "call Settings.HasKey Account");
             Assert.Contains("dialogTitle.text = Beta Testing V1.0", beta);

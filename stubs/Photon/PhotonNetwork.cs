@@ -43,7 +43,9 @@ namespace Photon.Pun
         public static int CountOfRooms => rooms.Count;
         public static int CountOfPlayers => rooms.Values.Sum(r => r.Players.Values.Count(p => !p.IsLocal)) + (IsConnected ? 1 : 0);
         public static string CloudRegion => IsConnected ? NetworkingClient.CloudRegion : null;
-        public static int GetPing() => 30;
+        public static int GetPing() => Ping;
+        /// <summary>Stand-in only: the round trip GetPing answers, in milliseconds.</summary>
+        public static int Ping { get; set; } = 30;
 
         public static bool ConnectUsingSettings()
         {
@@ -170,7 +172,11 @@ namespace Photon.Pun
                     : o.Receivers == ReceiverGroup.All || (o.Receivers == ReceiverGroup.Others ? !p.IsLocal : p.IsMasterClient);
                 if (!receives) continue;
                 var data = new EventData { Code = eventCode, CustomData = eventContent, Sender = LocalPlayer.ActorNumber };
-                if (!p.IsLocal) SimulatedEventReceived?.Invoke(p, data);
+                if (!p.IsLocal)
+                {
+                    Debug.Log("[Photon] " + p.NickName + " (" + p.ActorNumber + ") received event " + eventCode + ": " + Newtonsoft.Json.JsonConvert.SerializeObject(eventContent));
+                    SimulatedEventReceived?.Invoke(p, data);
+                }
                 else Later(() => { if (InRoom && CurrentRoom == room) Dispatch<IOnEventCallback>(t => t.OnEvent(data)); });
             }
             return true;
@@ -226,6 +232,9 @@ namespace Photon.Pun
             Dispatch<IInRoomCallbacks>(t => t.OnPlayerLeftRoom(player));
             if (master != null) Dispatch<IInRoomCallbacks>(t => t.OnMasterClientSwitched(master));
         }
+
+        /// <summary>Stand-in only: the player with that actor number leaves the current room.</summary>
+        public static void SimulatePlayerLeave(int actorNumber) => SimulatePlayerLeave(CurrentRoom?.GetPlayer(actorNumber));
 
         /// <summary>Stand-in only: an event sent by that actor reaches this client's IOnEventCallback targets at once.</summary>
         public static void SimulateEvent(byte code, object content, int senderActor) =>

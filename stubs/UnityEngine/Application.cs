@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Application. The folders come from the GAME_DATA_DIR environment variable
-// (default: a folder in the user's local data); the platform is the machine's OS unless the Host or a test sets it.
+// (default: a folder in the user's local data); the platform is the machine's OS unless the Host or a test sets it, as are
+// the network's reachability and the address the game was launched by (a deep link).
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -23,8 +24,8 @@ namespace UnityEngine
         public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
         public static bool isPlaying => true;
         public static bool isFocused { get; set; } = true;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static string absoluteURL => "";
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static string absoluteURL { get; set; } = "";
         public static event Action<string> deepLinkActivated;
 
         static string Folder(string name)

@@ -24,6 +24,7 @@ namespace WebSite
         public static string StatusMessage = "All services are online.", LatestVersion = Application.version, Alert = "", EventRoom = "EVENT";
         public static int MultiplayerAvailability, ContentVersion = 1;
         public static float DelaySeconds = 10f;
+        public static string MultiplayerOverride = "";
         public static List<Offer> Offers = new List<Offer> { new Offer { itemId = 4, coins = 400 }, new Offer { itemId = 11, coins = 1000, sale = 25 } };
 
         public class Offer { public int itemId, type, coins, sale; public string title, description; }
@@ -211,7 +212,7 @@ namespace WebSite
                     bool open = Multiplayer && Version.TryParse(q["v"], out Version v) && v >= new Version(LatestVersion);
                     string message = !Multiplayer ? "Multiplayer is closed for now." : open ? "Multiplayer is open on " + q["d"] + "." : "Update to V" + LatestVersion + " to play multiplayer.";
                     if ((request.Headers["Accept"] ?? "").Contains("text/plain")) return Text(message, open ? 200 : 403);
-                    return Json(new { available = open, message, Delay = MultiplayerDelay, CooperativeAvailable = Cooperative, MultiplayerAvailability, Override = "" }, open ? 200 : 403);
+                    return Json(new { available = open, message, Delay = MultiplayerDelay, CooperativeAvailable = Cooperative, MultiplayerAvailability, Override = MultiplayerOverride }, open ? 200 : 403);
                 case "MPDelayDuration": return Json(new { Duration = DelaySeconds });
                 case "Event/RoomId": return Text(EventRoom);
             }

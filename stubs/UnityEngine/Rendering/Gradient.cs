@@ -3,6 +3,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    [System.Serializable]
     public class Gradient
     {
         public GradientColorKey[] colorKeys { get; set; } = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };

@@ -21,7 +21,7 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        internal static readonly List<Scene> Loaded = new List<Scene> { new Scene { name = "Boot", handle = 1 } };
+        internal static readonly List<Scene> Loaded = new List<Scene> { new Scene { name = "Loading", handle = 1 } };
         static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> pending = new List<(string, LoadSceneMode, AsyncOperation)>();
         static Scene active = Loaded[0];
         static int nextHandle = 2;
@@ -31,7 +31,7 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => active;
         public static Scene GetSceneAt(int index) => Loaded[index];
 
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex == 0 ? "Boot" : "Scene " + sceneBuildIndex);
+        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex == 0 ? "Loading" : "Scene " + sceneBuildIndex);
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode).progress = 0.9f;
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
