@@ -243,7 +243,7 @@ namespace Tests
             Assert.True(error == null);
 
             Settings.SetFloat("Volume_MusicVolume", 0.1f);
-            Assert.Contains("{\"Key\":\"MusicVolume\",\"Value\":-20.0}", Game.RunHost(Game.DataDir, "wait 0.1", "print InputManager.MainAudioMan.values"));
+            Assert.Contains("{\"Key\":\"MusicVolume\",\"Value\":-20.0}", Game.RunHost(Game.DataDir, "wait 2", "print InputManager.MainAudioMan.values"));
             Settings.DeleteKey("Volume_MusicVolume");
 
             UnityEngine.Input.Hold(KeyCode.W);

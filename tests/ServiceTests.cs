@@ -129,7 +129,7 @@ namespace Tests
         [Fact]
         public void TheConsoleWindowSendsATypedCommandClearsItsLogAndCloses()
         {
-            string output = Run("console-window", "wait 0.1", "key F8", "wait 0.1", "type scene load TestRoom", "press Send", "wait 0.1",
+            string output = Run("console-window", "call SceneManager.LoadScene Menu", "wait 0.1", "key F8", "wait 0.1", "type scene load TestRoom", "press Send", "wait 0.1",
                 "print ConsoleTraceInGame.commandText", "press Clear", "wait 0.1", "print ConsoleTraceInGame.logs.Count", "press Close", "wait 0.1",
                 "print ConsoleTraceInGame.shown");
             Assert.Contains("[Scene] TestRoom", output);

@@ -326,7 +326,7 @@ namespace Tests
         [Fact]
         public void ShiftRAtBootResetsTheDataAndTheSettingsReadEarlier()
         {
-            string output = Run("reset", UpdateUrl, "call Settings.SetInt coins 42", "hold LeftShift", "hold R", "wait 0.5", "release LeftShift",
+            string output = Boot("reset", "call Settings.SetInt coins 42", "hold LeftShift", "hold R", "wait 0.5", "release LeftShift",
                 "release R", "wait 4", "call Settings.HasKey coins", "call CoinSaveSystem.Load");
             Assert.Contains("Settings.HasKey = False\nCoinSaveSystem.Load = 500", output);
         }
