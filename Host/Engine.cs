@@ -19,7 +19,7 @@ namespace Host
     public class Engine
     {
         static readonly Assembly[] Assemblies = { Assembly.Load("Assembly-CSharp"), typeof(PlatTools).Assembly, typeof(GameObject).Assembly };
-        public const string BootScript = "LoadingAccessories", ServiceObject = "InputManager";
+        public const string BootScript = "LoadingAccessories";
         readonly TextWriter output;
 
         public Engine(TextWriter output) { this.output = output; }
@@ -45,8 +45,7 @@ namespace Host
             new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
             if (!first)
             {
-                if (FindType(ServiceObject) is Type service && !Object.FindObjectsOfType<Component>().Any(service.IsInstanceOfType))
-                    Add(ServiceObject, c => GiveAssets((InputManager)c));
+                if (!Object.FindObjectOfType<InputManager>()) Add(nameof(InputManager), c => GiveAssets((InputManager)c));
                 return;
             }
             // The manager first: its Start takes the scene's bindings as the defaults before saved binds are applied.

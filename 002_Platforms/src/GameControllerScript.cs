@@ -533,7 +533,7 @@ public class GameControllerScript : MonoBehaviour
     }
 
     // A clock left where the player stood counts down, then rings, and Baldi goes to it; other players see and hear it.
-    private System.Collections.IEnumerator Alarm(Vector3 pos)
+    private IEnumerator Alarm(Vector3 pos)
     {
         for (int left = 15; left > 0; left--)
         {
