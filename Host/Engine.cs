@@ -27,7 +27,11 @@ namespace Host
         /// <summary>What every run has: the game's site (unless GAME_SITE_URL names one), then what each scene gets as it loads.</summary>
         public void Start()
         {
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SITE_URL"))) Environment.SetEnvironmentVariable("GAME_SITE_URL", WebSite.Site.Start());
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SITE_URL")))
+            {
+                Environment.SetEnvironmentVariable("GAME_SITE_URL", WebSite.Site.Start());
+                output.WriteLine("[Site] " + Environment.GetEnvironmentVariable("GAME_SITE_URL"));
+            }
             string first = SceneManager.GetActiveScene().name;
             SceneManager.activeSceneChanged += (from, to) => SceneLoaded(to.name == first);
             Resources.Add("Error Message", Prefab(Path.Combine(AppContext.BaseDirectory, "Error Message.json")));
@@ -35,7 +39,7 @@ namespace Host
         }
 
         /// <summary>What a scene holds as it loads: the objects every scene has; the first scene (each time it loads) the input manager
-        /// with the game's axes and the boot script with its data; a later scene the game's service object, kept across scenes, unless
+        /// with the game's axes, the account manager (it keeps itself across scenes and removes a duplicate) and the boot script with its data; a later scene the game's service object, kept across scenes, unless
         /// one is live (it wakes after the boot's link check, as in the game's scenes).</summary>
         void SceneLoaded(bool first)
         {
@@ -55,6 +59,7 @@ namespace Host
             Load(input.AddComponent<PlatformAxisInput>(), Path.Combine(AppContext.BaseDirectory, "InputAxes.json"));
             input.AddComponent<GetAxisScript>();
             input.SetActive(true);
+            Add(nameof(AccountManager));
             if (FindType(BootScript) != null) Load(Add(BootScript), Path.Combine(AppContext.BaseDirectory, BootScript + ".json"));
         }
 
@@ -100,6 +105,7 @@ namespace Host
                 {
                     case "add": Add(arg); break;
                     case "call": Call(words[1], words.Length > 2 ? words[2] : ""); break;
+                    case "pointer": Call(words[1], words.Length > 2 ? words[2] : "{}", UnityEngine.EventSystems.EventSystem.Send); break;
                     case "set": Set(words[1], words.Length > 2 ? words[2] : ""); break;
                     case "print": output.WriteLine(words[1] + " = " + Show(Resolve(words[1], out _, out _))); break;
                     case "key": UnityEngine.Input.Press(Key(arg)); break;
@@ -235,7 +241,7 @@ namespace Host
             }
         }
 
-        // A reference in a data file is the path of an object under the root (a prefab's, or the loaded component's own object).
+        // A reference in a data file is the path of an object under the root (a prefab's, or the loaded component's own object); null is none.
         class Reference : JsonConverter
         {
             readonly Transform root;
@@ -243,6 +249,7 @@ namespace Host
             public override bool CanConvert(Type type) => type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
             public override object ReadJson(JsonReader reader, Type type, object existing, JsonSerializer serializer)
             {
+                if (reader.TokenType == JsonToken.Null) return null;
                 GameObject found = root.Find((string)reader.Value)?.gameObject ?? throw new ArgumentException("No object " + reader.Value + " under " + root.name);
                 return type == typeof(GameObject) ? found : found.GetComponent(type);
             }
@@ -296,7 +303,8 @@ namespace Host
             if (member is FieldInfo fi) fi.SetValue(holder, value); else ((PropertyInfo)member).SetValue(holder, value);
         }
 
-        void Call(string target, string args)
+        // later, if given, runs the call in its place in a frame (a pointer handler, by the event system).
+        void Call(string target, string args, Action<Action> later = null)
         {
             int dot = target.LastIndexOf('.');
             // "Type.member.path.Method" calls it on what the path holds (a button's onClick).
@@ -315,7 +323,9 @@ namespace Host
                 object[] values;
                 try { values = ps.Select((p, i) => i < given.Length ? Convert(given[i], p.ParameterType) : p.DefaultValue).ToArray(); }
                 catch (SystemException) { continue; }
-                object result = m.Invoke(m.IsStatic ? null : on ?? Live(type.Name), values);
+                object self = m.IsStatic ? null : on ?? Live(type.Name);
+                if (later != null) { later(() => m.Invoke(self, values)); return; }
+                object result = m.Invoke(self, values);
                 if (m.ReturnType != typeof(void)) output.WriteLine(target + " = " + Show(result));
                 return;
             }

@@ -38,14 +38,17 @@ namespace Tests
         public const string NoBoot = "call Object.Destroy " + Host.Engine.BootScript;
 
         /// <summary>Runs the Host program itself in a new process, as a player would, and gives what it printed.</summary>
-        public static string RunHost(string dataDir, params string[] commands)
+        public static string RunHost(string dataDir, params string[] commands) => RunHost(dataDir, commands, null);
+
+        /// <summary>The same, against the site at that address (one that lasts from run to run), or its own site if none.</summary>
+        public static string RunHost(string dataDir, string[] commands, string site)
         {
             var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
             {
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
             };
             info.Environment["GAME_DATA_DIR"] = dataDir;
-            info.Environment.Remove("GAME_SITE_URL"); // each run starts its own site
+            info.Environment["GAME_SITE_URL"] = site ?? ""; // none: the run starts its own site
             using Process p = Process.Start(info);
             foreach (string c in commands) p.StandardInput.WriteLine(c);
             p.StandardInput.Close();

@@ -83,12 +83,20 @@ namespace Tests
             EngineLoop.Frame();
             Assert.Equal(0f, JoystickSetAxis.forward);
 
+            // A tap reaches the scripts' Update in its frame, as the event system runs first; a held button stays down.
+            var interact = (VirtualButton)engine.Add("InteractScript VirtualButton");
+            interact.buttonName = "Interact";
             var run = (VirtualButton)engine.Add("VirtualButton");
             run.buttonName = "Run";
-            run.OnPointerDown(new PointerEventData(null));
-            Assert.True(PlatTools.GetPlatformPlayer().GetButtonDown("Run"));
+            EventSystem.Send(() => { interact.OnPointerDown(null); run.OnPointerDown(null); });
+            EventSystem.Send(() => interact.OnPointerUp(null));
+            EngineLoop.Frame();
+            Assert.True(InteractScript.Intracting);
+            EngineLoop.Frame();
+            Assert.False(InteractScript.Intracting);
             Assert.True(PlatTools.GetPlatformPlayer().GetButton("Run"));
-            run.OnPointerUp(new PointerEventData(null));
+            EventSystem.Send(() => run.OnPointerUp(null));
+            EngineLoop.Frame();
             Assert.False(PlatTools.GetPlatformPlayer().GetButton("Run"));
         }
 

@@ -11,9 +11,7 @@ namespace Tests
     // stand-in that each Host run starts (stubs/WebSite); accounts are made as the site's sign-up page makes them.
     public class WebTests
     {
-        const string UpdateUrl = "set LoadingAccessories.GET_UPDATE_URL https://studio-site.example/site/_functions/latestVersion";
-
-        static readonly string[] Logon = { "add AccountManager", "add CanvasGroup AccountScript", "add LogonServers", "add TextMeshProUGUI in connection" };
+        static readonly string[] Logon = { "add CanvasGroup AccountScript", "add LogonServers", "add TextMeshProUGUI in connection" };
         static readonly string[] GameJoltLogon = Logon.Concat(new[] { "add TextMeshProUGUI in GameJoltButton", "add AccountScript.username.placeholder TextMeshProUGUI",
             "add AccountScript.password.placeholder TextMeshProUGUI", "wait 0.1", "set AccountScript.GJRegister1.text bob", "set AccountScript.GJRegister2.text tok1",
             "call AccountScript.Register", "wait 0.1", "call AccountScript.ToggleGameJoltLogin", "set AccountScript.username.text bob" }).ToArray();
@@ -29,20 +27,27 @@ namespace Tests
 
         static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
+        // A player who logged on starts the game again: the boot resumes the session through the first scene's account manager,
+        // downloads the profile and goes on; the welcome pop-up's Logout ends the session.
         [Fact]
-        public void TheBootResumesTheSavedSessionThenLoadsTheNextScene()
+        public void ARelaunchResumesTheSavedSessionAndTheWelcomeLogsOut()
         {
-            string output = Run("boot", LogIn("alice"), "call Settings.SetString GameFirstUse3 _", "add LoadingAccessories", UpdateUrl, "wait 3",
-                "call AccountManager.getUsername");
-            Assert.Contains("Session was validated by the Loading Manager.", output);
-            Assert.Equal(2, Count(output, "[Scene] Warning"));
-            Assert.Contains("AccountManager.getUsername = alice", output);
+            Game.Start();
+            WebSite.Site.AddAccount("carol", "pw");
+            string dir = Path.Combine(Game.DataDir, "web-relaunch"), site = Environment.GetEnvironmentVariable("GAME_SITE_URL");
+            Game.RunHost(dir, Logon.Prepend("wait 3").Concat(new[] { "set AccountScript.username.text carol", "set AccountScript.password.text pw",
+                "wait 0.1", "call AccountScript.Logon", "wait 1.5" }).ToArray(), site);
+            string output = Game.RunHost(dir, new[] { "wait 3", "call AccountManager.getUsername", "add WarningScript", "wait 0.1", "print EventMessage.Message",
+                "call Button.onClick.Invoke", "wait 0.5", "call Settings.HasKey Account" }, site).Replace("\r", "");
+            Assert.Contains("Session was validated by the Loading Manager.\n[Account Manager] Profile texture was received.\n[Scene] Warning", output);
+            Assert.Contains("AccountManager.getUsername = carol\nEventMessage.Message = <color=#60FF00>Welcome, carol!", output);
+            Assert.Contains("User carol has logged out.\nSettings.HasKey = False", output);
         }
 
         [Fact]
         public void ABootWithAnExpiredSessionLogsOutButAnOfflineBootKeepsTheSession()
         {
-            string[] saved = { "add AccountManager", "call Settings.SetString GameFirstUse3 _", "call Settings.SetString Account alice",
+            string[] saved = { "call Settings.SetString GameFirstUse3 _", "call Settings.SetString Account alice",
                 "call Settings.SetString AccountSession gone" };
             string expired = Boot("boot-expired", saved, "wait 5", "call Settings.HasKey AccountSession");
             Assert.Contains("[Error] This session is not valid or has expired.", expired);

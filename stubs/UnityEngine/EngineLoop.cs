@@ -1,6 +1,6 @@
 // Stand-in for the engine's player loop (not a Unity type): runs frames in Unity's order for the Host and the tests.
-// Awake/OnEnable on add, OnApplicationFocus when the focus changes, Start before the first Update, FixedUpdate, Update, coroutines,
-// Invoke, LateUpdate, end of frame, destroys.
+// Awake/OnEnable on add, OnApplicationFocus when the focus changes, Start before the first Update, FixedUpdate, the event system's
+// handlers, Update, coroutines, Invoke, LateUpdate, end of frame, destroys.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -45,6 +45,7 @@ namespace UnityEngine
                 Physics.Simulate(Time.fixedDeltaTime);
                 Time.inFixedStep = false;
             }
+            EventSystems.EventSystem.Process();
             Broadcast("Update");
             AI.NavMeshAgent.Step(Time.deltaTime);
             ResumeCoroutines(false);
