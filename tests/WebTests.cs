@@ -32,9 +32,8 @@ namespace Tests
         [Fact]
         public void ARelaunchResumesTheSavedSessionAndTheWelcomeLogsOut()
         {
-            Game.Start();
+            string dir = Path.Combine(Game.DataDir, "web-relaunch"), site = WebSite.Site.Start();
             WebSite.Site.AddAccount("carol", "pw");
-            string dir = Path.Combine(Game.DataDir, "web-relaunch"), site = Environment.GetEnvironmentVariable("GAME_SITE_URL");
             Game.RunHost(dir, Logon.Prepend("wait 3").Concat(new[] { "set AccountScript.username.text carol", "set AccountScript.password.text pw",
                 "wait 0.1", "call AccountScript.Logon", "wait 1.5" }).ToArray(), site);
             string output = Game.RunHost(dir, new[] { "wait 3", "call AccountManager.getUsername", "add WarningScript", "wait 0.1", "print EventMessage.Message",
