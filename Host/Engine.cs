@@ -29,8 +29,9 @@ namespace Host
         {
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SITE_URL")))
             {
-                Environment.SetEnvironmentVariable("GAME_SITE_URL", WebSite.Site.Start());
-                output.WriteLine("[Site] " + Environment.GetEnvironmentVariable("GAME_SITE_URL"));
+                string site = WebSite.Site.Start();
+                Environment.SetEnvironmentVariable("GAME_SITE_URL", site);
+                output.WriteLine("[Site] " + site);
             }
             string first = SceneManager.GetActiveScene().name;
             SceneManager.activeSceneChanged += (from, to) => SceneLoaded(to.name == first);
@@ -39,8 +40,9 @@ namespace Host
         }
 
         /// <summary>What a scene holds as it loads: the objects every scene has; the first scene (each time it loads) the input manager
-        /// with the game's axes, the account manager (it keeps itself across scenes and removes a duplicate) and the boot script with its data; a later scene the game's service object, kept across scenes, unless
-        /// one is live (it wakes after the boot's link check, as in the game's scenes).</summary>
+        /// with the game's axes, the account manager (it keeps itself across scenes and removes a duplicate) and the boot script with its
+        /// data; a later scene the game's service object, kept across scenes, unless one is live (it wakes after the boot's link check,
+        /// as in the game's scenes).</summary>
         void SceneLoaded(bool first)
         {
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
