@@ -57,8 +57,10 @@ namespace Tests
                 "call AchievementManager.Earn 1", "call AchievementManager.Earn 1", "wait 0.1", "print AchievementManager.coinsText.text",
                 "call CoinSaveSystem.Load", "call AchievementManager.Earn 0 false", "call AchievementManager.HasEarned 0", "call CoinSaveSystem.Load",
                 "add Button ResetAchievementsScript", "wait 0.1", "call Button.onClick.Invoke", "call AchievementManager.HasEarned 0",
-                "call AchievementManager.HasEarned 1");
+                "call AchievementManager.HasEarned 1", "call AchievementManager.Earn 1 false", "call AchievementManager.Earn 0 false",
+                "print AchievementManager.achievementText.text", "wait 0.1", "print AchievementManager.achievementText.text");
             Assert.Contains("coinsText.text = +100 Coins", output);
+            Assert.EndsWith("achievementText.text = Drop it\nAchievementManager.achievementText.text = An Apple!\n", output.Replace("\r", ""));
             Assert.Contains("CoinSaveSystem.Load = 600\nAchievementManager.HasEarned = True\nCoinSaveSystem.Load = 600", output.Replace("\r", ""));
             Assert.Contains("AchievementManager.HasEarned = False\nAchievementManager.HasEarned = False", output.Replace("\r", ""));
         }

@@ -25,6 +25,8 @@ public class AchievementManager : MonoBehaviour
 
     public AudioClip winClip;
 
+    bool showingAchievement;
+
     private void Awake()
     {
         if (Instance == null)
@@ -83,6 +85,8 @@ public class AchievementManager : MonoBehaviour
 
     IEnumerator EarnAchievement(int achievementIndex, bool ReceiveCoins)
     {
+        while (showingAchievement) yield return null;
+        showingAchievement = true;
         Achievement achievement = achievements[achievementIndex];
         AchievementType rareType = achievement.RareType;
         achievementImage.texture = achievement.image;
@@ -129,7 +133,10 @@ public class AchievementManager : MonoBehaviour
 
         }
         else coinsText.text = "+0 Coins";
-        yield break;
+        yield return null;
+        while (anim.IsInTransition(0)) yield return null;
+        yield return waitForAchievement();
+        showingAchievement = false;
     }
 
     public Color GetAchievementColorType(AchievementType rareType)

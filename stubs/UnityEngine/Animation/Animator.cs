@@ -15,6 +15,7 @@ namespace UnityEngine
         public void SetInteger(string name, int value) => parameters[name] = value;
         public void SetTrigger(string name) => parameters[name] = true;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
+        public bool IsInTransition(int layerIndex) => false;
 
         internal override void CopiedFrom(Component original)
         {
