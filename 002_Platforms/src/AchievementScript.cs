@@ -29,9 +29,9 @@ public class AchievementScript : MonoBehaviour
         {
             AchievementManager.Achievement item = AchievementManager.Instance.achievements[i];
             GameObject prefab = Instantiate(template);
-            Rect rect = prefab.GetComponent<RectTransform>().rect;
             prefab.transform.SetParent(scrollRect.content);
-            rect.size = new Vector2(430, 130);
+            prefab.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 430);
+            prefab.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 130);
             Transform child = prefab.transform;
 
             child.GetChild(2).GetComponent<TMP_Text>().text = item.name;
@@ -52,7 +52,7 @@ public class AchievementScript : MonoBehaviour
             child.GetChild(4).GetComponent<TMP_Text>().color = AchievementManager.Instance.GetAchievementColorType(item.RareType);
 
             // SetParent keeps the world scale by default, so the clone's scale is reset to 1 here.
-            child.localScale = new Vector2(1, 1);
+            child.localScale = new Vector3(1, 1, 1);
 
             if(AchievementManager.Instance.HasEarned(i))
             {

@@ -31,6 +31,17 @@ namespace UnityEngine
             set { Vector2 a = AnchorReference(); localPosition = new Vector3(value.x + a.x, value.y + a.y, localPosition.z); }
         }
 
+        public enum Axis { Horizontal, Vertical }
+
+        // The size along the axis becomes the given one, the anchors staying where they are.
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            Rect p = parent is RectTransform r ? r.rect : default;
+            sizeDelta = axis == Axis.Horizontal
+                ? new Vector2(size - p.width * (anchorMax.x - anchorMin.x), sizeDelta.y)
+                : new Vector2(sizeDelta.x, size - p.height * (anchorMax.y - anchorMin.y));
+        }
+
         public void GetWorldCorners(Vector3[] fourCornersArray)
         {
             Rect r = rect;
