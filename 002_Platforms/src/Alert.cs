@@ -20,19 +20,21 @@ public class Alert : MonoBehaviour
 
     IEnumerator GetAlert()
     {
-        UnityWebRequest request = UnityWebRequest.Get(InputManager.siteRequestUrl + "alertMessage");
-        yield return request.SendWebRequest();
-        // Only connection errors stop here; any other result goes on to read the body.
-        if (request.result == UnityWebRequest.Result.ConnectionError)
+        using (UnityWebRequest request = UnityWebRequest.Get(InputManager.siteRequestUrl + "alertMessage"))
         {
-            console.error("Unable to receive alert message: " + request.error);
-            yield break;
-        }
-        string response = request.downloadHandler.text;
-        if (response != "")
-        {
-            message.SetActive(true);
-            text.text = response;
+            yield return request.SendWebRequest();
+            // Any result other than success stops here; only a successful reply goes on to read the body.
+            if (request.result != UnityWebRequest.Result.Success)
+            {
+                console.error("Unable to receive alert message: " + request.error);
+                yield break;
+            }
+            string response = request.downloadHandler.text;
+            if (response != "")
+            {
+                message.SetActive(true);
+                text.text = response;
+            }
         }
     }
 }
