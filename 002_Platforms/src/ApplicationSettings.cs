@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using TMPro;
 
@@ -45,6 +46,9 @@ public class ApplicationSettings : MonoBehaviour
     int lastUpdateWidth = 720;
     double lastUpdateHz = 30;
 
+    UnityAction<bool> vsyncListener;
+    UnityAction<int> fpsListener;
+
     private void OnEnable()
     {
         Platforms.CurrentDevice.CheckDevice(true);
@@ -63,9 +67,17 @@ public class ApplicationSettings : MonoBehaviour
             RefreshResolutionSettings();
             // With VSync on, the FPS dropdown is locked and captioned VSynced. Turning VSync off
             // restores the caption of the saved frame cap.
-            VSyncToggle.onValueChanged.AddListener((val) => { InputManager.SetVSync(val); FPSDropdown.interactable = !Settings.GetBool("vsync"); if (Settings.GetBool("vsync")) { FPSDropdown.captionText.text = "VSynced"; } else { FPSDropdown.captionText.text = FPSDropdown.options[GetDropdownValue(Settings.GetInt("frames"))].text; } });
-            FPSDropdown.onValueChanged.AddListener((val) => { InputManager.SetFrameRate(Frames[val]); });
+            VSyncToggle.onValueChanged.AddListener(vsyncListener = (val) => { InputManager.SetVSync(val); FPSDropdown.interactable = !Settings.GetBool("vsync"); if (Settings.GetBool("vsync")) { FPSDropdown.captionText.text = "VSynced"; } else { FPSDropdown.captionText.text = FPSDropdown.options[GetDropdownValue(Settings.GetInt("frames"))].text; } });
+            FPSDropdown.onValueChanged.AddListener(fpsListener = (val) => { InputManager.SetFrameRate(Frames[val]); });
         }
+    }
+
+    private void OnDisable()
+    {
+        if (vsyncListener != null) VSyncToggle.onValueChanged.RemoveListener(vsyncListener);
+        if (fpsListener != null) FPSDropdown.onValueChanged.RemoveListener(fpsListener);
+        vsyncListener = null;
+        fpsListener = null;
     }
 
     /// <summary>

@@ -9,6 +9,7 @@ namespace UnityEngine.Events
     {
         [NonSerialized] readonly List<Delegate> calls = new List<Delegate>();
         internal void Add(Delegate call) { if (call != null) calls.Add(call); }
+        internal void Remove(Delegate call) => calls.Remove(call);
         internal Delegate[] Calls => calls.ToArray();
         public void RemoveAllListeners() => calls.Clear();
     }
@@ -17,6 +18,7 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
+        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() { foreach (UnityAction c in Calls) c(); }
     }
 
@@ -24,6 +26,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
+        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in Calls) c(arg0); }
     }
 }
