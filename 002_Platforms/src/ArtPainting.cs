@@ -15,6 +15,8 @@ public class ArtPainting : MonoBehaviour
 {
     public RawImage painting;
 
+    private Texture2D loadedTexture;
+
     private string path
     {
         get
@@ -31,7 +33,7 @@ public class ArtPainting : MonoBehaviour
 
     IEnumerator getImage()
     {
-        UnityWebRequest request = UnityWebRequest.Get(InputManager.siteRequestUrl + "elevatorArtImage");
+        using UnityWebRequest request = UnityWebRequest.Get(InputManager.siteRequestUrl + "elevatorArtImage");
         yield return request.SendWebRequest();
         if (request.result == UnityWebRequest.Result.ConnectionError)
         {
@@ -66,9 +68,9 @@ public class ArtPainting : MonoBehaviour
             yield break;
         }
 
-        UnityWebRequest paintingRequest = UnityWebRequestTexture.GetTexture(response.imageurl);
+        using UnityWebRequest paintingRequest = UnityWebRequestTexture.GetTexture(response.imageurl);
         yield return paintingRequest.SendWebRequest();
-        if (paintingRequest.result == UnityWebRequest.Result.ConnectionError)
+        if (paintingRequest.result != UnityWebRequest.Result.Success)
         {
             console.error("Receiving paint error: " + paintingRequest.error);
 
@@ -76,14 +78,16 @@ public class ArtPainting : MonoBehaviour
         }
         else
         {
-            // Errors other than connection errors are only logged, and processing continues to the
-            // file write.
+            // Only a successful request reaches this point; any remaining error text is logged
+            // before the file write.
             if (!string.IsNullOrEmpty(paintingRequest.error))
                 console.error(paintingRequest.error);
         }
 
         // The texture is re-encoded, so the cache is always PNG whatever format the server sent.
-        File.WriteAllBytes(path, ((DownloadHandlerTexture)paintingRequest.downloadHandler).texture.EncodeToPNG());
+        Texture2D downloadedTexture = ((DownloadHandlerTexture)paintingRequest.downloadHandler).texture;
+        File.WriteAllBytes(path, downloadedTexture.EncodeToPNG());
+        Destroy(downloadedTexture);
         ReloadPaintingFromSource();
     }
 
@@ -99,6 +103,9 @@ public class ArtPainting : MonoBehaviour
         // Point filtering keeps pixels sharp when the image is scaled.
         myTexture.filterMode = FilterMode.Point;
         painting.texture = myTexture;
+        if (loadedTexture != null)
+            Destroy(loadedTexture);
+        loadedTexture = myTexture;
     }
 
     class HTTPResponse
