@@ -56,7 +56,7 @@ public class BaldiAppleScript : MonoBehaviour
 			{
 				this.delay1 = 0.12f;
 				crunch1.PlayOneShot(this.crunchClip1);
-				crunch1.PlayOneShot(this.crunchClip2);
+				crunch2.PlayOneShot(this.crunchClip2);
 			}
 			// A roll of 6 or 7 (random at least 5.5) rerolls times2, and yum plays only when that
 			// rounds to 8 (random at least 7.5), about one frame in 75.
@@ -92,7 +92,7 @@ public class BaldiAppleScript : MonoBehaviour
 		}
 		delay -= Time.deltaTime * setPitch;
 		backToBaldi -= Time.deltaTime * setPitch;
-		if (this.delay <= 0f && !this.done1)
+		if (this.delay <= 0f && !this.done1 && baldiS)
 		{
 			this.done1 = true;
 			this.delay1 = 0f;
