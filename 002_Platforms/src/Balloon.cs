@@ -27,7 +27,7 @@ public class Balloon : MonoBehaviour
             ChangeDirection();
             directionTime = 10f;
         }
-        rb.velocity = direction * speed * Time.deltaTime;
+        rb.velocity = direction * speed;
     }
 
     void ChangeDirection()
