@@ -156,12 +156,11 @@ public class CampingScript : MonoBehaviour {
     IEnumerator FogOff()
     {
         float val = RenderSettings.skybox.GetFloat("_Exposure");
-        float _val = RenderSettings.fogDensity;
         while (val < 0.38f)
         {
             val += Time.deltaTime * 0.15f;
             RenderSettings.skybox.SetFloat("_Exposure", val);
-            RenderSettings.fogDensity = (_val - val) / fogDivisor;
+            RenderSettings.fogDensity = Mathf.Max(0f, (0.38f - val) / fogDivisor);
             yield return null;
         }
         RenderSettings.skybox.SetFloat("_Exposure", 0.38f);
