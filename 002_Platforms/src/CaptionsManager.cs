@@ -26,7 +26,7 @@ public class CaptionsManager : MonoBehaviour
     // Door Stuff
     private string GetPositionName(Vector3 Pos)
     {
-        return Pos.x.ToString("0") + Pos.y.ToString("0") + Pos.z.ToString("0");
+        return Pos.x.ToString("0") + "_" + Pos.y.ToString("0") + "_" + Pos.z.ToString("0");
     }
     private void Start()
     {
@@ -218,6 +218,15 @@ public class CaptionsManager : MonoBehaviour
                 }
             }
 
+            foreach (string Caption in AudioSourceAndClips.ToList())
+            {
+                if (!AudioDevices.Any(d => d != null && d.clip != null && d.name + ":" + d.clip.name == Caption))
+                {
+                    DeleteItem(Caption, false);
+                    AudioSourceAndClips.Remove(Caption);
+                }
+            }
+
             foreach (string Caption in AudioOneShots.ToList())
             {
                 try
@@ -269,7 +278,7 @@ public class CaptionsManager : MonoBehaviour
     {
         if (AudioSourceAndClips.Contains(gb.name + ":" + Name))
         {
-            DeleteItem(gb.name + ":" + Name);
+            DeleteItem(gb.name + ":" + Name, false);
             AudioSourceAndClips.Remove(gb.name + ":" + Name);
         }
     }
@@ -277,7 +286,7 @@ public class CaptionsManager : MonoBehaviour
     {
         if (AudioOneShots.Contains(gb.name + ":" + Name))
         {
-            DeleteItem(gb.name + ":" + Name);
+            DeleteItem(gb.name + ":" + Name, false);
             AudioOneShots.Remove(gb.name + ":" + Name);
             if (DestroyList.ContainsKey(gb.name + ":" + Name))
                 DestroyList.Remove(gb.name + ":" + Name);
@@ -485,7 +494,7 @@ public class CaptionsManager : MonoBehaviour
         Spawn.name = PlayedSource.name + ":" + PlayedClip.name;
         if (IsOneShot)
         {
-            DestroyList.Add(Spawn.name, StartCoroutine(DestroyGB(Spawn, PlayedClip.length)));
+            DestroyList.Add(Spawn.name, StartCoroutine(DestroyGB(Spawn, PlayedClip.length / Math.Max(0.1f, PlayedSource.pitch))));
             AudioOneShots.Add(Spawn.name);
         }
         else
