@@ -232,7 +232,8 @@ public class CheatScript : MonoBehaviour
         cheated=true;
         if (value == string.Empty)
             value = "1";
-        var newSpeed = float.Parse(value);
+        if (!float.TryParse(value, out var newSpeed))
+            return;
         playerCollider.GetComponent<PlayerScript>().walkSpeed = newSpeed;
         playerCollider.GetComponent<PlayerScript>().runSpeed = newSpeed + 6;
         if (FOV.isOn)
