@@ -53,9 +53,15 @@ public static class CoinSaveSystem
                     BinaryFormatter binaryFormatter = new BinaryFormatter();
                     binaryFormatter.Binder = new CoinDataBinder();
                     FileStream fileStream = new FileStream(text, FileMode.Open);
-                    CoinData coinData = binaryFormatter.Deserialize(fileStream) as CoinData;
-                    Settings.SetInt("coins", coinData.coins);
-                    fileStream.Close();
+                    try
+                    {
+                        CoinData coinData = binaryFormatter.Deserialize(fileStream) as CoinData;
+                        Settings.SetInt("coins", coinData.coins);
+                    }
+                    finally
+                    {
+                        fileStream.Close();
+                    }
                     File.Delete(text);
                     Debug.LogWarning("CoinData.bin | " + text + " | is obsolete, moving it over to PlayerPrefs and deleting file");
                 }
