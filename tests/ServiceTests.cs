@@ -133,9 +133,11 @@ namespace Tests
         {
             string output = Run("console-window", "call SceneManager.LoadScene Menu", "wait 0.1", "key F8", "wait 0.1", "type scene load TestRoom", "press Send", "wait 0.1",
                 "print ConsoleTraceInGame.commandText", "press Clear", "wait 0.1", "print ConsoleTraceInGame.logs.Count", "press Close", "wait 0.1",
-                "print ConsoleTraceInGame.shown");
+                "print ConsoleTraceInGame.shown", "set ConsoleTraceInGame.enabled false", "set ConsoleTraceInGame.enabled true", "wait 0.1",
+                "call Debug.Log Again", "print ConsoleTraceInGame.logs.Count");
             Assert.Contains("[Scene] TestRoom", output);
             Assert.Contains("commandText = \nConsoleTraceInGame.logs.Count = 0\nConsoleTraceInGame.shown = False", output.Replace("\r", ""));
+            Assert.EndsWith("ConsoleTraceInGame.logs.Count = 1\n", output.Replace("\r", ""));
         }
     }
 }

@@ -68,13 +68,20 @@ public class ConsoleTraceInGame : MonoBehaviour
             return;
         }
         instanceOpen = true;
+        ownsInstance = true;
         Application.logMessageReceived += HandleLog;
     }
+
+    private bool ownsInstance;
 
     private void OnDisable()
     {
         // Unsubscribing stops Unity from calling HandleLog on a disabled or destroyed console.
         Application.logMessageReceived -= HandleLog;
+        if (ownsInstance) {
+            ownsInstance = false;
+            instanceOpen = false;
+        }
     }
 
     void Start()
