@@ -153,6 +153,7 @@ public class CountDownSyncing : MonoBehaviour
         yield return req.SendWebRequest();
         // The response body is used as the room id, with "-" when the text is null.
         RoomID = req.downloadHandler.text ?? "-";
+        req.Dispose();
         SetText("Joining server");
         client.JoinRoom(RoomID);
     }
