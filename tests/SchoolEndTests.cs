@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -809,6 +810,11 @@ namespace Tests
                 Assert.Equal(2.5f, gc.baldiScrpt.angerMultiplier);
                 custom.SetSpeed("-3");
                 Assert.Equal(70f, gc.baldiScrpt.speed);
+                var culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                try { custom.SetSpeed("80.5"); }
+                finally { CultureInfo.CurrentCulture = culture; }
+                Assert.Equal(80.5f, gc.baldiScrpt.speed);
                 custom.SetItemCount("1");
                 Assert.Equal(1, pickups.Count(p => p.gameObject.activeSelf));
                 custom.Play();

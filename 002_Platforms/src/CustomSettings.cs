@@ -1,5 +1,6 @@
 using UnityEngine;
 using TMPro;
+using System.Globalization;
 
 public class CustomSettings : MonoBehaviour
 {
@@ -151,7 +152,7 @@ public class CustomSettings : MonoBehaviour
         {
             text = "1";
         }
-        float newAnger = float.Parse(text);
+        float newAnger = float.Parse(text, CultureInfo.InvariantCulture);
         baldi.angerMultiplier = newAnger;
     }
 
@@ -169,7 +170,7 @@ public class CustomSettings : MonoBehaviour
         {
             text = "0.25";
         }
-        float newAnger = float.Parse(text);
+        float newAnger = float.Parse(text, CultureInfo.InvariantCulture);
         baldi.tempAngerMultiplier = newAnger / 0.25f;
     }
 
@@ -187,7 +188,7 @@ public class CustomSettings : MonoBehaviour
         {
             text = "70";
         }
-        float newSpeed = float.Parse(text);
+        float newSpeed = float.Parse(text, CultureInfo.InvariantCulture);
         baldi.speed = newSpeed;
     }
 
