@@ -79,8 +79,8 @@ public class ElevatorNPCScript : MonoBehaviour
 				}
 				while (this.NPC == null && this.num > 0)
 				{
+					this.NPC = ((this.waitingLine[0] != null) ? this.waitingLine[0].transform : null);
 					this.RemoveWaitingPerson();
-					this.NPC = this.waitingLine[0].transform;
 				}
 				if (this.NPC == null)
 				{
@@ -132,11 +132,17 @@ public class ElevatorNPCScript : MonoBehaviour
 
 	private void RemoveWaitingPerson()
 	{
+		if (this.num <= 0)
+		{
+			this.waitingLine[0] = null;
+			return;
+		}
 		for (int i = 1; i < this.num; i++)
 		{
 			this.waitingLine[i - 1] = this.waitingLine[i];
 		}
 		this.num--;
+		this.waitingLine[this.num] = null;
 	}
 
 	private bool IsControllingBaldiAI()
@@ -276,7 +282,7 @@ public class ElevatorNPCScript : MonoBehaviour
 		{
 			return;
 		}
-		if (this.NPC == other.gameObject)
+		if (this.NPC == other.transform)
 		{
 			if (this.waitingLine[0] == null)
 			{
@@ -296,7 +302,7 @@ public class ElevatorNPCScript : MonoBehaviour
 				this.RemoveWaitingPerson();
 				this.NPC = this.waitingLine[0].transform;
 			}
-			if (this.NPC == other.gameObject)
+			if (this.NPC == other.transform)
 			{
 				this.NPC = null;
 				this.on = false;
@@ -310,8 +316,13 @@ public class ElevatorNPCScript : MonoBehaviour
 			{
 				if (this.waitingLine[i] == other.gameObject)
 				{
-					this.waitingLine[i] = null;
+					for (int j = i + 1; j < this.num; j++)
+					{
+						this.waitingLine[j - 1] = this.waitingLine[j];
+					}
 					this.num--;
+					this.waitingLine[this.num] = null;
+					i--;
 				}
 			}
 		}
