@@ -384,7 +384,7 @@ public class ElevatorScript : MonoBehaviour
 
 	public void MP_StartElevatorFromPlayer(bool IsUp)
 	{		
-		if(outTexts[0].color == Color.red){if(!outTexts[0].text.Contains("unavailable")){elevating = false; StopAllCoroutines();}}
+		if(outTexts[0].color == Color.red){if(!outTexts[0].text.Contains("Unavailable")){elevating = false; StopAllCoroutines();}}
 		
 		if(elevating || unavailable){return;}
 		up = IsUp;
@@ -394,7 +394,8 @@ public class ElevatorScript : MonoBehaviour
 
 	public void MP_StartElevatorFromBaldi(bool IsUp)
 	{
-		if(outTexts[0].color == Color.red){if(!outTexts[0].text.Contains("unavailable")){elevating = false; StopAllCoroutines();}}
+		if(outTexts[0].color == Color.red){if(!outTexts[0].text.Contains("Unavailable")){elevating = false; StopAllCoroutines();}}
+		if(unavailable){return;}
 		up = IsUp;
 		OnTopFloor = IsUp;
 		entrance.gc.baldiScrpt.wantsElevate = false;
@@ -426,6 +427,7 @@ public class ElevatorScript : MonoBehaviour
 
 
 		up = !up;
+		CurrentFloor = CurrentFloor == floor ? floor - 1 : floor;
 		elevating = true;
 		ObstacleF1.SetActive(true);
 		ObstacleF2.SetActive(true);
