@@ -246,6 +246,9 @@ namespace Tests
             Assert.Equal("Disk full", error.transform.GetChild(0).GetComponentInChildren<TMP_Text>().text);
             error.transform.GetChild(0).GetChild(1).GetComponent<Button>().onClick.Invoke();
             Assert.StartsWith("IOException: Disk full", error.stackText.text);
+            error.transform.GetChild(0).GetChild(1).GetComponent<Button>().onClick.Invoke();
+            error.stackText.transform.parent.GetComponentInChildren<Button>().onClick.Invoke();
+            Assert.True(error.countdownTimer);
             InputManager.ClearMessages();
             EngineLoop.Frame();
             Assert.True(error == null);

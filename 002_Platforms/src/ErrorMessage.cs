@@ -14,6 +14,7 @@ public class ErrorMessage : MonoBehaviour
 	public string fullErrorMessageTrace;
 	public bool countdownTimer;
 	public TMP_Text stackText;
+	private UnityEngine.Events.UnityAction closeDetailsAction;
 
 	public void StartLogMessage()
 	{
@@ -32,15 +33,23 @@ public class ErrorMessage : MonoBehaviour
 		{
 			// Opening the details pauses the auto-close, and the saved value restores it when the
 			// details close, so a pop-up without a timer stays without one.
-			bool resumeCountDownTimer = countdownTimer;
-			countdownTimer = false;
 			stackText.text = fullErrorMessageTrace;
 			stackText.transform.parent.gameObject.SetActive(true);
-			stackText.transform.parent.GetComponentInChildren<Button>().onClick.AddListener(() =>
+			if (closeDetailsAction != null)
+			{
+				return;
+			}
+			bool resumeCountDownTimer = countdownTimer;
+			countdownTimer = false;
+			Button closeDetailsButton = stackText.transform.parent.GetComponentInChildren<Button>();
+			closeDetailsAction = () =>
 			{
 				countdownTimer = resumeCountDownTimer; // Resume timer disappearance here.
 				stackText.transform.parent.gameObject.SetActive(false);
-      });
+				closeDetailsButton.onClick.RemoveListener(closeDetailsAction);
+				closeDetailsAction = null;
+      };
+			closeDetailsButton.onClick.AddListener(closeDetailsAction);
 		});
 	}
 
