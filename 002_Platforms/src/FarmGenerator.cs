@@ -18,8 +18,8 @@ public class FarmGenerator : MonoBehaviour
 		GameObject.Find("FarmingTime").GetComponent<TMP_Text>().text = "Generating...";
 		if (maze != null)
 			return;
-		// With 5 mazes, this rounds a value between 0 and 4 to an index.
-		int num = Mathf.RoundToInt(Random.Range(0f, (float)farmMazes.Length - 1f));
+		// With 5 mazes, this picks an index from 0 to 4 with equal chance.
+		int num = Random.Range(0, farmMazes.Length);
 		maze = Instantiate(farmMazes[num]);
 		if (Settings.GetInt("LastFarmMaze", 105) == num)
 		{
