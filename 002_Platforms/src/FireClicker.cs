@@ -33,13 +33,16 @@ public class FireClicker : MonoBehaviour
             }
             else
             {
-                // The cursor is removed when the ray hits something else; if the ray hits nothing
-                // at all, it is left as it is.
+                // The cursor is removed when the ray hits something else.
                 if (click != null)
                 {
                     Destroy(click);
                 }
             }
+        }
+        else if (click != null)
+        {
+            Destroy(click);
         }
     }
 }
