@@ -69,7 +69,7 @@ public class FireScript : MonoBehaviour
 			fireTimer.text = "Fire Fuel Time: " + timer.ToString("0");
 			if (timer < 0) { timer = 0f; }
 			// The clamp just above is what makes this exact zero comparison reachable.
-			if (timer == 0f)
+			if (timer == 0f && !fireDied)
 			{
 				FireDied();
 			}
