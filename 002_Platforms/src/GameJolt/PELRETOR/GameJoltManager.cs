@@ -208,7 +208,7 @@ namespace GameJolt.PELRETOR
 
         private IEnumerator SendRequest(string url, System.Action<JSONNode> json)
         {
-            var req = UnityWebRequest.Get(InputManager.siteRequestUrl + url);
+            using var req = UnityWebRequest.Get(InputManager.siteRequestUrl + url);
             yield return req.SendWebRequest();
 
             // An empty body or a non-JSON content type counts as no answer and yields null.
