@@ -22,7 +22,7 @@ public class GameOverScript : MonoBehaviour
 
     void Start()
     {
-        Time.timeScale = Settings.GetFloat("TimeSpeed", 0f);
+        Time.timeScale = Settings.GetFloat("TimeSpeed", 1f);
         image = GetComponent<RawImage>();
         audioDevice = GetComponent<AudioSource>();
 

@@ -33,7 +33,7 @@ public class LostConnectionDisplay : MonoBehaviour
                 foundSignal = true;
                 Object.SetActive(false);
                 if(!MultiplayerManager.isActive)
-                    Time.timeScale = Settings.GetFloat("TimeSpeed", 0f);
+                    Time.timeScale = Settings.GetFloat("TimeSpeed", 1f);
                 if (!playOnce)
                 {
                     playOnce = true;
@@ -48,7 +48,7 @@ public class LostConnectionDisplay : MonoBehaviour
         usingPCControls = true;
         Object.SetActive(false);
         if(!MultiplayerManager.isActive)
-            Time.timeScale = Settings.GetFloat("TimeSpeed", 0f);
+            Time.timeScale = Settings.GetFloat("TimeSpeed", 1f);
         LockCursor();
     }
     
