@@ -171,6 +171,7 @@ public class GameSystem
                 if (args.Length <= 1)
                 {
                     Debug.LogError("Please type a scene to unload.");
+                    break;
                 }
 
                 string unloadSceneName = string.Join(" ", shiftString(args));
