@@ -73,7 +73,7 @@ public class HideableLocker : MonoBehaviour
 			if (this.LimitedTime)
 			{
 				if (this.HidingTime > 0f)
-					this.HidingTime -= Time.unscaledDeltaTime;
+					this.HidingTime -= Time.deltaTime;
 				else
 					Unhide();
 			}
