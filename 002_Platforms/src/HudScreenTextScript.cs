@@ -21,11 +21,13 @@ public class HudScreenTextScript : MonoBehaviour
 		}
 		hudText.text = text;
 		hudScreen.SetActive(true);
+		StopAllCoroutines();
 		StartCoroutine(delayStop(time));
 	}
 
 	public void ShowHudText(string text)
 	{
+		StopAllCoroutines();
 		hudText.text = text;
 		hudScreen.SetActive(true);
 	}
