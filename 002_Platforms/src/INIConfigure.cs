@@ -30,7 +30,7 @@ public class INIConfigure
 			string text = streamReader.ReadLine();
 			if (text != null && text.Split('=')[0] == key)
 			{
-				result = text.Split('=')[1];
+				result = text.Split('=', 2)[1];
 				flag = false;
 			}
 			if (num >= num2)
@@ -77,7 +77,7 @@ public class INIConfigure
 					}
 					else
 					{
-						text2 = text2 + text.Split('=')[0] + "=" + value + "\n";
+						text2 = text2 + text.Split('=')[0] + "=" + value;
 						streamReader.ReadLine();
 					}
 				}
