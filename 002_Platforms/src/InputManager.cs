@@ -266,7 +266,8 @@ public class InputManager : MonoBehaviour
 
 	void OnDestroy()
 	{
-		Application.deepLinkActivated -= OnDeepLinkActivated;
+		if (instance == this)
+			Application.deepLinkActivated -= OnDeepLinkActivated;
 	}
 
 	public static string siteRequestUrl => "https://studio-site.example/site/_functions/";
