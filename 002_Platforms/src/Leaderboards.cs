@@ -62,6 +62,12 @@ public class Leaderboards : MonoBehaviour
 		Refresh();
 	}
 
+	private void OnDisable()
+	{
+		IsRefreshing = false;
+		((Selectable)Dropdown).interactable = true;
+	}
+
 	public void Refresh()
 	{
 		if (!IsRefreshing)
@@ -89,7 +95,7 @@ public class Leaderboards : MonoBehaviour
 	{
 		DropValue = Dropdown.value;
 		((Selectable)Dropdown).interactable = false;
-		UnityWebRequest request = UnityWebRequest.Get(InputManager.siteRequestUrl + "GameJolt/Scoreboard/View?table=" + GetValue(DropValue));
+		using UnityWebRequest request = UnityWebRequest.Get(InputManager.siteRequestUrl + "GameJolt/Scoreboard/View?table=" + GetValue(DropValue));
 		IsRefreshing = true;
 		yield return request.SendWebRequest();
 		((Selectable)Dropdown).interactable = true;
@@ -233,11 +239,15 @@ public class Leaderboards : MonoBehaviour
 				{
 					Debug.LogError(Current.downloadHandler.text);
 					InputManager.DisplayEvent("We couldn't load your stats: " + Current.downloadHandler.text, Color.red, 5f, null, "OK");
+					Current.Dispose();
+					Current = null;
 					yield break;
 				}
 				if (jSONNode2["message"].Value == "User is not in the leaderboard.")
 				{
 					UpdateHeadText(0, "No Score Yet!");
+					Current.Dispose();
+					Current = null;
 					yield break;
 				}
 				Debug.LogError(jSONNode2["message"].Value);
