@@ -52,7 +52,7 @@ public class LockDownDoorMain : MonoBehaviour
     
     private IEnumerator doorTimerr(float expectedTime)
     {
-        StartCoroutine(SYSTEMMALFUNCTION());
+        Coroutine malfunction = StartCoroutine(SYSTEMMALFUNCTION());
         float t = expectedTime;
         while (t > 0f && !end)
         {
@@ -60,6 +60,8 @@ public class LockDownDoorMain : MonoBehaviour
             yield return null;
         }
         end = false;
+        if (malfunction != null)
+            StopCoroutine(malfunction);
         if(!GameObject.Find("GameController").GetComponent<GameControllerScript>().finaleMode)
         {
             GameObject.Find("GameController").GetComponent<GameControllerScript>().SetTextBlack();
