@@ -256,6 +256,7 @@ public class MathMachine : MonoBehaviour
 			solved = true;
 			texts[3].text = "";
 			lastText = "0|+|0|?";
+			solution = 0f;
 			StartCoroutine(correctDelay());
 		}
 	}
