@@ -25,6 +25,7 @@ using System.Security.AccessControl;
 using static PlayerFileManager;
 using ExitGames.Client.Photon.StructWrapping;
 using static UnityEngine.RuleTile.TilingRuleOutput;
+using Transform = UnityEngine.Transform;
 using SimpleJSON;
 using System.Linq.Expressions;
 using Newtonsoft.Json.Linq;
@@ -222,6 +223,7 @@ namespace Multiplayer
                 bro.baldiAnimator.SetTrigger("brokenSlap");
                 bro.IsAnimRulerBroken = true;
                 bro.GetComponent<AudioSource>().PlayOneShotWC(sound);
+                return;
             }
             else if (sound.name == "BAL_Slap")
             {
@@ -585,7 +587,8 @@ namespace Multiplayer
                         if (MultiplayerManager.instance.isMainPlayer)
                             Find("Beans").GetComponent<BeansScript>().SorryForPlayer();
                         Photon.Realtime.Player player = PhotonNetwork.CurrentRoom.GetPlayer(number);
-                        Transform playerPos = MultiplayerManager.instance.PlayerList.Length > 2 ? FindPlayer(player.UserId).transform : MultiplayerManager.instance.player.transform;
+                        Transform playerPos = MultiplayerManager.instance.PlayerList.Length > 2 ? (player != null ? FindPlayer(player.UserId)?.transform : null) : MultiplayerManager.instance.player.transform;
+                        if (playerPos == null) return;
                         if (GumObject != null)
                             NewGum = UnityEngine.Object.Instantiate(GumObject, new Vector3(playerPos.position.x, 0f, playerPos.position.z), GumObject.transform.rotation);
                         if (NewGum != null && NewGum.GetComponent<NPCGumScript>())
