@@ -175,8 +175,10 @@ public class MultiplayerManager : MonoBehaviour
             Canv.GetChild(2).gameObject.SetActive(false);
             Canv.GetChild(3).gameObject.SetActive(true);
 
-            GameObject.Find("MobileControls").transform.GetChild(0).GetChild(1).gameObject.SetActive(true);
-            GameObject.Find("MobileControls").transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
+            if (GameObject.Find("MobileControls")) {
+                GameObject.Find("MobileControls").transform.GetChild(0).GetChild(1).gameObject.SetActive(true);
+                GameObject.Find("MobileControls").transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
+            }
 
             Transform Can = GameObject.Find("Canvas Stuff").transform;
             player.gc.ExitIcon = Can.GetChild(3).GetChild(1).GetComponent<Animator>();
@@ -248,7 +250,7 @@ public class MultiplayerManager : MonoBehaviour
                     if (CurrentSettings.AllowNotebookRespawning > 0) Notebooks[i].respawnTime = inProgressEvent.NotebooksTimers[i];
                 }
             }
-            gc.baldiScrpt.baldiAnger = 1f + (inProgressEvent.Notebooks * (CurrentSettings.BaldiSpeed == -1f ? 6f/(gc.maxNotebooks - 1) : Mathf.Clamp(CurrentSettings.BaldiSpeed, 0.06f, 50f)));
+            gc.baldiScrpt.baldiAnger = 1f + (inProgressEvent.Notebooks * (CurrentSettings.BaldiSpeed < 0.06f ? 6f/(gc.maxNotebooks - 1) : Mathf.Clamp(CurrentSettings.BaldiSpeed, 0.06f, 50f)));
             if (!CurrentSettings.AllowPerPlayerPickups) {
                 try {
                     JSONNode ItemList = JSON.Parse(inProgressEvent.DisabledItems);
