@@ -89,7 +89,7 @@ public class NullEndingScript : MonoBehaviour
 		float GlitchTimer = 0.025f;
 		int B = 0;
 		AudioSource source = gameObject.AddComponent<AudioSource>();
-		source.outputAudioMixerGroup = InputManager.instance.ASFX;
+		source.outputAudioMixerGroup = (InputManager.instance != null) ? InputManager.instance.ASFX : null;
 		source.PlayOneShot(NullManager.Instance.NULL.GameOver);
 		while (time < 10.08f)
 		{
