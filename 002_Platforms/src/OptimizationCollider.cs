@@ -23,7 +23,7 @@ public class OptimizationCollider : MonoBehaviour
 			Destroy(this);
 		}
 		
-		Camera[] c = Cameras.GetComponentsInChildren<Camera>(); // Get list of cameras
+		Camera[] c = Cameras.GetComponentsInChildren<Camera>(true); // Get list of cameras
 		RenderingCameras = new Vector3[c.Length];
 		for (int i = 0; i < c.Length; i++)
 		{ // Save positions of every camera when... well we should move it away from here.
