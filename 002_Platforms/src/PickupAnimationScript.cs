@@ -23,7 +23,7 @@ public class PickupAnimationScript : MonoBehaviour
 		if (!OnOptimized)
 		{
 			transform.localPosition = new(0f, 
-			Mathf.Sin(Time.frameCount * ktang) / 2 + 1, 0f
+			Mathf.Sin(Time.time * 2f) * amplitude + centerY, 0f
 			);
 		}
 	}
