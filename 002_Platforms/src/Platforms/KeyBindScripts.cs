@@ -120,12 +120,15 @@ namespace Platforms {
             if (isAnyControllerDetected != LastControllerDetected)
             {
                 ready = false;
-                foreach (KeyBindsConfigurtion.KeyBind bind in Configuration.keyBinds)
+                if (Configuration != null)
                 {
-                    bind.MainButton.onClick.RemoveAllListeners();
-                    bind.AlternativeButton.onClick.RemoveAllListeners();
+                    foreach (KeyBindsConfigurtion.KeyBind bind in Configuration.keyBinds)
+                    {
+                        bind.MainButton.onClick.RemoveAllListeners();
+                        bind.AlternativeButton.onClick.RemoveAllListeners();
+                    }
+                    Configuration.keyBinds.Clear();
                 }
-                Configuration.keyBinds.Clear();
             }
             LastControllerDetected = isAnyControllerDetected;
         }
