@@ -275,7 +275,8 @@ namespace Platforms
     IEnumerator WaitForKey()
     {
       while (
-        !keyCurrent.isKey
+        waitingForKey
+        && !keyCurrent.isKey
         && mouseButton == 0
         && Controller_DPad == -1
         && Controller_Trigger == -1
@@ -310,7 +311,7 @@ namespace Platforms
 
       PlatformAxises[] platformAxises = System.Array.FindAll(FindObjectOfType<PlatformAxisInput>().axises, element => element.AxisName == keyName);
       KeyBind[] bind = System.Array.FindAll(keyBinds.ToArray(), element => element.KeyName == keyName);
-      if (platformAxises.Length == 0)
+      if (platformAxises.Length == 0 || bind.Length == 0)
       {
         textInput.text = "ERROR";
         try
