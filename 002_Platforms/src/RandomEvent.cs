@@ -354,6 +354,14 @@ public class RandomEvent : MonoBehaviour
 			timeY = true;
 			delayStart = 0f;
 			ResetTimer();
+			if (eventChoose == 5)
+			{
+				StopAllCoroutines();
+				if (!gameController.spoopMode)
+				{
+					StartCoroutine(fadeMusicUp(gameController.schoolMusic));
+				}
+			}
 		}
 
 		if (eventEndTimer > 0f)
