@@ -23,15 +23,19 @@ public class RollBaller : MonoBehaviour
     private void Update()
     {
         if(!stop)
+        {
+        time += Time.deltaTime;
+        bool recolor = color && time >= 0.45f;
+        if (recolor)
+            time = 0f;
         foreach(var item in FindObjectsOfType<MeshRenderer>())
         {
             item.material.mainTextureOffset += new Vector2(0.75f * Time.deltaTime, 0.75f * Time.deltaTime);
-            time += Time.deltaTime;
-            if (color && time >= 0.45f)
+            if (recolor)
             {
-                time = 0f;
                 item.material.color = Random.ColorHSV();
             }
+        }
         }
     }
     public void RevertEverything()
