@@ -14,13 +14,15 @@ public static class SaveSystem
         {
             Directory.CreateDirectory(Application.persistentDataPath + "/Saves");
         }
-        FileStream stream = new FileStream(path, FileMode.Create);
-        SchoolSaves.PlayerData data = new SchoolSaves.PlayerData(gc, title);
+        using (FileStream stream = new FileStream(path, FileMode.Create))
+        {
+            SchoolSaves.PlayerData data = new SchoolSaves.PlayerData(gc, title);
 
-        formatter.Serialize(stream, data);
-        stream.Close();
+            formatter.Serialize(stream, data);
+            stream.Close();
 
-        return data;
+            return data;
+        }
     }
     public static void DeletePlayer(string fileName)
     {
