@@ -110,9 +110,10 @@ public class SaveSystemScript : MonoBehaviour
         string[] files = Directory.GetFiles(saveDirectory);
         foreach (string path in files)
         {
+            FileStream stream = null;
             try
             {
-                FileStream stream = new FileStream(path, FileMode.Open);
+                stream = new FileStream(path, FileMode.Open);
                 if (path.EndsWith(".dat") || path.EndsWith(".sdat"))
                 {
                     PlayerData data = formatter.Deserialize(stream) as PlayerData;
@@ -127,8 +128,8 @@ public class SaveSystemScript : MonoBehaviour
             }
             catch (System.Exception)
             {
-                string pathName = path.Replace(saveDirectory + "/", string.Empty);
-                AddSave("Unknown Name", pathName, new System.DateTime(2021, 5, 7, 19, 26, 23));
+                if (stream != null) stream.Close();
+                AddSave("Unknown Name", path, new System.DateTime(2021, 5, 7, 19, 26, 23));
             }
         }
     }
@@ -157,10 +158,11 @@ public class SaveSystemScript : MonoBehaviour
             console.log("[Save Manager] Opened: " + path);
             saveFileName = path.Replace(SaveSystem.directoryPath, string.Empty);
 
+            FileStream stream = null;
             try
             {
                 BinaryFormatter formatter = new BinaryFormatter();
-                FileStream stream = new FileStream(path, FileMode.Open);
+                stream = new FileStream(path, FileMode.Open);
 
                 System.DateTime createdDate = File.GetCreationTime(path);
                 System.DateTime updatedDate = File.GetLastWriteTime(path);
@@ -286,6 +288,7 @@ public class SaveSystemScript : MonoBehaviour
             }
             catch (System.Exception e)
             {
+                if (stream != null) stream.Close();
                 InputManager.DisplayException(e, 5f);
                 saveTitle = "UNKNOWN TITLE";
                 System.DateTime createdDate = File.GetCreationTime(path);
