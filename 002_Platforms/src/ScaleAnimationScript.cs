@@ -61,6 +61,10 @@ public class ScaleAnimationScript : MonoBehaviour
                 PhotonNetwork.Disconnect();
             }
         }
+        else
+        {
+            this.outOfRoomTime = 0f;
+        }
         if (!PhotonNetwork.IsConnected || !PhotonNetwork.InRoom)
         {
             this.icon.gameObject.SetActive(true);
