@@ -168,6 +168,13 @@ public class SettingsManager : MonoBehaviour
                 {
                     Settings.SetInt("VibrateSetupTimes", 1);
                     Times = 1;
+                    if (!vibrationToggle.interactable)
+                    {
+                        vibrationToggle.onValueChanged.AddListener((value) =>
+                        {
+                            Settings.SetBool("Vibrate", value);
+                        });
+                    }
                     vibrationToggle.isOn = true;
 
                 }
