@@ -20,9 +20,12 @@ public class ShadersManager : MonoBehaviour
     Material[] Skipped;
     [SerializeField]
     Material[] Mats;
-    private void Start()
+    private void OnEnable()
     {
         Settings.OnSettingChanged += OnValChange;
+    }
+    private void Start()
+    {
         OnValChange("1.4Shaders", Settings.GetBool("1.4Shaders", false));
     }
     private void OnDisable()
