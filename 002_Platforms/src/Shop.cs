@@ -324,7 +324,7 @@ public class Shop : MonoBehaviour
     private IEnumerator FetchJohnnyStore()
     {
         string URL = InputManager.siteRequestUrl + "JohnnyStoreItems";
-        UnityWebRequest webRequest = UnityWebRequest.Get(URL + "?v=" + Application.version);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(URL + "?v=" + Application.version);
         webRequest.timeout = 15;
         Debug.Log("[Shop] Fetching Johnny's store");
 
@@ -469,7 +469,7 @@ public class Shop : MonoBehaviour
 
         Status("Checking account coins");
 
-        UnityWebRequest webRequest = UnityWebRequest.Get(InputManager.siteRequestUrl + "coins/get?id=" + sessionId);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(InputManager.siteRequestUrl + "coins/get?id=" + sessionId);
         webRequest.timeout = 15;
 
         yield return webRequest.SendWebRequest();
@@ -599,7 +599,7 @@ public class Shop : MonoBehaviour
                 if (AbortRequest)
                 {
                     AbortRequest = false;
-                    updateTime = 1;
+                    updateTime = Mathf.Max(updateTime, 1);
                     return;
                 }
             }
@@ -614,7 +614,7 @@ public class Shop : MonoBehaviour
     private IEnumerator SyncCoins()
     {
         var sessionId = accSessionId;
-        UnityWebRequest webRequest = UnityWebRequest.Get(InputManager.siteRequestUrl + "coins/get?id=" + sessionId);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(InputManager.siteRequestUrl + "coins/get?id=" + sessionId);
         webRequest.timeout = 15;
 
         webRequest.SendWebRequest();
@@ -623,7 +623,7 @@ public class Shop : MonoBehaviour
             if (AbortRequest)
             {
                 webRequest.Abort();
-                updateTime = 1;
+                updateTime = Mathf.Max(updateTime, 1);
                 updateDelay = true;
                 yield break;
             }
