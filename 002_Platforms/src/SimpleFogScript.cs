@@ -13,6 +13,6 @@ public class SimpleFogScript : MonoBehaviour
         RenderSettings.ambientLight = Color.black;
         RenderSettings.fog = true;
         RenderSettings.fogColor = Color.white;
-        RenderSettings.fogDensity = Mathf.Clamp(Mathf.InverseLerp(0, 0.5f, CurrentTime), CurrentDensity, ToDensity);
+        RenderSettings.fogDensity = Mathf.Lerp(CurrentDensity, ToDensity, Mathf.InverseLerp(0, 0.5f, CurrentTime));
     }
 }
