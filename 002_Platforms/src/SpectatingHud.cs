@@ -108,6 +108,11 @@ public class SpectatingHud : MonoBehaviour
 			this.PlayerSlotManager.anim.gameObject.SetActive(true);
 		}
 		Player[] uncapturedPlayers = this.GetUncapturedPlayers();
+		if (uncapturedPlayers.Length == 0)
+		{
+			this.SpectateAvailablePerson();
+			return;
+		}
 		this.CurrentlySpectating_Index--;
 		if (this.CurrentlySpectating_Index < 0)
 		{
@@ -124,6 +129,11 @@ public class SpectatingHud : MonoBehaviour
 			this.PlayerSlotManager.anim.gameObject.SetActive(true);
 		}
 		Player[] uncapturedPlayers = this.GetUncapturedPlayers();
+		if (uncapturedPlayers.Length == 0)
+		{
+			this.SpectateAvailablePerson();
+			return;
+		}
 		this.CurrentlySpectating_Index++;
 		if (this.CurrentlySpectating_Index >= uncapturedPlayers.Length)
 		{
