@@ -33,7 +33,7 @@ public class Spin : MonoBehaviour
 	private IEnumerator playerTimer()
 	{
 		yield return new WaitForSeconds(10f);
-		if (TeleportPlayer)
+		if (TeleportPlayer && (bool)playe)
 		{
 			playe.position = new Vector3(-65f, 4f, -61.14f);
 			playe = null;
