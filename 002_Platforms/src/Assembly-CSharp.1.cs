@@ -192,7 +192,7 @@ public class Connection : MonoBehaviour
                 theColor = "blue";
                 break;
         }
-        if (!string.IsNullOrEmpty(usTag))
+        if (!string.IsNullOrEmpty(theColor))
             return "<color=" + theColor + ">";
         return string.Empty;
     }

@@ -23,7 +23,7 @@ public class SpinFacultyNametag : MonoBehaviour
 	private string HasNameTag(string username, string UserTag)
 	{
 		string text = "";
-		switch (UserTag.ToLower())
+		switch ((UserTag ?? "").ToLower())
 		{
 			case "creator":
 				text = "#2fad42";
@@ -42,7 +42,7 @@ public class SpinFacultyNametag : MonoBehaviour
 				text = "blue";
 				break;
 		}
-		if (!string.IsNullOrEmpty(UserTag))
+		if (!string.IsNullOrEmpty(text))
 		{
 			return "<color=" + text + ">" + username + "</color>";
 		}
