@@ -204,7 +204,7 @@ public class StarterScript : MonoBehaviour
             hoverText.texts[5] = "You are currently offline. Could you even play multiplayer while offline?";
             yield break;
         }
-        UnityWebRequest check = UnityWebRequest.Get($"{InputManager.siteRequestUrl}multiplayerCompatible?v={VersionInput.currentVersion}&d={Platforms.CurrentDevice.currentPlatform.ToString().ToLower()}");
+        using UnityWebRequest check = UnityWebRequest.Get($"{InputManager.siteRequestUrl}multiplayerCompatible?v={VersionInput.currentVersion}&d={Platforms.CurrentDevice.currentPlatform.ToString().ToLower()}");
         check.SetRequestHeader("Accept", "text/plain");
         yield return check.SendWebRequest();
         // Only connection errors are handled here; other failed requests fall through to the
@@ -341,6 +341,7 @@ public class StarterScript : MonoBehaviour
 
     public void T_Hide()
     {
+        if (showRoutine != null) StopCoroutine(showRoutine);
         StartCoroutine(TT_Hide());
     }
 
@@ -369,9 +370,10 @@ public class StarterScript : MonoBehaviour
 
     public void T_Show()
     {
-        StartCoroutine(TT_Show());
+        showRoutine = StartCoroutine(TT_Show());
     }
 
+    Coroutine showRoutine;
     bool ShownFirst;
 
     /// <summary>
