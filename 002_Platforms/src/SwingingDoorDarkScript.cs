@@ -54,7 +54,7 @@ public class SwingingDoorDarkScript : MonoBehaviour
             requirementMet = false;
             barrier.enabled = true;
             obstacle.SetActive(true);
-            inside.sharedMaterial = closed;
+            inside.sharedMaterial = closedDark;
             outside.sharedMaterial = closed;
             bDoorLocked = true;
         }
