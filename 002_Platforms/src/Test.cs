@@ -129,7 +129,7 @@ public class Test : NPC
 
                 Speed = speed;
             }
-            sightedPlayer = true; // we've seen the player at least once
+            sightedPlayer = spriteRenderer.isVisible; // true only while the player keeps looking at us
         }
     }
 
