@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class TilingLighting : MonoBehaviour
@@ -18,6 +19,10 @@ public class TilingLighting : MonoBehaviour
 			Transform transform = (Transform)obj;
 			if (transform.GetComponent<MeshRenderer>())
 			{
+				if (!this.defaultColors.ContainsKey(transform))
+				{
+					this.defaultColors[transform] = transform.GetComponent<MeshRenderer>().material.color;
+				}
 				transform.GetComponent<MeshRenderer>().material.color = this.lightingColor;
 			}
 		}
@@ -28,12 +33,14 @@ public class TilingLighting : MonoBehaviour
 		foreach (object obj in base.transform)
 		{
 			Transform transform = (Transform)obj;
-			if (transform.GetComponent<MeshRenderer>())
+			if (transform.GetComponent<MeshRenderer>() && this.defaultColors.ContainsKey(transform))
 			{
-				transform.GetComponent<MeshRenderer>().material.color = this.lightingColor;
+				transform.GetComponent<MeshRenderer>().material.color = this.defaultColors[transform];
 			}
 		}
 	}
 
 	public Color lightingColor;
+
+	private Dictionary<Transform, Color> defaultColors = new Dictionary<Transform, Color>();
 }
