@@ -31,7 +31,7 @@ namespace Platforms
         string _finalToken = "";
       
         string[] _alphabet = { "A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "K", "L", "M", "N", "O", "P", "Q", "R", "S", "T", "U", "V", "W", "X", "Y", "Z" };
-        for (int i = 0; i <= tokenLength; i++)
+        for (int i = 0; i < tokenLength; i++)
         {
             if (Mathf.RoundToInt(UnityEngine.Random.Range(0.0f, 1.0f)) == 0)
             {
@@ -81,7 +81,7 @@ namespace Platforms
     private Vector2 LocalToGlobal(Vector2 pos)
     {
       Vector2 GlobalOriginal = Input.mousePosition;
-      Vector2 GlobalLocalised = GetGlobalCursorPosition(false);
+      Vector2 GlobalLocalised = GetGlobalCursorPosition(true);
       int SubtractedX = (int)GlobalLocalised.x - (int)GlobalOriginal.x;
       GlobalOriginal.y = Screen.height - GlobalOriginal.y;
       int SubtractedY = (int)GlobalLocalised.y - (int)GlobalOriginal.y;
