@@ -89,7 +89,6 @@ namespace Platforms
     private static bool pressedRightTrigger;
     private static bool pressedLeftTriggerUp;
     private static bool pressedRightTriggerUp;
-    private static float time = 0f;
 
     /// <summary>
     /// Gets the trigger.
@@ -180,29 +179,18 @@ namespace Platforms
 
       if (state.Triggers.Left == 0f && trigger == ControllerTriggers.Left || state.Triggers.Right == 0f && trigger == ControllerTriggers.Right)
       {
-        if (trigger == ControllerTriggers.Left) pressedLeftTriggerUp = true;
-        else pressedRightTriggerUp = true;
-        time += Time.unscaledDeltaTime;
-
-        if (time < 0.2f & time > 0f)
-        {
-          return true;
-        }
-        else
+        if (trigger == ControllerTriggers.Left && pressedLeftTriggerUp || trigger == ControllerTriggers.Right && pressedRightTriggerUp)
         {
           if (trigger == ControllerTriggers.Left) pressedLeftTriggerUp = false;
-          else if (trigger == ControllerTriggers.Right) pressedRightTriggerUp = false;
-
-
+          else pressedRightTriggerUp = false;
+          return true;
         }
-
-
       }
       else
-
       {
-        time = 0;
-
+        if (trigger == ControllerTriggers.Left) pressedLeftTriggerUp = true;
+        else if (trigger == ControllerTriggers.Right) pressedRightTriggerUp = true;
+        return false;
       }
       return trigger == ControllerTriggers.Left ? pressedLeftTriggerUp : trigger == ControllerTriggers.Right ? pressedRightTriggerUp : false; 
     }
