@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Platforms
 {
     [ExecuteInEditMode]
-    public class TouchControls
+    public class TouchControls : MonoBehaviour
     {
         void Start()
         {
