@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Section B: menus and local services, added as the scenes hold them and driven as a player would.
+    // Menus and local services, added as the scenes hold them and driven as a player would.
     public class MenuTests
     {
         readonly Host.Engine engine = Game.Start();

@@ -18,7 +18,7 @@ using Settings_ = MultiplayerManager.GameSettings;
 
 namespace Tests
 {
-    // Sections F and G: the lobby against a site on this machine, matches whose other players the Photon stand-in plays,
+    // The lobby against a site on this machine, matches whose other players the Photon stand-in plays,
     // Discord presence and invites, deep links and per-platform objects. Each test ends in an empty scene, disconnected.
     public class MultiplayerTests : IDisposable
     {
@@ -848,7 +848,7 @@ namespace Tests
             Assert.Equal(new Rect(150, 80, 100, 40), WebGLSupport.Detail.Support.GetScreenCoordinates(field));
         }
 
-        // F15: this player's alarm clock ticks and rings for the other students but not for the Baldi player; another's rings here.
+        // This player's alarm clock ticks and rings for the other students but not for the Baldi player; another's rings here.
         [Fact]
         public void AnAlarmClockTicksAndRingsForTheOtherStudentsAndAnothersRingsHere()
         {
@@ -873,7 +873,7 @@ namespace Tests
             Assert.True(theirs.isPlaying);
         }
 
-        // G1: a notebook this player collects shows its new count on Discord.
+        // A notebook this player collects shows its new count on Discord.
         [Fact]
         public void ACollectedNotebookShowsTheNewCountOnDiscord()
         {

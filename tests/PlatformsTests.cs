@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Section A: the Platforms input library, through the input manager the Host starts.
+    // The Platforms input library, through the input manager the Host starts.
     public class PlatformsTests : IDisposable
     {
         readonly PlatPlayer player;

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Section D, jobs D14-D27: the end of the school round and what runs beside it, in a school scene built for each test.
+    // The end of the school round and what runs beside it, in a school scene built for each test.
     public class SchoolEndTests : IDisposable
     {
         readonly Host.Engine engine = Game.Start();

@@ -12,7 +12,7 @@ using Random = UnityEngine.Random;
 
 namespace Tests
 {
-    // Section D: the school round, built as the School scene holds it and played through the game's own scripts.
+    // The school round, built as the School scene holds it and played through the game's own scripts.
     public class SchoolTests : IDisposable
     {
         readonly Host.Engine engine = Game.Start();

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Section B: the intro, menus and the game's local services, run through the Host as a player runs them.
+    // The intro, menus and the game's local services, run through the Host as a player runs them.
     public class ServiceTests
     {
         static string Run(string name, params string[] commands) => Game.RunHost(Path.Combine(Game.DataDir, name), commands.Prepend(Game.NoBoot).ToArray());

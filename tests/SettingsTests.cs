@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Section B: the settings store and the game's small local services.
+    // The settings store and the game's small local services.
     public class SettingsTests
     {
         public SettingsTests() => Game.Start();

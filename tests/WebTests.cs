@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Section C: the boot, the logon and the site's services, run through the Host as a player runs them, against the site
+    // The boot, the logon and the site's services, run through the Host as a player runs them, against the site
     // stand-in that each Host run starts (stubs/WebSite); accounts are made as the site's sign-up page makes them.
     public class WebTests
     {
