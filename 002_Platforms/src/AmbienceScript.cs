@@ -43,8 +43,8 @@ public class AmbienceScript : MonoBehaviour
         {
             // Moving this object onto the AI puts the sound's source there.
             this.transform.position = aiLocation.position;
-            int num = Mathf.RoundToInt(Random.Range(0f, sounds.Length - 1));
-            audioDevice.PlayOneShot(sounds[num]);
+            int soundIndex = Mathf.RoundToInt(Random.Range(0f, sounds.Length - 1));
+            audioDevice.PlayOneShot(sounds[soundIndex]);
         }
     }
 }

@@ -27,12 +27,12 @@ public class CustomAudioSource_AudioSourceSpeed : MonoBehaviour
 	{
 		if (Setting == "TimeSpeed")
 		{
-			float num = (float)Value;
-			if (speed != num)
+			float newSpeed = (float)Value;
+			if (speed != newSpeed)
 			{
-				audioSource.pitch = num;
+				audioSource.pitch = newSpeed;
 			}
-			speed = num;
+			speed = newSpeed;
 		}
 	}
 }
