@@ -103,8 +103,8 @@ public class CountDownSyncing : MonoBehaviour
             // becomes 1 and ends the loop.
             progress = Mathf.Clamp01(PhotonNetwork.LevelLoadingProgress / 0.9f);
             sl.slider.value = progress;
-            float num = progress * 100f;
-            sl.textProgress.text = Mathf.CeilToInt(num).ToString() + "%";
+            float percent = progress * 100f;
+            sl.textProgress.text = Mathf.CeilToInt(percent).ToString() + "%";
             yield return null;
         }
         // The final values are forced, so the UI always ends at 100% whatever the last sampled

@@ -170,7 +170,7 @@ public class SwingingDoorDarkScript : MonoBehaviour
         lockTime = Mathf.Infinity;
     }
 
-    IEnumerator ReturnItem(int num)
+    IEnumerator ReturnItem(int item)
     {
         // Waits about 0.2 seconds of scaled time, checking once per frame, before calling GetItem.
         float waitTime = 0.2f;
@@ -179,6 +179,6 @@ public class SwingingDoorDarkScript : MonoBehaviour
             waitTime -= Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
-        gc.GetItem(gc.itemSelected, num);
+        gc.GetItem(gc.itemSelected, item);
     }
 }
