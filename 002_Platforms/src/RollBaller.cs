@@ -11,8 +11,8 @@ public class RollBaller : MonoBehaviour
         savedColoredMaterials = new Color[renderers.Length];
         for(int i = 0;i < savedColoredMaterials.Length;i++)
         {
-            var obj = renderers[i];
-            savedColoredMaterials[i] = obj.material.color;
+            var meshRenderer = renderers[i];
+            savedColoredMaterials[i] = meshRenderer.material.color;
         }
     }
 
@@ -43,9 +43,9 @@ public class RollBaller : MonoBehaviour
         stop = true;
         for(int i = 0;i < savedColoredMaterials.Length;i++)
         {
-            var obj = renderers[i];
-            obj.material.color = savedColoredMaterials[i];
-            obj.material.mainTextureOffset = new Vector2(0f,0f);
+            var meshRenderer = renderers[i];
+            meshRenderer.material.color = savedColoredMaterials[i];
+            meshRenderer.material.mainTextureOffset = new Vector2(0f,0f);
         }
     }
     public void Colorize() => color = true;
