@@ -21,12 +21,12 @@ public class WaterFountainScript : MonoBehaviour
 	private void Update()
 	{
 		Ray ray = Camera.main.ScreenPointToRay(ReticleScript.Position());
-		bool flag = false;
+		bool lookingAt = false;
 		if (Vector3.Distance(playerposition.position, base.transform.position) < 15f && Physics.Raycast(ray, out var hitInfo) && hitInfo.transform == base.transform)
 		{
-			flag = true;
+			lookingAt = true;
 		}
-		if (InteractScript.Intracting && Time.timeScale != 0f && flag && player.stamina < 100f)
+		if (InteractScript.Intracting && Time.timeScale != 0f && lookingAt && player.stamina < 100f)
 		{
 			player.stamina = player.maxStamina;
 			if (Slurp != null)
@@ -38,7 +38,7 @@ public class WaterFountainScript : MonoBehaviour
 				Object.Destroy(audioSource.gameObject, Slurp.length);
 			}
 		}
-		if (flag)
+		if (lookingAt)
 		{
 			if (clickCursor == null && clickCursorPrefab != null)
 			{
