@@ -19,16 +19,16 @@ public class FarmGenerator : MonoBehaviour
 		if (maze != null)
 			return;
 		// With 5 mazes, this picks an index from 0 to 4 with equal chance.
-		int num = Random.Range(0, farmMazes.Length);
-		maze = Instantiate(farmMazes[num]);
-		if (Settings.GetInt("LastFarmMaze", 105) == num)
+		int mazeIndex = Random.Range(0, farmMazes.Length);
+		maze = Instantiate(farmMazes[mazeIndex]);
+		if (Settings.GetInt("LastFarmMaze", 105) == mazeIndex)
 		{
 			Generate();
 			return;
 		}
-		Settings.SetInt("LastFarmMaze", num);
-		GameObject.Find("FarmingTime").GetComponent<TMP_Text>().text = Settings.HasKey("Account") && Settings.GetBool("AllowLeaderboardStats", true) ? "Maze #" + (num + 1).ToString() : "Time: 123";
-		MazeID = num + 1;
+		Settings.SetInt("LastFarmMaze", mazeIndex);
+		GameObject.Find("FarmingTime").GetComponent<TMP_Text>().text = Settings.HasKey("Account") && Settings.GetBool("AllowLeaderboardStats", true) ? "Maze #" + (mazeIndex + 1).ToString() : "Time: 123";
+		MazeID = mazeIndex + 1;
 		generating = false;
     if (DiscordInstancer.CurrentInstance)
       DiscordInstancer.CurrentInstance.UpdateActivity(MazeID);
@@ -44,18 +44,18 @@ public class FarmGenerator : MonoBehaviour
 	{
 		if (maze != null)
 			Destroy(maze, 0f);
-		int num  = Random.Range(0, farmMazes.Length);
-		maze = Instantiate(farmMazes[num]);
+		int mazeIndex  = Random.Range(0, farmMazes.Length);
+		maze = Instantiate(farmMazes[mazeIndex]);
 		// Rolls again until the index differs from the stored one.
-		if (Settings.GetInt("LastFarmMaze", 105)== num)
+		if (Settings.GetInt("LastFarmMaze", 105)== mazeIndex)
 		{
 			Generate();
 			return;
 		}
-		Settings.SetInt("LastFarmMaze", num);
-		GameObject.Find("FarmingTime").GetComponent<TMP_Text>().text = Settings.HasKey("Account") && Settings.GetBool("AllowLeaderboardStats", true) ? "Maze #" + (num + 1).ToString() : "Time: 123";
+		Settings.SetInt("LastFarmMaze", mazeIndex);
+		GameObject.Find("FarmingTime").GetComponent<TMP_Text>().text = Settings.HasKey("Account") && Settings.GetBool("AllowLeaderboardStats", true) ? "Maze #" + (mazeIndex + 1).ToString() : "Time: 123";
 		// MazeID is 1-based, so index 3 shows "Maze #4".
-		MazeID = num + 1;
+		MazeID = mazeIndex + 1;
 		generating = false;
 	}
 }
