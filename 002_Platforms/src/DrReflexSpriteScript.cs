@@ -25,30 +25,30 @@ public class DrReflexSpriteScript : MonoBehaviour
 	{
 		float z = this.cam.position.z;
 		Vector3 position = this.body.position;
-		float num = z - position.z;
+		float deltaZ = z - position.z;
 		float x = this.cam.position.x;
 		Vector3 position2 = this.body.position;
-		this.angleF = Mathf.Atan2(num, x - position2.x) * 57.29578f;
+		this.angleF = Mathf.Atan2(deltaZ, x - position2.x) * 57.29578f;
 		if (this.angleF < 0f)
 		{
 			this.angleF += 360f;
 		}
 		Vector3 eulerAngles = this.body.eulerAngles;
 		this.debug = eulerAngles.y;
-		float num2 = this.angleF;
+		float cameraAngle = this.angleF;
 		Vector3 eulerAngles2 = this.body.eulerAngles;
-		this.angleF = num2 + eulerAngles2.y;
+		this.angleF = cameraAngle + eulerAngles2.y;
 		this.angle = Mathf.RoundToInt(this.angleF / 45f);
-		int num3;
+		int spriteCount;
 		while (true)
 		{
-			bool flag = this.angle >= 0 && this.angle < this.maxSpriteLength;
-			num3 = this.maxSpriteLength;
-			if (flag)
+			bool inRange = this.angle >= 0 && this.angle < this.maxSpriteLength;
+			spriteCount = this.maxSpriteLength;
+			if (inRange)
 			{
 				break;
 			}
-			this.angle += (int)((float)(-(float)num3) * Mathf.Sign((float)this.angle));
+			this.angle += (int)((float)(-(float)spriteCount) * Mathf.Sign((float)this.angle));
 		}
 		if (!this.sprites[this.angle].activeSelf)
 		{
