@@ -13,9 +13,9 @@ public class WindowScript : MonoBehaviour
 
 	public void Break()
 	{
-		string str = "Crash! ";
-		int num = Random.Range(0, 10000);
-		AudioSource audioSource = new GameObject(str + num.ToString()).AddComponent<AudioSource>();
+		string namePrefix = "Crash! ";
+		int nameSuffix = Random.Range(0, 10000);
+		AudioSource audioSource = new GameObject(namePrefix + nameSuffix.ToString()).AddComponent<AudioSource>();
 		audioSource.gameObject.AddComponent<AudioSourceSpeed>();
 		audioSource.outputAudioMixerGroup = ((InputManager.instance != null) ? InputManager.instance.ASFX : null);
 		audioSource.transform.position = base.transform.position;
