@@ -53,10 +53,10 @@ public class ModeGoScene : MonoBehaviour
 		AsyncOperation operation = SceneManager.LoadSceneAsync(scene);
 		while (!operation.isDone)
 		{
-			float num = Mathf.Clamp01(operation.progress / 0.9f);
-			slider.value = num;
-			float num2 = num * 100f;
-			textProgress.text = num2.ToString("0") + "%";
+			float progress = Mathf.Clamp01(operation.progress / 0.9f);
+			slider.value = progress;
+			float percent = progress * 100f;
+			textProgress.text = percent.ToString("0") + "%";
 			yield return null;
 		}
 		textProgress.text = "Done!";
