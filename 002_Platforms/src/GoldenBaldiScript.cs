@@ -51,16 +51,16 @@ public class GoldenBaldiScript : NPC
     {
         if (collider.tag == "Player" & !collider.isTrigger && !PartyEvent.party)
         {
-            var num = UnityEngine.Random.Range(0f, 1f);
+            var roll = UnityEngine.Random.Range(0f, 1f);
 
-            if (num >= 0.5f)
+            if (roll >= 0.5f)
             {
                 if (baldi.isActiveAndEnabled)
                 {
                     baldi.Hear(player.transform.position, 1f);
                 }
             }
-            else if (num <= 0.25f)
+            else if (roll <= 0.25f)
             {
                 if (baldi.isActiveAndEnabled)
                 {
