@@ -46,8 +46,8 @@ public class Credits : MonoBehaviour
             {
                 TMP_FontAsset newFont = fonts[0];
                 string value = INIConfigure.GetValue(configPath, "text_font");
-                string text = value;
-                switch (text)
+                string fontName = value;
+                switch (fontName)
                 {
                     case "COMIC_SANS_ALTAS":
                         newFont = fonts[0];
@@ -66,9 +66,9 @@ public class Credits : MonoBehaviour
                 fullText.text = File.ReadAllText(dataPath + "/FullCredits.txt");
                 for (int i = 0; i < slideshowTexts.Length; i++)
                 {
-                    int num = i + 1;
+                    int slideNumber = i + 1;
                     slideshowTexts[i].font = newFont;
-                    slideshowTexts[i].text = File.ReadAllText(dataPath + "/SlideShow/" + num.ToString() + ".txt");
+                    slideshowTexts[i].text = File.ReadAllText(dataPath + "/SlideShow/" + slideNumber.ToString() + ".txt");
                 }
             }
             catch (Exception ex)
