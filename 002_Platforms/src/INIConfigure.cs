@@ -19,25 +19,25 @@ public class INIConfigure
 		}
 		
 		StreamReader streamReader = new(path);
-		int num = 0;
-		int num2 = File.ReadAllLines(path).Length - 1;
+		int lineIndex = 0;
+		int lastLine = File.ReadAllLines(path).Length - 1;
 		string result = "";
-		bool flag = true;
+		bool reading = true;
 		// The loop runs once per line, at least once, and stops at the first match. For the line
 		// Hud=true and the key Hud, the result is "true".
-		while (flag)
+		while (reading)
 		{
-			string text = streamReader.ReadLine();
-			if (text != null && text.Split('=')[0] == key)
+			string line = streamReader.ReadLine();
+			if (line != null && line.Split('=')[0] == key)
 			{
-				result = text.Split('=', 2)[1];
-				flag = false;
+				result = line.Split('=', 2)[1];
+				reading = false;
 			}
-			if (num >= num2)
+			if (lineIndex >= lastLine)
 			{
-				flag = false;
+				reading = false;
 			}
-			num++;
+			lineIndex++;
 		}
 		streamReader.Close();
 		return result;
@@ -51,55 +51,55 @@ public class INIConfigure
 	public static void SetValue(string path, string key, string value)
 	{
 		StreamReader streamReader = new(path);
-		int num = 0;
-		int num2 = File.ReadAllLines(path).Length - 1;
-		bool flag = true;
-		bool flag2 = false;
-		while (flag)
+		int lineIndex = 0;
+		int lastLine = File.ReadAllLines(path).Length - 1;
+		bool reading = true;
+		bool found = false;
+		while (reading)
 		{
-			string text = streamReader.ReadLine();
-			if (text != null && text.Split('=')[0] == key)
+			string line = streamReader.ReadLine();
+			if (line != null && line.Split('=')[0] == key)
 			{
 				streamReader.Close();
 				streamReader = new StreamReader(path);
-				string text2 = "";
+				string contents = "";
 				// Rebuilds the file with a fresh reader, copying each line but putting key=value
 				// at the matched position.
-				for (int i = 1; i <= num2 + 1; i++)
+				for (int i = 1; i <= lastLine + 1; i++)
 				{
-					if (text2 != "")
+					if (contents != "")
 					{
-						text2 += "\n";
+						contents += "\n";
 					}
-					if (i != num + 1)
+					if (i != lineIndex + 1)
 					{
-						text2 += streamReader.ReadLine();
+						contents += streamReader.ReadLine();
 					}
 					else
 					{
-						text2 = text2 + text.Split('=')[0] + "=" + value;
+						contents = contents + line.Split('=')[0] + "=" + value;
 						streamReader.ReadLine();
 					}
 				}
 				streamReader.Close();
 				StreamWriter streamWriter = new(path, false);
-				streamWriter.WriteLine(text2);
+				streamWriter.WriteLine(contents);
 				streamWriter.Close();
-				flag = false;
-				flag2 = true;
+				reading = false;
+				found = true;
 			}
-			if (num >= num2)
+			if (lineIndex >= lastLine)
 			{
-				flag = false;
+				reading = false;
 			}
-			num++;
+			lineIndex++;
 		}
-		if (!flag2)
+		if (!found)
 		{
 			streamReader.Close();
-			StreamWriter streamWriter2 = new(path, true);
-			streamWriter2.WriteLine(key + "=" + value);
-			streamWriter2.Close();
+			StreamWriter appendWriter = new(path, true);
+			appendWriter.WriteLine(key + "=" + value);
+			appendWriter.Close();
 		}
 	}
 }
