@@ -64,30 +64,30 @@ public class SpectatingCamera : MonoBehaviour
 			if (this.spectatingHud.FirstPerson)
 			{
 				this.MainCamera.nearClipPlane = 0.3f;
-				Vector3 b = new Vector3(0f, 0.8f, 0f);
+				Vector3 eyeOffset = new Vector3(0f, 0.8f, 0f);
 				if (this.spectatingHud.FocusedGameObject.name == "Baldi")
 				{
-					b.y += ((this.gc.baldiScrpt.FlattenDuration > 0f) ? -0.2f : 4f);
+					eyeOffset.y += ((this.gc.baldiScrpt.FlattenDuration > 0f) ? -0.2f : 4f);
 				}
 				if (this.Cam.isActiveAndEnabled)
 				{
 					this.Disable3DCamera();
 				}
-				this.MainCamera.transform.position = this.spectatingHud.FocusedGameObject.transform.position + b;
+				this.MainCamera.transform.position = this.spectatingHud.FocusedGameObject.transform.position + eyeOffset;
 				this.MainCamera.transform.rotation = this.spectatingHud.FocusedGameObject.transform.rotation;
 				return;
 			}
 			this.MainCamera.nearClipPlane = 1f;
-			float num = 1f;
+			float followHeight = 1f;
 			if (this.spectatingHud.FocusedGameObject.name == "Baldi")
 			{
-				num += ((this.gc.baldiScrpt.FlattenDuration > 0f) ? -0.2f : 4f);
+				followHeight += ((this.gc.baldiScrpt.FlattenDuration > 0f) ? -0.2f : 4f);
 			}
 			if (!this.Cam.isActiveAndEnabled)
 			{
 				this.Enable3DCamera();
 			}
-			this.MainObject.transform.position = this.spectatingHud.FocusedGameObject.transform.position + new Vector3(0f, num, 0f);
+			this.MainObject.transform.position = this.spectatingHud.FocusedGameObject.transform.position + new Vector3(0f, followHeight, 0f);
 			this.Cam.m_XAxis.Value = this.spectatingHud.SpectatingAngle;
 		}
 	}
