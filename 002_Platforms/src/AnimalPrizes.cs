@@ -63,7 +63,7 @@ public class AnimalPrizes : MonoBehaviour
 	{
 		PlayerPrefs.SetInt("ItemsCollected", PlayerPrefs.GetInt("ItemsCollected") + 1);
 		PlayerPrefs.SetInt("ItemCollected" + (PlayerPrefs.GetInt("ItemsCollected", 0) - 1), low);
-		int num = Random.Range(3, 10);
+		int coinReward = Random.Range(3, 10);
 		AnimalFarm animalFarm = Object.FindObjectOfType<AnimalFarm>();
 		if (animalFarm.round >= animalFarm.maxRounds)
 		{
@@ -71,7 +71,7 @@ public class AnimalPrizes : MonoBehaviour
 			starImages[0].sprite = starLit;
 			PlayerPrefs.SetInt("ItemsCollected", PlayerPrefs.GetInt("ItemsCollected") + 1);
 			PlayerPrefs.SetInt("ItemCollected" + (PlayerPrefs.GetInt("ItemsCollected", 0) - 1), medium);
-			num += Random.Range(10, 21);
+			coinReward += Random.Range(10, 21);
 		}
 		if (PlayerPrefs.GetFloat("FarmBestScore") < (float)animalFarm.score || PlayerPrefs.GetFloat("FarmBestScore") == 0f)
 		{
@@ -81,7 +81,7 @@ public class AnimalPrizes : MonoBehaviour
 				PlayerPrefs.SetFloat("FarmBestScore", animalFarm.score);
 				PlayerPrefs.SetInt("ItemsCollected", PlayerPrefs.GetInt("ItemsCollected") + 1);
 				PlayerPrefs.SetInt("ItemCollected" + (PlayerPrefs.GetInt("ItemsCollected", 0) - 1), high);
-				num += Random.Range(100, 151);
+				coinReward += Random.Range(100, 151);
 			}
 		}
 		if (!CheatScript.cheated && Settings.HasKey("Account"))
@@ -100,10 +100,10 @@ public class AnimalPrizes : MonoBehaviour
 				AccountManager.SubmitFarmScore(animalFarm.score, Time.timeSinceLevelLoad);
 			}
 		}
-		float @float = PlayerPrefs.GetFloat("FarmBestScore");
+		float bestScore = PlayerPrefs.GetFloat("FarmBestScore");
 		timeText.text = animalFarm.score.ToString("0");
-		bestText.text = @float.ToString("0");
-		coinsText.text = "+" + num + " coins.";
-		CoinSaveSystem.Save(CoinSaveSystem.Load() + num, true);
+		bestText.text = bestScore.ToString("0");
+		coinsText.text = "+" + coinReward + " coins.";
+		CoinSaveSystem.Save(CoinSaveSystem.Load() + coinReward, true);
 	}
 }
