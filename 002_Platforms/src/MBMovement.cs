@@ -56,8 +56,8 @@ public class MBMovement : MonoBehaviour, IPointerDownHandler, IEventSystemHandle
 		if (IsSelected)
 		{
 			Vector2 anchoredPosition = rectTransform.anchoredPosition;
-			Vector2 vector = rectTransform.localScale;
-			Settings.SetString("MobileC_" + rectTransform.name, anchoredPosition.x.ToString(CultureInfo.InvariantCulture) + "," + anchoredPosition.y.ToString(CultureInfo.InvariantCulture) + "|" + vector.x.ToString(CultureInfo.InvariantCulture) + "," + vector.y.ToString(CultureInfo.InvariantCulture));
+			Vector2 scale = rectTransform.localScale;
+			Settings.SetString("MobileC_" + rectTransform.name, anchoredPosition.x.ToString(CultureInfo.InvariantCulture) + "," + anchoredPosition.y.ToString(CultureInfo.InvariantCulture) + "|" + scale.x.ToString(CultureInfo.InvariantCulture) + "," + scale.y.ToString(CultureInfo.InvariantCulture));
 		}
 		IsClicked = false;
 		IsSelected = false;
@@ -114,8 +114,8 @@ public class MBMovement : MonoBehaviour, IPointerDownHandler, IEventSystemHandle
 					rectTransform.position = position2;
 					return;
 				}
-				Vector3 vector = Vector3.Lerp(position2, touch5.position, 0.5f);
-				rectTransform.position = vector;
+				Vector3 midpoint = Vector3.Lerp(position2, touch5.position, 0.5f);
+				rectTransform.position = midpoint;
 			}
 		}
 		if (!Scalable || Input.touchCount != 2)
@@ -134,11 +134,11 @@ public class MBMovement : MonoBehaviour, IPointerDownHandler, IEventSystemHandle
 			initialScale = rectTransform.localScale;
 			return;
 		}
-		float num = Vector2.Distance(touch6.position, touch7.position);
+		float distance = Vector2.Distance(touch6.position, touch7.position);
 		if (!Mathf.Approximately(initialDistance, 0f))
 		{
-			float num2 = num / initialDistance;
-			rectTransform.localScale = initialScale * num2;
+			float scaleFactor = distance / initialDistance;
+			rectTransform.localScale = initialScale * scaleFactor;
 		}
 	}
 }
