@@ -15,44 +15,44 @@ public class SoundtrackScript : MonoBehaviour
 		{
 			this.timeSlider.value = this.audioSource.time;
 		}
-		string text;
+		string secondsText;
 		this.timeMinutes = Mathf.Floor(this.audioSource.time / 60f);
 		this.timeSeconds = Mathf.FloorToInt(this.audioSource.time % 60f);
-		float num = this.timeMinutes;
+		float minutes = this.timeMinutes;
 		float seconds = this.timeSeconds;
 		if (seconds > 59f)
 		{
 			seconds = 0f;
-			num += 1f;
+			minutes += 1f;
 		}
 		if (seconds < 10f)
 		{
-			text = "0" + seconds.ToString();
+			secondsText = "0" + seconds.ToString();
 		}
 		else
 		{
-			text = seconds.ToString();
+			secondsText = seconds.ToString();
 		}
-		string str = num.ToString() + ":" + text;
-		this.timeText.text = str;
-		num = Mathf.Floor(this.song[this.onSong].length / 60f);
+		string clock = minutes.ToString() + ":" + secondsText;
+		this.timeText.text = clock;
+		minutes = Mathf.Floor(this.song[this.onSong].length / 60f);
 		seconds = Mathf.FloorToInt(this.song[this.onSong].length % 60f);
 		if (seconds > 59f)
 		{
 			seconds = 0f;
-			num += 1f;
+			minutes += 1f;
 		}
 		if (seconds < 10f)
 		{
-			text = "0" + seconds.ToString();
+			secondsText = "0" + seconds.ToString();
 		}
 		else
 		{
-			text = seconds.ToString();
+			secondsText = seconds.ToString();
 		}
-		str = num.ToString() + ":" + text;
-		TMP_Text tmp_Text = this.timeText;
-		tmp_Text.text = tmp_Text.text + "/" + str;
+		clock = minutes.ToString() + ":" + secondsText;
+		TMP_Text timeLabel = this.timeText;
+		timeLabel.text = timeLabel.text + "/" + clock;
 	}
 
 	private void OnEnable()
