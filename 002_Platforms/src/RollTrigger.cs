@@ -82,10 +82,10 @@ public class RollTrigger : MonoBehaviour
 				FindObjectOfType<RandomEvent>().FadeMusicDown(gcs.schoolMusic);
 			}
 			this.notebooks = FindObjectsOfType<NotebookScript>();
-			NotebookScript[] array = this.notebooks;
-			for (int i = 0; i < array.Length; i++)
+			NotebookScript[] allNotebooks = this.notebooks;
+			for (int i = 0; i < allNotebooks.Length; i++)
 			{
-				array[i].gameObject.SetActive(false);
+				allNotebooks[i].gameObject.SetActive(false);
 			}
 			this.finalTime = this.rollSound.length;
 			this.currentNotebooks = gcs.notebooks;
@@ -135,10 +135,10 @@ public class RollTrigger : MonoBehaviour
 				}
 				ElevatorScript.SetElevatorMusicMute(false);
 				FindObjectOfType<RandomEvent>().ResumeRandomEvents();
-				NotebookScript[] array = this.notebooks;
-				for (int i = 0; i < array.Length; i++)
+				NotebookScript[] allNotebooks = this.notebooks;
+				for (int i = 0; i < allNotebooks.Length; i++)
 				{
-					array[i].gameObject.SetActive(true);
+					allNotebooks[i].gameObject.SetActive(true);
 				}
 				this.rollBaller.RevertEverything();
 				UnityEngine.Object.Destroy(this);
