@@ -26,13 +26,13 @@ public class SpectatingHud : MonoBehaviour
 		if (this.gc.HudVersion == "2")
 		{
 			this.NotebookIcon.gameObject.SetActive(true);
-			RectTransform component = this.Notebooks.GetComponent<RectTransform>();
-			component.sizeDelta = new Vector2(177.08f, 34.871f);
-			component.anchoredPosition = new Vector2(139.24f, -24.07001f);
+			RectTransform notebooksRect = this.Notebooks.GetComponent<RectTransform>();
+			notebooksRect.sizeDelta = new Vector2(177.08f, 34.871f);
+			notebooksRect.anchoredPosition = new Vector2(139.24f, -24.07001f);
 			this.Notebooks.fontSize = 22.5f;
-			RectTransform component2 = this.Exits.GetComponent<RectTransform>();
-			component2.sizeDelta = new Vector2(200f, 50f);
-			component2.anchoredPosition = new Vector2(150.3f, -65.3f);
+			RectTransform exitsRect = this.Exits.GetComponent<RectTransform>();
+			exitsRect.sizeDelta = new Vector2(200f, 50f);
+			exitsRect.anchoredPosition = new Vector2(150.3f, -65.3f);
 			this.Exits.fontSize = 22.5f;
 		}
 	}
@@ -49,9 +49,9 @@ public class SpectatingHud : MonoBehaviour
 			SceneManager.LoadScene("Starter");
 			return;
 		}
-		int num = uncapturedPlayers[0].ActorNumber;
+		int actorNumber = uncapturedPlayers[0].ActorNumber;
 		this.CurrentlySpectating_Index = 0;
-		this.CurrentlySpectating = num;
+		this.CurrentlySpectating = actorNumber;
 		this.UpdateSpectatingDetails();
 	}
 
@@ -90,15 +90,15 @@ public class SpectatingHud : MonoBehaviour
 		{
 			return new Player[0];
 		}
-		List<Player> list = new List<Player>();
+		List<Player> uncaptured = new List<Player>();
 		foreach (Player player in PhotonNetwork.PlayerListOthers)
 		{
 			if (MultiplayerManager.instance.client.CapturedPeople.ContainsKey(player.ActorNumber) && !MultiplayerManager.instance.client.CapturedPeople[player.ActorNumber])
 			{
-				list.Add(player);
+				uncaptured.Add(player);
 			}
 		}
-		return list.ToArray();
+		return uncaptured.ToArray();
 	}
 
 	public void SpectateBack()
