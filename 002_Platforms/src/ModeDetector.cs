@@ -29,8 +29,8 @@ public class ModeDetector : MonoBehaviour
 	{
 		if (MultiplayerManager.isActive)
 			return;
-		string @string = Settings.GetString("ModeType", "Normal");
-		if (@string == "Custom")
+		string modeType = Settings.GetString("ModeType", "Normal");
+		if (modeType == "Custom")
 		{
 			customMenu.SetActive(true);
 			CheatScript.cheated = true;
@@ -38,61 +38,61 @@ public class ModeDetector : MonoBehaviour
 			GameObject.Find("NoYCTPNotebook2").SetActive(false);
 			return;
 		}
-		if (@string == "Random")
+		if (modeType == "Random")
 		{
 			CheatScript.cheated = true;
 			FindObjectOfType<GameControllerScript>().gameObject.AddComponent<DisableSaveSystem>();
-			GameControllerScript component = FindObjectOfType<GameControllerScript>();
+			GameControllerScript gc = FindObjectOfType<GameControllerScript>();
 			if (InputManager.usingTouch && GameObject.Find("SaveButton"))
 			{
 				GameObject.Find("SaveButton").SetActive(false);
 			}
-			baldi = component.baldiScrpt;
+			baldi = gc.baldiScrpt;
 			baldi.angerMultiplier = Random.Range(1f, 3f);
 			baldi.tempAngerMultiplier = Random.Range(1f, 3f);
 			baldi.speed = Random.Range(70f, 80f);
-			int num = FindObjectsOfType<NotebookScript>().Length;
-			component.maxNotebooks = Mathf.RoundToInt(Random.Range(3f, Mathf.Min(num, 8f)));
-			component.UpdateNotebookCount();
-			PickupScript[] array = FindObjectsOfType<PickupScript>();
-			int num2 = array.Length;
-			int num3 = Mathf.RoundToInt(Random.Range(0f, num2 - 1));
-			for (int i = 0; i < num2; i++)
+			int notebookCount = FindObjectsOfType<NotebookScript>().Length;
+			gc.maxNotebooks = Mathf.RoundToInt(Random.Range(3f, Mathf.Min(notebookCount, 8f)));
+			gc.UpdateNotebookCount();
+			PickupScript[] pickups = FindObjectsOfType<PickupScript>();
+			int pickupCount = pickups.Length;
+			int lastActive = Mathf.RoundToInt(Random.Range(0f, pickupCount - 1));
+			for (int i = 0; i < pickupCount; i++)
 			{
-				if (i <= num3)
+				if (i <= lastActive)
 				{
-					((Component)array[i]).gameObject.SetActive(true);
+					((Component)pickups[i]).gameObject.SetActive(true);
 				}
 				else
 				{
-					((Component)array[i]).gameObject.SetActive(false);
+					((Component)pickups[i]).gameObject.SetActive(false);
 				}
 			}
-			NotebookScript[] array2 = FindObjectsOfType<NotebookScript>();
-			for (int j = 0; j < array2.Length - component.maxNotebooks; j++)
+			NotebookScript[] notebooks = FindObjectsOfType<NotebookScript>();
+			for (int j = 0; j < notebooks.Length - gc.maxNotebooks; j++)
 			{
-				int num4 = Mathf.RoundToInt(Random.Range(0f, Mathf.Min(num - 1, 7f)));
-				while (!((Behaviour)array2[num4]).isActiveAndEnabled || array2[num4].notebookType == "Math" || array2[num4].notebookType == "Questions")
+				int notebookIndex = Mathf.RoundToInt(Random.Range(0f, Mathf.Min(notebookCount - 1, 7f)));
+				while (!((Behaviour)notebooks[notebookIndex]).isActiveAndEnabled || notebooks[notebookIndex].notebookType == "Math" || notebooks[notebookIndex].notebookType == "Questions")
 				{
-					num4 = Mathf.RoundToInt(Random.Range(0f, Mathf.Min(num - 1, 7f)));
+					notebookIndex = Mathf.RoundToInt(Random.Range(0f, Mathf.Min(notebookCount - 1, 7f)));
 				}
-				((Component)array2[num4]).gameObject.SetActive(false);
+				((Component)notebooks[notebookIndex]).gameObject.SetActive(false);
 			}
 			return;
 		}
-		if (@string == "BB")
+		if (modeType == "BB")
 		{
 			GameObject.Find("NoYCTPNotebook2").SetActive(false);
 			BBManager.SetActive(true);
 			return;
 		}
-		if (@string == "Normal" & (Settings.GetString("CurrentMode", "") == "story"))
+		if (modeType == "Normal" & (Settings.GetString("CurrentMode", "") == "story"))
 		{
 			GameObject.Find("NoYCTPNotebook").SetActive(false);
 			GameObject.Find("NoYCTPNotebook2").SetActive(false);
 			return;
 		}
-		else if (@string == "Stealthy")
+		else if (modeType == "Stealthy")
 		{
 			FindObjectOfType<GameControllerScript>().gameObject.AddComponent<DisableSaveSystem>();
 			if (InputManager.usingTouch && GameObject.Find("SaveButton"))
@@ -143,7 +143,7 @@ public class ModeDetector : MonoBehaviour
             }
 			return;
 		}
-		else if (@string == "Grapple")
+		else if (modeType == "Grapple")
 		{
 			baldi.gameController.GetItem(0, 20);
 			baldi.gameController.player.walkSpeed = 0f;
@@ -163,7 +163,7 @@ public class ModeDetector : MonoBehaviour
 			}
 			return;
 		}
-		else if (@string == "Speedy")
+		else if (modeType == "Speedy")
 		{
 			baldi.gameController.maxNotebooks = 9;
 			baldi.gameController.UpdateNotebookCount();
