@@ -153,7 +153,7 @@ public class BeansScript : NPC
 			}
 		}
 
-		Vector3 rhs = player.position - base.transform.position;
+		Vector3 toPlayer = player.position - base.transform.position;
 
 		RaycastHit hitInfo;
 		// Every condition must hold for a spit, and the first false one skips the raycast; mask 3
@@ -164,7 +164,7 @@ public class BeansScript : NPC
 			coolDown <= 0f &&
 			!GameManager.player.isInvisible &&
 			GameManager.player.NoFacultyAlert <= 0 &&
-			Physics.Raycast(base.transform.position + Vector3.up * 2f, rhs, out hitInfo, float.PositiveInfinity, 3, QueryTriggerInteraction.Ignore) &&
+			Physics.Raycast(base.transform.position + Vector3.up * 2f, toPlayer, out hitInfo, float.PositiveInfinity, 3, QueryTriggerInteraction.Ignore) &&
 			hitInfo.transform.tag == "Player";
 
 		if (_IsLookingAtPlayer & !spitting)
@@ -189,8 +189,8 @@ public class BeansScript : NPC
 		{
 			// Rounding a 0 to 4 float gives indices 0 to 4, so each clip array needs at least five
 			// entries.
-			int num = Mathf.RoundToInt(UnityEngine.Random.Range(0f, 4f));
-			audioDevice.PlayOneShotWC(aud_idle[num]);
+			int clipIndex = Mathf.RoundToInt(UnityEngine.Random.Range(0f, 4f));
+			audioDevice.PlayOneShotWC(aud_idle[clipIndex]);
 		}
 	}
 
@@ -201,11 +201,11 @@ public class BeansScript : NPC
 		Speed = 0f;
 		anim.SetBool("walking", false);
 		// With five clips, Range(0, 4) rounds to 0 to 4, as in the other picks.
-		int num = Mathf.RoundToInt(UnityEngine.Random.Range(0f, aud_aboutToSpit.Length - 1));
+		int clipIndex = Mathf.RoundToInt(UnityEngine.Random.Range(0f, aud_aboutToSpit.Length - 1));
 		// Clears queued lines so the blowing sound follows the wind-up line straight away.
 		audioDevice2.ClearQueue();
 		audioDevice.Stop();
-		audioDevice.PlayOneShotWC(aud_aboutToSpit[num]);
+		audioDevice.PlayOneShotWC(aud_aboutToSpit[clipIndex]);
 		audioDevice2.Queue(aud_blowing);
 		anim.SetTrigger("gum");
 		goSpitting = 3.5f;
@@ -234,8 +234,8 @@ public class BeansScript : NPC
 		}
 
 		audioDevice.PlayOneShotWC(aud_spit);
-		int num = Mathf.RoundToInt(UnityEngine.Random.Range(0f, 4f));
-		audioDevice2.Queue(aud_watchOut[num]);
+		int clipIndex = Mathf.RoundToInt(UnityEngine.Random.Range(0f, 4f));
+		audioDevice2.Queue(aud_watchOut[clipIndex]);
 		anim.SetTrigger("spit");
 		gonnaSpit = false;
 	}
@@ -252,13 +252,13 @@ public class BeansScript : NPC
 
 	public void SorryForPlayer()
 	{
-		int num = Mathf.RoundToInt(UnityEngine.Random.Range(0f, 4f));
-		audioDevice2.Queue(aud_sorry[num]);
+		int clipIndex = Mathf.RoundToInt(UnityEngine.Random.Range(0f, 4f));
+		audioDevice2.Queue(aud_sorry[clipIndex]);
 	}
 
 	public void SorryForNPC()
 	{
-		int num = Mathf.RoundToInt(UnityEngine.Random.Range(0f, 4f));
-		audioDevice2.Queue(aud_sorryNPC[num]);
+		int clipIndex = Mathf.RoundToInt(UnityEngine.Random.Range(0f, 4f));
+		audioDevice2.Queue(aud_sorryNPC[clipIndex]);
 	}
 }
