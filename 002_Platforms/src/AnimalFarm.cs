@@ -78,8 +78,8 @@ public class AnimalFarm : MonoBehaviour
 
 	private void Start()
 	{
-		bool flag = !Settings.HasKey("AnimalTips_HasShown") || (bool)Object.FindObjectOfType<AnimalTips>();
-		audioQueue.Queue(flag ? aud_intro : aud_introShorten);
+		bool playFullIntro = !Settings.HasKey("AnimalTips_HasShown") || (bool)Object.FindObjectOfType<AnimalTips>();
+		audioQueue.Queue(playFullIntro ? aud_intro : aud_introShorten);
 		SpawnNewAnimals();
 		position = Object.FindObjectOfType<PlayerScript>().transform.position;
 	}
@@ -111,22 +111,22 @@ public class AnimalFarm : MonoBehaviour
 			{
 				ShowTimer = 30f;
 				Object.FindObjectOfType<DoorIncidator>().GetComponent<SpriteRenderer>().sprite = animalImg.sprite;
-				GameObject gameObject = null;
+				GameObject remainingAnimal = null;
 				GameObject[] approvedAnimals = ApprovedAnimals;
-				foreach (GameObject gameObject2 in approvedAnimals)
+				foreach (GameObject candidate in approvedAnimals)
 				{
-					if (gameObject2 != null)
+					if (candidate != null)
 					{
-						gameObject = gameObject2;
+						remainingAnimal = candidate;
 						break;
 					}
 				}
-				if (gameObject != null)
+				if (remainingAnimal != null)
 				{
-					Vector3 position = gameObject.transform.position;
-					Object.FindObjectOfType<DoorIncidator>().transform.parent = gameObject.transform;
+					Vector3 position = remainingAnimal.transform.position;
+					Object.FindObjectOfType<DoorIncidator>().transform.parent = remainingAnimal.transform;
 					Object.FindObjectOfType<DoorIncidator>().Show(position);
-					gameObject.GetComponent<AudioSource>().PlayOneShotWC(aud_animals[(int)ApprovedAnimal]);
+					remainingAnimal.GetComponent<AudioSource>().PlayOneShotWC(aud_animals[(int)ApprovedAnimal]);
 				}
 			}
 		}
@@ -151,38 +151,38 @@ public class AnimalFarm : MonoBehaviour
 
 	private string GetTimerText()
 	{
-		float num = Mathf.Floor(timer / 60f);
-		float num2 = Mathf.FloorToInt(timer % 60f);
-		string text;
-		string text2;
-		float num3 = num;
-		float num4 = num2;
-		if (num4 < 0f)
+		float minutes = Mathf.Floor(timer / 60f);
+		float seconds = Mathf.FloorToInt(timer % 60f);
+		string minutesText;
+		string secondsText;
+		float shownMinutes = minutes;
+		float shownSeconds = seconds;
+		if (shownSeconds < 0f)
 		{
 			return "00:00";
 		}
-		if (num4 > 59f)
+		if (shownSeconds > 59f)
 		{
-			num4 = 0f;
-			num3 += 1f;
+			shownSeconds = 0f;
+			shownMinutes += 1f;
 		}
-		if (num3 < 10f)
+		if (shownMinutes < 10f)
 		{
-			text = "0" + num3;
-		}
-		else
-		{
-			text = num3.ToString();
-		}
-		if (num4 < 10f)
-		{
-			text2 = "0" + num4;
+			minutesText = "0" + shownMinutes;
 		}
 		else
 		{
-			text2 = num4.ToString();
+			minutesText = shownMinutes.ToString();
 		}
-		return text + ":" + text2;
+		if (shownSeconds < 10f)
+		{
+			secondsText = "0" + shownSeconds;
+		}
+		else
+		{
+			secondsText = shownSeconds.ToString();
+		}
+		return minutesText + ":" + secondsText;
 	}
 
 	public void SpawnNewAnimals()
@@ -206,31 +206,31 @@ public class AnimalFarm : MonoBehaviour
 		Vector3 position = AnimalTemplate.transform.position;
 		for (int i = 0; i < AnimalLength; i++)
 		{
-			GameObject gameObject = Object.Instantiate(AnimalTemplate, position, AnimalTemplate.transform.rotation);
-			Animal component = gameObject.GetComponent<Animal>();
-			component.id = i;
-			component.type = ApprovedAnimal;
-			gameObject.name = ApprovedAnimal.ToString();
-			component.spriteRenderer.sprite = animalSprites[(int)ApprovedAnimal];
-			component.spriteRenderer.flipX = ((int)component.type != 0) ? true : false;
-			component.transform.SetParent(AnimalsParent);
-			ApprovedAnimals[i] = gameObject;
+			GameObject animalObject = Object.Instantiate(AnimalTemplate, position, AnimalTemplate.transform.rotation);
+			Animal animal = animalObject.GetComponent<Animal>();
+			animal.id = i;
+			animal.type = ApprovedAnimal;
+			animalObject.name = ApprovedAnimal.ToString();
+			animal.spriteRenderer.sprite = animalSprites[(int)ApprovedAnimal];
+			animal.spriteRenderer.flipX = ((int)animal.type != 0) ? true : false;
+			animal.transform.SetParent(AnimalsParent);
+			ApprovedAnimals[i] = animalObject;
 		}
 		animals = new GameObject[Random.Range(10, 25)];
 		for (int j = 0; j < animals.Length; j++)
 		{
-			GameObject gameObject2 = Object.Instantiate(AnimalTemplate, position, AnimalTemplate.transform.rotation);
-			Animal component2 = gameObject2.GetComponent<Animal>();
+			GameObject decoyObject = Object.Instantiate(AnimalTemplate, position, AnimalTemplate.transform.rotation);
+			Animal decoy = decoyObject.GetComponent<Animal>();
 			AnimalType animalType;
 			for (animalType = (AnimalType)Mathf.RoundToInt(Random.Range(0f, 3f)); animalType == ApprovedAnimal; animalType = (AnimalType)Mathf.RoundToInt(Random.Range(0f, 3f)))
 			{
 			}
-			component2.type = animalType;
-			gameObject2.name = animalType.ToString();
-			component2.spriteRenderer.sprite = animalSprites[(int)component2.type];
-			component2.spriteRenderer.flipX = ((int)component2.type != 0) ? true : false;
-			component2.transform.SetParent(AnimalsParent);
-			animals[j] = gameObject2;
+			decoy.type = animalType;
+			decoyObject.name = animalType.ToString();
+			decoy.spriteRenderer.sprite = animalSprites[(int)decoy.type];
+			decoy.spriteRenderer.flipX = ((int)decoy.type != 0) ? true : false;
+			decoy.transform.SetParent(AnimalsParent);
+			animals[j] = decoyObject;
 		}
 		AnimalTemplate.SetActive(value: false);
 	}
