@@ -102,64 +102,64 @@ public class Leaderboards : MonoBehaviour
 		if (request.result == UnityWebRequest.Result.Success)
 		{
 			Debug.Log("Fetched scoreboard: " + Dropdown.options[DropValue].text);
-			JSONNode jSONNode = JSON.Parse(request.downloadHandler.text);
+			JSONNode json = JSON.Parse(request.downloadHandler.text);
 			foreach (GameObject score in Scores)
 			{
 				UnityEngine.Object.Destroy(score, 0f);
 			}
 			Scores.Clear();
-			if (jSONNode["scores"].IsArray)
+			if (json["scores"].IsArray)
 			{
-				List<ScoreItem> list = new List<ScoreItem>();
-				foreach (KeyValuePair<string, JSONNode> item in jSONNode["scores"].AsArray)
+				List<ScoreItem> items = new List<ScoreItem>();
+				foreach (KeyValuePair<string, JSONNode> pair in json["scores"].AsArray)
 				{
-					JSONNode jSONNode2 = item.Value;
-					string text = ((jSONNode2["guest"].Value.Length > 0) ? jSONNode2["guest"].Value : jSONNode2["user"].Value);
+					JSONNode entry = pair.Value;
+					string playerName = ((entry["guest"].Value.Length > 0) ? entry["guest"].Value : entry["user"].Value);
 					try
 					{
-						list.Add(new ScoreItem
+						items.Add(new ScoreItem
 						{
-							Score = jSONNode2["score"].Value,
-							Username = text,
-							Sort = int.Parse(jSONNode2["sort"].Value),
-							Details = jSONNode2["extra_data"].Value,
-							Stored = GetDate(jSONNode2["stored_timestamp"].AsDouble, jSONNode2["stored"].Value)
+							Score = entry["score"].Value,
+							Username = playerName,
+							Sort = int.Parse(entry["sort"].Value),
+							Details = entry["extra_data"].Value,
+							Stored = GetDate(entry["stored_timestamp"].AsDouble, entry["stored"].Value)
 						});
 					}
-					catch (Exception x)
+					catch (Exception ex)
 					{
-						Debug.LogError(x);
+						Debug.LogError(ex);
 					}
 				}
-				IOrderedEnumerable<ScoreItem> orderedEnumerable = ((DropValue != 3) ? list.OrderByDescending((ScoreItem x) => x.Sort) : list.OrderBy((ScoreItem x) => x.Sort));
-				int num = 0;
-				foreach (ScoreItem item2 in orderedEnumerable)
+				IOrderedEnumerable<ScoreItem> sortedItems = ((DropValue != 3) ? items.OrderByDescending((ScoreItem x) => x.Sort) : items.OrderBy((ScoreItem x) => x.Sort));
+				int rank = 0;
+				foreach (ScoreItem scoreItem in sortedItems)
 				{
-					num++;
-					GameObject gameObject = UnityEngine.Object.Instantiate(GB, scrollView.content);
-					gameObject.SetActive(value: true);
-					TMP_Text[] componentsInChildren = gameObject.GetComponentsInChildren<TMP_Text>();
-					componentsInChildren[0].text = "#" + num;
-					componentsInChildren[1].text = item2.Username;
-					componentsInChildren[2].text = item2.Score;
-					componentsInChildren[3].text = item2.Details;
-					componentsInChildren[4].text = item2.Stored;
-					Scores.Add(gameObject);
+					rank++;
+					GameObject row = UnityEngine.Object.Instantiate(GB, scrollView.content);
+					row.SetActive(value: true);
+					TMP_Text[] cells = row.GetComponentsInChildren<TMP_Text>();
+					cells[0].text = "#" + rank;
+					cells[1].text = scoreItem.Username;
+					cells[2].text = scoreItem.Score;
+					cells[3].text = scoreItem.Details;
+					cells[4].text = scoreItem.Stored;
+					Scores.Add(row);
 				}
 				StartCoroutine("FetchMyScore");
 			}
 			else
 			{
 				Debug.Log("No scores available!");
-				GameObject gameObject2 = UnityEngine.Object.Instantiate(GB, scrollView.content);
-				gameObject2.SetActive(value: true);
-				TMP_Text[] componentsInChildren2 = gameObject2.GetComponentsInChildren<TMP_Text>();
-				componentsInChildren2[0].text = "#0";
-				componentsInChildren2[1].text = "";
-				componentsInChildren2[2].text = "<color=red>No Scores Yet!</color>";
-				componentsInChildren2[3].text = "";
-				componentsInChildren2[4].text = "Be The First!";
-				Scores.Add(gameObject2);
+				GameObject emptyRow = UnityEngine.Object.Instantiate(GB, scrollView.content);
+				emptyRow.SetActive(value: true);
+				TMP_Text[] emptyCells = emptyRow.GetComponentsInChildren<TMP_Text>();
+				emptyCells[0].text = "#0";
+				emptyCells[1].text = "";
+				emptyCells[2].text = "<color=red>No Scores Yet!</color>";
+				emptyCells[3].text = "";
+				emptyCells[4].text = "Be The First!";
+				Scores.Add(emptyRow);
 				StartCoroutine("FetchMyScore");
 			}
 		}
@@ -168,10 +168,10 @@ public class Leaderboards : MonoBehaviour
 			if (request.result == UnityWebRequest.Result.ProtocolError)
 			{
 				IsRefreshing = false;
-				JSONNode jSONNode3;
+				JSONNode errorJson;
 				try
 				{
-					jSONNode3 = JSON.Parse(request.downloadHandler.text);
+					errorJson = JSON.Parse(request.downloadHandler.text);
 				}
 				catch
 				{
@@ -179,8 +179,8 @@ public class Leaderboards : MonoBehaviour
 					InputManager.DisplayEvent("We couldn't load the leaderboard: " + request.downloadHandler.text, Color.red, 5f, null, "OK");
 					yield break;
 				}
-				Debug.LogError(jSONNode3["message"].Value);
-				InputManager.DisplayEvent("We couldn't load the leaderboard: " + jSONNode3["message"].Value, Color.red, 5f, null, "OK");
+				Debug.LogError(errorJson["message"].Value);
+				InputManager.DisplayEvent("We couldn't load the leaderboard: " + errorJson["message"].Value, Color.red, 5f, null, "OK");
 			}
 			else
 			{
@@ -191,9 +191,9 @@ public class Leaderboards : MonoBehaviour
 		}
 	}
 
-	private string GetDate(double T, string OldString)
+	private string GetDate(double timestamp, string OldString)
 	{
-		DateTime dateTime = DailyReward.SetUnixTimeStamp(T);
+		DateTime dateTime = DailyReward.SetUnixTimeStamp(timestamp);
 		if ((DateTime.UtcNow - dateTime).TotalDays > 180.0)
 		{
 			return dateTime.ToShortDateString() + " " + dateTime.ToShortTimeString();
@@ -203,22 +203,22 @@ public class Leaderboards : MonoBehaviour
 
 	private IEnumerator FetchMyScore()
 	{
-		bool flag = GameJoltManager.Instance != null;
-		Current = UnityWebRequest.Get(InputManager.siteRequestUrl + "GameJolt/Scoreboard/ViewMyScore?table=" + GetValue(DropValue) + "&type=" + (flag ? ("gamejolt&username=" + GameJoltManager.Instance.Username + "&token=" + GameJoltManager.Instance.GameToken) : ("pelretor&username=" + AccountManager.getUsername())));
+		bool isGameJolt = GameJoltManager.Instance != null;
+		Current = UnityWebRequest.Get(InputManager.siteRequestUrl + "GameJolt/Scoreboard/ViewMyScore?table=" + GetValue(DropValue) + "&type=" + (isGameJolt ? ("gamejolt&username=" + GameJoltManager.Instance.Username + "&token=" + GameJoltManager.Instance.GameToken) : ("pelretor&username=" + AccountManager.getUsername())));
 		yield return Current.SendWebRequest();
 		IsRefreshing = false;
 		if (Current.result == UnityWebRequest.Result.Success)
 		{
-			JSONNode jSONNode = JSON.Parse(Current.downloadHandler.text);
-			if (jSONNode["scores"].IsArray)
+			JSONNode json = JSON.Parse(Current.downloadHandler.text);
+			if (json["scores"].IsArray)
 			{
-				if (jSONNode["scores"].AsArray.Count <= 0)
+				if (json["scores"].AsArray.Count <= 0)
 				{
 					InputManager.DisplayException(new Exception("Your stats couldn't be loaded: [\"scores\"] array length is zero"), 5f);
 				}
 				else
 				{
-					UpdateHeadText(jSONNode["rank"].AsInt, jSONNode["scores"].AsArray[0]["score"].Value);
+					UpdateHeadText(json["rank"].AsInt, json["scores"].AsArray[0]["score"].Value);
 				}
 			}
 			else
@@ -230,10 +230,10 @@ public class Leaderboards : MonoBehaviour
 		{
 			if (Current.result == UnityWebRequest.Result.ProtocolError)
 			{
-				JSONNode jSONNode2;
+				JSONNode errorJson;
 				try
 				{
-					jSONNode2 = JSON.Parse(Current.downloadHandler.text);
+					errorJson = JSON.Parse(Current.downloadHandler.text);
 				}
 				catch
 				{
@@ -243,15 +243,15 @@ public class Leaderboards : MonoBehaviour
 					Current = null;
 					yield break;
 				}
-				if (jSONNode2["message"].Value == "User is not in the leaderboard.")
+				if (errorJson["message"].Value == "User is not in the leaderboard.")
 				{
 					UpdateHeadText(0, "No Score Yet!");
 					Current.Dispose();
 					Current = null;
 					yield break;
 				}
-				Debug.LogError(jSONNode2["message"].Value);
-				InputManager.DisplayEvent("We couldn't load your stats: " + jSONNode2["message"].Value, Color.red, 5f, null, "OK");
+				Debug.LogError(errorJson["message"].Value);
+				InputManager.DisplayEvent("We couldn't load your stats: " + errorJson["message"].Value, Color.red, 5f, null, "OK");
 			}
 			else
 			{
@@ -297,8 +297,8 @@ public class Leaderboards : MonoBehaviour
 
 	private void UpdateHeadText(int Rank, string Bottom)
 	{
-		string text = ((Rank != -1) ? ((Rank <= 100 && Rank != 0) ? (" <color=#" + ColorUtility.ToHtmlStringRGB(ColorRank.Evaluate((float)Rank / 100f)) + ">#" + Rank) : (" <color=grey>#" + Rank)) : (" <color=grey>#"));
-		Username.text = AccountManager.getUsername() + text;
+		string rankText = ((Rank != -1) ? ((Rank <= 100 && Rank != 0) ? (" <color=#" + ColorUtility.ToHtmlStringRGB(ColorRank.Evaluate((float)Rank / 100f)) + ">#" + Rank) : (" <color=grey>#" + Rank)) : (" <color=grey>#"));
+		Username.text = AccountManager.getUsername() + rankText;
 		MyScore.text = Bottom;
 	}
 }
