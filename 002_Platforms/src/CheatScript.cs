@@ -59,13 +59,13 @@ public class CheatScript : MonoBehaviour
     public void SetOptions(string[] names, Sprite[] sprites)
     {
         itemDropdown.ClearOptions();
-        var list = new List<TMP_Dropdown.OptionData>();
+        var options = new List<TMP_Dropdown.OptionData>();
         for (var i = 0; i < names.Length; i++)
         {
             var option = new TMP_Dropdown.OptionData(names[i], sprites[i]);
-            list.Add(option);
+            options.Add(option);
         }
-        itemDropdown.AddOptions(list);
+        itemDropdown.AddOptions(options);
         itemDropdown.RefreshShownValue();
     }
     private void Update()
@@ -119,18 +119,18 @@ public class CheatScript : MonoBehaviour
         
         if (characters[index].GetComponent<DisableOnLoad>())
             Destroy(characters[index].GetComponent<DisableOnLoad>(), 0);
-        var go = characters[index];
-        if (go.activeSelf)
+        var character = characters[index];
+        if (character.activeSelf)
         {
-            go.SetActive(false);
+            character.SetActive(false);
         }
         else
         {
-            go.SetActive(true);
+            character.SetActive(true);
         }
-        if (go.name == "Principal of the Thing")
+        if (character.name == "Principal of the Thing")
         {
-            if (!go.activeSelf)
+            if (!character.activeSelf)
             {
                 currentTextEdit.text = "Enable Principal";
             }
@@ -141,13 +141,13 @@ public class CheatScript : MonoBehaviour
         }
         else
         {
-            if (!go.activeSelf)
+            if (!character.activeSelf)
             {
-                currentTextEdit.text = "Enable " + go.name;
+                currentTextEdit.text = "Enable " + character.name;
             }
             else
             {
-                currentTextEdit.text = "Disable " + go.name;
+                currentTextEdit.text = "Disable " + character.name;
             }
         }
     }
@@ -178,11 +178,11 @@ public class CheatScript : MonoBehaviour
     }
     public void SetCharacterState(int index, bool active)
     {
-        var go = characters[index];
+        var character = characters[index];
         characters[index].SetActive(active);
-        if (go.name == "Principal of the Thing")
+        if (character.name == "Principal of the Thing")
         {
-            if (!go.activeSelf)
+            if (!character.activeSelf)
             {
                 currentTextEdit.text = "Enable Principal";
             }
@@ -193,13 +193,13 @@ public class CheatScript : MonoBehaviour
         }
         else
         {
-            if (!go.activeSelf)
+            if (!character.activeSelf)
             {
-                currentTextEdit.text = "Enable " + go.name;
+                currentTextEdit.text = "Enable " + character.name;
             }
             else
             {
-                currentTextEdit.text = "Disable " + go.name;
+                currentTextEdit.text = "Disable " + character.name;
             }
         }
     }
