@@ -202,8 +202,8 @@ public class OtherYCTPGame : MonoBehaviour
 				questionText3.text = string.Empty;
 			} else if (gc.mode == "endless" & problemsWrong <= 0)
 			{
-				var num = Mathf.RoundToInt(Random.Range(0f, 1f));
-				questionText.text = endlessText[num];
+				var lineIndex = Mathf.RoundToInt(Random.Range(0f, 1f));
+				questionText.text = endlessText[lineIndex];
 				questionText2.text = string.Empty;
 				questionText3.text = string.Empty;
 			} else if (gc.mode == "story" & problemsWrong >= 3)
@@ -214,13 +214,13 @@ public class OtherYCTPGame : MonoBehaviour
 				gc.failedNotebooks++;
 			} else
 			{
-				var num = Mathf.RoundToInt(Random.Range(0f, 1f));
-				var strArray = new string[2]
+				var lineIndex = Mathf.RoundToInt(Random.Range(0f, 1f));
+				var taunts = new string[2]
 				{
 					"READY OR NOT, HERE I COME!",
 					"DO YOU KNOW " + notebookType.ToUpper() + "?"
 				};
-				questionText.text = strArray[num];
+				questionText.text = taunts[lineIndex];
 				questionText2.text = string.Empty;
 				questionText3.text = string.Empty;
 			}
