@@ -112,8 +112,8 @@ public class SceneLoader : MonoBehaviour
             {
                 this.progress = Mathf.Clamp01(sceneLoaderStatus.progress / 0.9f);
                 this.slider.value = this.progress;
-                float num = this.progress * 100f;
-                this.textProgress.text = Mathf.CeilToInt(num).ToString() + "%";
+                float percent = this.progress * 100f;
+                this.textProgress.text = Mathf.CeilToInt(percent).ToString() + "%";
                 yield return null;
             }
             if (dontLoadUntilReady)
@@ -149,8 +149,8 @@ public class SceneLoader : MonoBehaviour
         {
             this.progress = Mathf.Clamp01(sceneLoaderStatus.progress / 0.9f);
             this.slider.value = this.progress;
-            float num = this.progress * 100f;
-            this.textProgress.text = Mathf.FloorToInt(num).ToString() + "%";
+            float percent = this.progress * 100f;
+            this.textProgress.text = Mathf.FloorToInt(percent).ToString() + "%";
             yield return null;
         }
         if (dontLoadUntilReady)
@@ -187,8 +187,8 @@ public class SceneLoader : MonoBehaviour
             return "0" + suffix[0];
         long bytes = System.Math.Abs(byteCount);
         int place = System.Convert.ToInt32(System.Math.Floor(System.Math.Log(bytes, 1024)));
-        double num = System.Math.Round(bytes / System.Math.Pow(1024, place), 1);
-        return (System.Math.Sign(byteCount) * num).ToString() + suffix[place];
+        double scaled = System.Math.Round(bytes / System.Math.Pow(1024, place), 1);
+        return (System.Math.Sign(byteCount) * scaled).ToString() + suffix[place];
     }
 
     private IEnumerator CheckForNewSchoolhouse()
@@ -205,27 +205,27 @@ public class SceneLoader : MonoBehaviour
             {
                 uint Crc = uint.Parse(System.IO.File.ReadAllText(CrcPath));
 
-                var assetReq2 = AssetBundle.LoadFromFileAsync(Path, Crc);
+                var offlineAssetReq = AssetBundle.LoadFromFileAsync(Path, Crc);
 
                 this.status.text = "Loading content (1/2)";
 
-                while (!assetReq2.isDone)
+                while (!offlineAssetReq.isDone)
                 {
-                    this.slider.value = Mathf.Clamp01(assetReq2.progress / 0.9f);
-                    this.textProgress.text = (Mathf.Clamp01(assetReq2.progress / 0.9f) * 100f).ToString("0") + "%";
+                    this.slider.value = Mathf.Clamp01(offlineAssetReq.progress / 0.9f);
+                    this.textProgress.text = (Mathf.Clamp01(offlineAssetReq.progress / 0.9f) * 100f).ToString("0") + "%";
                     yield return null;
                 }
 
-                SceneLoader.LoadedBundle = assetReq2.assetBundle;
+                SceneLoader.LoadedBundle = offlineAssetReq.assetBundle;
 
-                AssetBundleCreateRequest assetsReq2 = AssetBundle.LoadFromFileAsync(AssetPath, 0);
+                AssetBundleCreateRequest offlineAssetsReq = AssetBundle.LoadFromFileAsync(AssetPath, 0);
 
                 this.status.text = "Loading content (2/2)";
 
-                while (!assetsReq2.isDone)
+                while (!offlineAssetsReq.isDone)
                 {
-                    this.slider.value = Mathf.Clamp01(assetsReq2.progress / 0.9f);
-                    this.textProgress.text = (Mathf.Clamp01(assetsReq2.progress / 0.9f) * 100f).ToString("0") + "%";
+                    this.slider.value = Mathf.Clamp01(offlineAssetsReq.progress / 0.9f);
+                    this.textProgress.text = (Mathf.Clamp01(offlineAssetsReq.progress / 0.9f) * 100f).ToString("0") + "%";
                     yield return null;
                 }
 
@@ -272,9 +272,9 @@ public class SceneLoader : MonoBehaviour
                 yield break;
             }
         }
-        catch (System.Exception Fj)
+        catch (System.Exception ex)
         {
-            InputManager.DisplayException(Fj, 15f);
+            InputManager.DisplayException(ex, 15f);
             yield break;
         }
 
@@ -295,9 +295,9 @@ public class SceneLoader : MonoBehaviour
                     SizeLength = long.Parse(SizeRetrieveReq.GetResponseHeader("Content-Length"));
                 }
             }
-            catch (System.Exception Fj)
+            catch (System.Exception ex)
             {
-                InputManager.DisplayException(Fj, 15f);
+                InputManager.DisplayException(ex, 15f);
                 yield break;
             }
 
@@ -447,7 +447,7 @@ public class SceneLoader : MonoBehaviour
 
     public static string GetRandomText()
     {
-        string[] text = new string[]
+        string[] messages = new string[]
         {
             "<color=blue>HERE WE <b><color=#FF00CD>GO!</color></b></color>",
             "<color=purple>LET'S <b><color=#FF00CD>GO!</color></b></color>",
@@ -458,6 +458,6 @@ public class SceneLoader : MonoBehaviour
             "<color=red>READY FOR <b><color=#FF00CD>FUN?</color></b></color>",
             "<color=green>GOOD <color=yellow>LUCK!</color></color>"
         };
-        return text[Mathf.RoundToInt(UnityEngine.Random.Range(0f, (float)(text.Length - 1)))];
+        return messages[Mathf.RoundToInt(UnityEngine.Random.Range(0f, (float)(messages.Length - 1)))];
     }
 }
