@@ -96,18 +96,18 @@ public class LoadingAccessories : MonoBehaviour
 		if (!InstantLoad)
 			yield return CheckForUpdates();
 		
-		float t_l = 0f;
+		float countdown = 0f;
 		if (Input.GetKey(KeyCode.LeftShift) && Input.GetKey(KeyCode.R))
 		{
 			PlayerPrefs.DeleteAll();
 			Settings.Clear();
 			Screen.SetResolution(Screen.currentResolution.width, Screen.currentResolution.height, FullScreenMode.FullScreenWindow);
-			t_l = 3f;
+			countdown = 3f;
 		}
-		while (t_l > 0f)
+		while (countdown > 0f)
 		{
-			t_l -= Time.unscaledDeltaTime;
-			this.loadingText.text = "Data reset (" + t_l.ToString("0") + ")";
+			countdown -= Time.unscaledDeltaTime;
+			this.loadingText.text = "Data reset (" + countdown.ToString("0") + ")";
 			yield return null;
 		}
 		
@@ -323,21 +323,21 @@ public class LoadingAccessories : MonoBehaviour
 					{
 						if (AccountChecking_Attempts >= 2)
 						{
-							float t_l2 = 3f;
-							while (t_l2 > 0f)
+							float busyCountdown = 3f;
+							while (busyCountdown > 0f)
 							{
-								t_l2 -= Time.unscaledDeltaTime;
-								this.loadingText.text = "Servers too busy, login later (" + t_l2.ToString("0") + ")";
+								busyCountdown -= Time.unscaledDeltaTime;
+								this.loadingText.text = "Servers too busy, login later (" + busyCountdown.ToString("0") + ")";
 								yield return null;
 							}
 							yield break;
 						}
-						float t_l3 = 3f;
+						float retryCountdown = 3f;
 						string message = AccountChecking_Attempts == 1 ? "Re-attempting one more time" : "Re-attempting to connect";
-						while (t_l3 > 0f)
+						while (retryCountdown > 0f)
 						{
-							t_l3 -= Time.unscaledDeltaTime;
-							this.loadingText.text = message + " (" + t_l3.ToString("0") + ")";
+							retryCountdown -= Time.unscaledDeltaTime;
+							this.loadingText.text = message + " (" + retryCountdown.ToString("0") + ")";
 							yield return null;
 						}
 						AccountChecking_Attempts += 1;
@@ -346,11 +346,11 @@ public class LoadingAccessories : MonoBehaviour
 						continue;
 					}
 					if (webRequest.result == UnityWebRequest.Result.ConnectionError) { Settings.SetString("Account", previousUser); Settings.SetString("AccountSession", sessionId); }
-					float t_l = 3f;
-					while (t_l > 0f)
+					float countdown = 3f;
+					while (countdown > 0f)
 					{
-						t_l -= Time.unscaledDeltaTime;
-						this.loadingText.text = "Login failed (" + t_l.ToString("0") + ")";
+						countdown -= Time.unscaledDeltaTime;
+						this.loadingText.text = "Login failed (" + countdown.ToString("0") + ")";
 						yield return null;
 					}
 					yield break;
@@ -359,11 +359,11 @@ public class LoadingAccessories : MonoBehaviour
 			}
 			if (webRequest.result == UnityWebRequest.Result.ConnectionError)
 			{
-				float t_l = 3f;
-				while (t_l > 0f)
+				float countdown = 3f;
+				while (countdown > 0f)
 				{
-					t_l -= Time.unscaledDeltaTime;
-					this.loadingText.text = "Connection failed (" + t_l.ToString("0") + ")";
+					countdown -= Time.unscaledDeltaTime;
+					this.loadingText.text = "Connection failed (" + countdown.ToString("0") + ")";
 					yield return null;
 				}
 				yield break;
@@ -421,40 +421,40 @@ public class LoadingAccessories : MonoBehaviour
 
     public void CheckAnyActivatedURLs()
     {
-        string text = InputManager.URLRemoveUnneeded(Application.absoluteURL);
-        if (text.StartsWith("_discord/join?secret=join-"))
+        string url = InputManager.URLRemoveUnneeded(Application.absoluteURL);
+        if (url.StartsWith("_discord/join?secret=join-"))
         {
             AccountScript.LOAD_TO_SCENE = "MM_Connect";
-            InputManager.MPID = text.Substring("_discord/join?secret=join-".Length);
-            string text2 = InputManager.MPID.Substring(InputManager.MPID.LastIndexOf("-") + 1);
-            if (!text2.Contains("_"))
+            InputManager.MPID = url.Substring("_discord/join?secret=join-".Length);
+            string lobbySuffix = InputManager.MPID.Substring(InputManager.MPID.LastIndexOf("-") + 1);
+            if (!lobbySuffix.Contains("_"))
                 InputManager.MPLobby = -1;
             else
             {
-                string text3 = text2.Split('_')[1];
-                text2 = text2.Split("_")[0];
-                if (text3 == "coop")
+                string lobbyType = lobbySuffix.Split('_')[1];
+                lobbySuffix = lobbySuffix.Split("_")[0];
+                if (lobbyType == "coop")
                     InputManager.MPLobby = 1;
-                else if (text3 == "comp")
+                else if (lobbyType == "comp")
                     InputManager.MPLobby = 2;
             }
             InputManager.MPID = InputManager.MPID.Substring(0, InputManager.MPID.LastIndexOf("-"));
             return;
         }
-        if (text.StartsWith("_discord/join?secret=spectate-"))
+        if (url.StartsWith("_discord/join?secret=spectate-"))
         {
             AccountScript.LOAD_TO_SCENE = "MM_Connect";
-            InputManager.MPID = text.Substring("_discord/join?secret=spectate-".Length);
-            string text4 = InputManager.MPID.Substring(InputManager.MPID.LastIndexOf("-") + 1);
-            if (!text4.Contains("_"))
+            InputManager.MPID = url.Substring("_discord/join?secret=spectate-".Length);
+            string lobbySuffix = InputManager.MPID.Substring(InputManager.MPID.LastIndexOf("-") + 1);
+            if (!lobbySuffix.Contains("_"))
                 InputManager.MPLobby = -1;
             else
             {
-                string text5 = text4.Split('_')[1];
-                text4 = text4.Split("_")[0];
-                if (text5 == "coop")
+                string lobbyType = lobbySuffix.Split('_')[1];
+                lobbySuffix = lobbySuffix.Split("_")[0];
+                if (lobbyType == "coop")
                     InputManager.MPLobby = 1;
-                else if (text5 == "comp")
+                else if (lobbyType == "comp")
                     InputManager.MPLobby = 2;
             }
             InputManager.MPID = InputManager.MPID.Substring(0, InputManager.MPID.LastIndexOf("-"));
