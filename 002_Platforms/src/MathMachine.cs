@@ -67,47 +67,47 @@ public class MathMachine : MonoBehaviour
 			solution = 0f;
 			return;
 		}
-		int num = Mathf.RoundToInt(UnityEngine.Random.Range(0f, 1.2f));
-		float num2 = Mathf.Round(UnityEngine.Random.Range(0f, 9f));
-		float num3 = Mathf.Round(UnityEngine.Random.Range(0f, 9f));
-		if (num == 0)
+		int operation = Mathf.RoundToInt(UnityEngine.Random.Range(0f, 1.2f));
+		float left = Mathf.Round(UnityEngine.Random.Range(0f, 9f));
+		float right = Mathf.Round(UnityEngine.Random.Range(0f, 9f));
+		if (operation == 0)
 		{
-			solution = num2 + num3;
-			texts[0].text = num2.ToString();
+			solution = left + right;
+			texts[0].text = left.ToString();
 			texts[1].text = "+";
-			texts[2].text = num3.ToString();
+			texts[2].text = right.ToString();
 			texts[3].text = "?";
-			lastText = num2 + "|+|" + num3 + "|?";
+			lastText = left + "|+|" + right + "|?";
 			if (solution > 9f)
 			{
 				solution = 9f;
-				num2 = 6f;
-				num3 = 3f;
-				texts[0].text = num2.ToString();
+				left = 6f;
+				right = 3f;
+				texts[0].text = left.ToString();
 				texts[1].text = "+";
-				texts[2].text = num3.ToString();
+				texts[2].text = right.ToString();
 				texts[3].text = "?";
-				lastText = num2 + "|+|" + num3 + "|?";
+				lastText = left + "|+|" + right + "|?";
 			}
 		}
-		if (num == 1)
+		if (operation == 1)
 		{
-			solution = num2 - num3;
-			texts[0].text = num2.ToString();
+			solution = left - right;
+			texts[0].text = left.ToString();
 			texts[1].text = "-";
-			texts[2].text = num3.ToString();
+			texts[2].text = right.ToString();
 			texts[3].text = "?";
-			lastText = num2 + "|-|" + num3 + "|?";
+			lastText = left + "|-|" + right + "|?";
 			if (solution < 0f)
 			{
 				solution = 2f;
-				num2 = 9f;
-				num3 = 7f;
-				texts[0].text = num2.ToString();
+				left = 9f;
+				right = 7f;
+				texts[0].text = left.ToString();
 				texts[1].text = "-";
-				texts[2].text = num3.ToString();
+				texts[2].text = right.ToString();
 				texts[3].text = "?";
-				lastText = num2 + "|-|" + num3 + "|?";
+				lastText = left + "|-|" + right + "|?";
 			}
 		}
 	}
@@ -134,14 +134,14 @@ public class MathMachine : MonoBehaviour
 			mathMachine.lightUpMesh = lightUpMesh;
 			mathMachine.renderer2 = renderer2;
 			mathMachine.trigger = trigger;
-			GameObject gameObject = UnityEngine.Object.Instantiate(balloonPrefab, balloonPrefab.transform.position, balloonPrefab.transform.rotation);
-			foreach (Transform item in gameObject.transform)
+			GameObject balloons = UnityEngine.Object.Instantiate(balloonPrefab, balloonPrefab.transform.position, balloonPrefab.transform.rotation);
+			foreach (Transform item in balloons.transform)
 			{
 				item.GetComponent<MathBalloon>().machine = mathMachine;
 			}
-			gameObject.transform.parent = base.transform.parent.parent;
-			gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
-			gameObject.transform.localRotation = Quaternion.identity;
+			balloons.transform.parent = base.transform.parent.parent;
+			balloons.transform.localPosition = new Vector3(0f, 0f, 0f);
+			balloons.transform.localRotation = Quaternion.identity;
 			UnityEngine.Object.DestroyImmediate(this);
 		}
 		if (!screensaver)
@@ -160,11 +160,11 @@ public class MathMachine : MonoBehaviour
 			{
 				hasReacted = false;
 				renderer2.material = defaultMesh;
-				string[] array = lastText.Split('|');
-				texts[0].text = array[0];
-				texts[1].text = array[1];
-				texts[2].text = array[2];
-				texts[3].text = array[3];
+				string[] parts = lastText.Split('|');
+				texts[0].text = parts[0];
+				texts[1].text = parts[1];
+				texts[2].text = parts[2];
+				texts[3].text = parts[3];
 			}
 		}
 		if (MultiplayerManager.isActive)
@@ -274,11 +274,11 @@ public class MathMachine : MonoBehaviour
 		if (notebook.isActiveAndEnabled)
 		{
 			renderer2.material = defaultMesh;
-			string[] array = lastText.Split('|');
-			texts[0].text = array[0];
-			texts[1].text = array[1];
-			texts[2].text = array[2];
-			texts[3].text = array[3];
+			string[] parts = lastText.Split('|');
+			texts[0].text = parts[0];
+			texts[1].text = parts[1];
+			texts[2].text = parts[2];
+			texts[3].text = parts[3];
 		}
 	}
 
@@ -352,19 +352,19 @@ public class MathMachine : MonoBehaviour
 	private IEnumerator ScreenSaver_Final()
 	{
 		renderer2.material = defaultMesh;
-		string num = "M";
-		string num2 = "T";
+		string firstLetter = "M";
+		string thirdLetter = "T";
 		string answer = "H";
 		texts[0].text = "";
 		texts[1].text = "";
 		texts[2].text = "";
 		texts[3].text = "";
 		yield return new WaitForSeconds(0.8f);
-		texts[0].text = num;
+		texts[0].text = firstLetter;
 		yield return new WaitForSeconds(0.8f);
 		texts[1].text = "A";
 		yield return new WaitForSeconds(0.8f);
-		texts[2].text = num2;
+		texts[2].text = thirdLetter;
 		yield return new WaitForSeconds(0.8f);
 		texts[3].text = answer;
 		renderer2.material = lightUpMesh;
@@ -375,9 +375,9 @@ public class MathMachine : MonoBehaviour
 		texts[3].text = "";
 		renderer2.material = defaultMesh;
 		yield return new WaitForSeconds(0.5f);
-		texts[0].text = num;
+		texts[0].text = firstLetter;
 		texts[1].text = "A";
-		texts[2].text = num2;
+		texts[2].text = thirdLetter;
 		texts[3].text = answer;
 		renderer2.material = lightUpMesh;
 		yield return new WaitForSeconds(0.5f);
@@ -387,74 +387,74 @@ public class MathMachine : MonoBehaviour
 		texts[3].text = "";
 		renderer2.material = defaultMesh;
 		yield return new WaitForSeconds(0.5f);
-		texts[0].text = num;
+		texts[0].text = firstLetter;
 		texts[1].text = "A";
-		texts[2].text = num2;
+		texts[2].text = thirdLetter;
 		texts[3].text = answer;
 		renderer2.material = lightUpMesh;
 		yield return new WaitForSeconds(10f);
 	}
 
-	private IEnumerator ScreenSaver_AddNumber(int num1, int num2)
+	private IEnumerator ScreenSaver_AddNumber(int left, int right)
 	{
-		int answer = num1 + num2;
+		int answer = left + right;
 		texts[0].text = "";
 		texts[1].text = "";
 		texts[2].text = "";
 		texts[3].text = "";
 		yield return new WaitForSeconds(0.8f);
-		texts[0].text = num1.ToString();
+		texts[0].text = left.ToString();
 		yield return new WaitForSeconds(0.8f);
 		texts[1].text = "+";
 		yield return new WaitForSeconds(0.8f);
-		texts[2].text = num2.ToString();
+		texts[2].text = right.ToString();
 		yield return new WaitForSeconds(0.8f);
 		texts[3].text = answer.ToString();
 		yield return new WaitForSeconds(0.5f);
 		texts[3].text = "";
 		yield return new WaitForSeconds(0.5f);
-		texts[0].text = num1.ToString();
+		texts[0].text = left.ToString();
 		texts[1].text = "+";
-		texts[2].text = num2.ToString();
+		texts[2].text = right.ToString();
 		texts[3].text = answer.ToString();
 		yield return new WaitForSeconds(0.5f);
 		texts[3].text = "";
 		yield return new WaitForSeconds(0.5f);
-		texts[0].text = num1.ToString();
+		texts[0].text = left.ToString();
 		texts[1].text = "+";
-		texts[2].text = num2.ToString();
+		texts[2].text = right.ToString();
 		texts[3].text = answer.ToString();
 		yield return new WaitForSeconds(0.5f);
 	}
 
-	private IEnumerator ScreenSaver_SubtractNumber(int num1, int num2)
+	private IEnumerator ScreenSaver_SubtractNumber(int left, int right)
 	{
-		int answer = num1 - num2;
+		int answer = left - right;
 		texts[0].text = "";
 		texts[1].text = "";
 		texts[2].text = "";
 		texts[3].text = "";
 		yield return new WaitForSeconds(0.8f);
-		texts[0].text = num1.ToString();
+		texts[0].text = left.ToString();
 		yield return new WaitForSeconds(0.8f);
 		texts[1].text = "-";
 		yield return new WaitForSeconds(0.8f);
-		texts[2].text = num2.ToString();
+		texts[2].text = right.ToString();
 		yield return new WaitForSeconds(0.8f);
 		texts[3].text = answer.ToString();
 		yield return new WaitForSeconds(0.5f);
 		texts[3].text = "";
 		yield return new WaitForSeconds(0.5f);
-		texts[0].text = num1.ToString();
+		texts[0].text = left.ToString();
 		texts[1].text = "-";
-		texts[2].text = num2.ToString();
+		texts[2].text = right.ToString();
 		texts[3].text = answer.ToString();
 		yield return new WaitForSeconds(0.5f);
 		texts[3].text = "";
 		yield return new WaitForSeconds(0.5f);
-		texts[0].text = num1.ToString();
+		texts[0].text = left.ToString();
 		texts[1].text = "-";
-		texts[2].text = num2.ToString();
+		texts[2].text = right.ToString();
 		texts[3].text = answer.ToString();
 		yield return new WaitForSeconds(0.5f);
 	}
