@@ -107,9 +107,9 @@ public class NPC : MonoBehaviour
 	private void Awake()
 	{
         this.es = FindObjectsOfType<ElevatorScript>();
-        if (es.Length >= 2 && es[0].transform.position.y >= 20f) { var es1 = es[0];
+        if (es.Length >= 2 && es[0].transform.position.y >= 20f) { var upperElevator = es[0];
 		  es[0] = es[1];
-          es[1] = es1; }
+          es[1] = upperElevator; }
 		this.currentAgent = base.GetComponent<NavMeshAgent>();
 		this.m_Speed = this.currentAgent.speed;
 		this.GameManager = FindObjectOfType<GameControllerScript>();
@@ -134,8 +134,8 @@ public class NPC : MonoBehaviour
 	}
 	public static void StopAllNPCs(bool value)
 	{
-		NPC[] array = FindObjectsOfType<NPC>();
-		foreach (NPC current in array)
+		NPC[] npcs = FindObjectsOfType<NPC>();
+		foreach (NPC current in npcs)
 		{
 			current.forcedToStop = value;
 		}
@@ -223,9 +223,9 @@ public class NPC : MonoBehaviour
             {
                 m_IsFlatten = true;
 
-                Vector3 vector = OriginalScale;
-                vector.y = OriginalScale.y - 1.2f;
-                this.transform.localScale = vector;
+                Vector3 flatScale = OriginalScale;
+                flatScale.y = OriginalScale.y - 1.2f;
+                this.transform.localScale = flatScale;
                 if (GetComponent<AudioSource>())
                     GetComponent<AudioSource>().pitch = Settings.GetFloat("TimeSpeed", 1f) + 0.75f;
                 OnFlatten();
@@ -420,8 +420,8 @@ public class NPC : MonoBehaviour
 	}
 	public void FleeFromTarget(Vector3 target)
 	{
-		float num = 2.5f;
-		Vector3 target2 = base.transform.position + (base.transform.position - target) * num;
+		float fleeFactor = 2.5f;
+		Vector3 fleeTarget = base.transform.position + (base.transform.position - target) * fleeFactor;
 		ElevatorScript nearestElevator = this.GetNearestElevator();
 		Vector3 position = nearestElevator.transform.position;
 		if (Vector3.Distance(base.transform.position, position) <= 100f && nearestElevator.CurrentFloor == this.floor && !nearestElevator.elevating && !wantsElevate)
@@ -442,7 +442,7 @@ public class NPC : MonoBehaviour
 		}
 		else
 		{
-			this.SetTarget(target2);
+			this.SetTarget(fleeTarget);
 		}
 	}
 	private Vector3 downstairHiding = new Vector3(-45f, 0f, 45f);
