@@ -351,57 +351,57 @@ namespace PitStop
 
         void GenericPhrase()
         {
-            bool num = true;
+            bool allPlayed = true;
 
             for (int i = 2; i < Null_Phrases.Length; i++)
             {
                 if (!HasAudioPlayed[i])
-                    num = false;
+                    allPlayed = false;
             }
 
-            if (num)
+            if (allPlayed)
                 return;
 
-            int C = UnityEngine.Random.Range(2, Null_Phrases.Length);
+            int phraseIndex = UnityEngine.Random.Range(2, Null_Phrases.Length);
 
-            while (HasAudioPlayed[C])
-                C = UnityEngine.Random.Range(2, Null_Phrases.Length);
+            while (HasAudioPlayed[phraseIndex])
+                phraseIndex = UnityEngine.Random.Range(2, Null_Phrases.Length);
 
-            switch (C)
+            switch (phraseIndex)
             {
                 case 2:
                     if (TimeSinceLastLook > 0f && GameTimer >= 240f)
                     {
-                        HasAudioPlayed[C] = true;
-                        PlaySoundCheck(Null_Phrases[C]);
+                        HasAudioPlayed[phraseIndex] = true;
+                        PlaySoundCheck(Null_Phrases[phraseIndex]);
                     }
                     return;
                 case 3:
                     if (Attempts >= 5 && GameTimer >= 60f)
                     {
-                        HasAudioPlayed[C] = true;
-                        PlaySoundCheck(Null_Phrases[C]);
+                        HasAudioPlayed[phraseIndex] = true;
+                        PlaySoundCheck(Null_Phrases[phraseIndex]);
                     }
                     return;
                 case 4:
                     if (TimeSinceLastLook > 0f && GameTimer >= 60f)
                     {
-                        HasAudioPlayed[C] = true;
-                        PlaySoundCheck(Null_Phrases[C]);
+                        HasAudioPlayed[phraseIndex] = true;
+                        PlaySoundCheck(Null_Phrases[phraseIndex]);
                     }
                     return;
                 case 5:
                     if (GameTimer >= 300f && TimeSinceLastLook >= 60f)
                     {
-                        HasAudioPlayed[C] = true;
-                        PlaySoundCheck(Null_Phrases[C]);
+                        HasAudioPlayed[phraseIndex] = true;
+                        PlaySoundCheck(Null_Phrases[phraseIndex]);
                     }
                     return;
                 case 6:
                     if (GameTimer >= 300f && TimeSinceLastLook >= 60f)
                     {
-                        HasAudioPlayed[C] = true;
-                        PlaySoundCheck(Null_Phrases[C]);
+                        HasAudioPlayed[phraseIndex] = true;
+                        PlaySoundCheck(Null_Phrases[phraseIndex]);
                     }
                     return;
             }
@@ -448,9 +448,9 @@ namespace PitStop
         protected override void FixedUpdate()
         {
             base.FixedUpdate();
-            Vector3 a = player.position - this.transform.position;
+            Vector3 toPlayer = player.position - this.transform.position;
             RaycastHit raycastHit;
-            if (this.targetPlayer && !this.gc.player.isInvisible && Physics.Raycast(transform.position, a, out raycastHit, float.PositiveInfinity, 3, QueryTriggerInteraction.Ignore) && raycastHit.transform.tag == "Player")
+            if (this.targetPlayer && !this.gc.player.isInvisible && Physics.Raycast(transform.position, toPlayer, out raycastHit, float.PositiveInfinity, 3, QueryTriggerInteraction.Ignore) && raycastHit.transform.tag == "Player")
             {
                 this.TimeSinceLastLook = 0f;
                 this.TargetPlayer();
@@ -605,17 +605,17 @@ namespace PitStop
 
         IEnumerator ClassicFade()
         {
-            Camera camera1 = Camera.main;
-            camera1.backgroundColor = Color.black;
-            camera1.clearFlags = CameraClearFlags.SolidColor;
-            camera1.nearClipPlane = 0.01f;
+            Camera mainCamera = Camera.main;
+            mainCamera.backgroundColor = Color.black;
+            mainCamera.clearFlags = CameraClearFlags.SolidColor;
+            mainCamera.nearClipPlane = 0.01f;
 
             float DelayB = 1f;
 
             while (DelayB > 0)
             {
                 DelayB -= Time.unscaledDeltaTime;
-                camera1.farClipPlane = DelayB * 400f;
+                mainCamera.farClipPlane = DelayB * 400f;
                 yield return null;
             }
             yield break;
