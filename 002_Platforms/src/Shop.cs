@@ -131,9 +131,9 @@ public class Shop : MonoBehaviour
         Transitions.alpha = IsFromJohnny ? 1f : 0f;
 
         if (IsFromJohnny && !IsAtJohnny) {
-            Vector3 temp = itemList.content.anchoredPosition;
-            temp.y = TestValue -15;
-            itemList.content.anchoredPosition = temp;
+            Vector3 scrollPosition = itemList.content.anchoredPosition;
+            scrollPosition.y = TestValue -15;
+            itemList.content.anchoredPosition = scrollPosition;
         }
 
         PurchaseButton.interactable = false;
