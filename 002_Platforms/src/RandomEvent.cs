@@ -13,12 +13,12 @@ public class RandomEvent : MonoBehaviour
 			Gifts[2].GetComponentInChildren<SpriteRenderer>().sprite = gameController.itemSprites[7];
 		}
 
-		AudioSource a = bell;
-		int val = Settings.GetInt("TVHud", 0);
-		if (val <= 1)
+		AudioSource bellSource = bell;
+		int tvHud = Settings.GetInt("TVHud", 0);
+		if (tvHud <= 1)
 		{
 			var wasPlaying = false;
-			if (a.isPlaying)
+			if (bellSource.isPlaying)
 				wasPlaying = true;
 			bell.clip = NewMusicTune;
 			if (wasPlaying)
@@ -155,10 +155,10 @@ public class RandomEvent : MonoBehaviour
 					StartCoroutine(fadeMusicUp(gameController.schoolMusic));
 				}
 
-				ElevatorScript[] array = FindObjectsOfType<ElevatorScript>();
-				for (int i = 0; i < array.Length; i++)
+				ElevatorScript[] elevators = FindObjectsOfType<ElevatorScript>();
+				for (int i = 0; i < elevators.Length; i++)
 				{
-					array[i].unavailable = WasElevatorUnavailable[i];
+					elevators[i].unavailable = WasElevatorUnavailable[i];
 				}
 			}
 
@@ -254,19 +254,19 @@ public class RandomEvent : MonoBehaviour
 
 	public IEnumerator BoardScreen_LockdownTimer()
 	{
-		ElevatorScript[] array = FindObjectsOfType<ElevatorScript>();
-		for (int i = 0; i < array.Length; i++)
+		ElevatorScript[] elevators = FindObjectsOfType<ElevatorScript>();
+		for (int i = 0; i < elevators.Length; i++)
 		{
-			WasElevatorUnavailable[i] = array[i].unavailable;
-			array[i].unavailable = true;
+			WasElevatorUnavailable[i] = elevators[i].unavailable;
+			elevators[i].unavailable = true;
 		}
 
 		statusBoardScreen.SetStatus("ERROR", Color.red);
 		statusBoardScreen.SetWallDoorStatus("ERROR", Color.red);
 		statusBoardScreen.SetLightStatus("OFF", Color.red);
 		float timerOfLockdown = eventEndTimer;
-		var t = 10f;
-		var maxT = 10f;
+		var phaseTime = 10f;
+		var maxPhaseTime = 10f;
 		bool countUp = false;
 		while (timerOfLockdown > 0f)
 		{
@@ -279,25 +279,25 @@ public class RandomEvent : MonoBehaviour
 			{
 				if (!countUp)
 				{
-					if (t <= 0f)
+					if (phaseTime <= 0f)
 					{
 						countUp = true;
 					}
 					else
 					{
-						t -= Time.deltaTime;
+						phaseTime -= Time.deltaTime;
 						statusBoardScreen.SetInformation("AN ERROR HAS BEEN DETECTED! ALL SYSTEMS ARE OFFLINE!", Color.red);
 					}
 				}
 				else
 				{
-					if (t >= maxT)
+					if (phaseTime >= maxPhaseTime)
 					{
 						countUp = false;
 					}
 					else
 					{
-						t += Time.deltaTime;
+						phaseTime += Time.deltaTime;
 						statusBoardScreen.SetInformation("ESTIMATED RECOVERY: " + GetTimerText(timerOfLockdown), Color.red);
 					}
 				}
@@ -309,42 +309,42 @@ public class RandomEvent : MonoBehaviour
 
 	private string GetTimerText(float timer)
 	{
-		var num = Mathf.Floor(timer / 60f);
-		float num2 = Mathf.FloorToInt(timer % 60f);
-		string text;
-		string text2;
-		float num3 = num;
-		float num4 = num2;
-		if (num4 < 0f)
+		var wholeMinutes = Mathf.Floor(timer / 60f);
+		float wholeSeconds = Mathf.FloorToInt(timer % 60f);
+		string minutesText;
+		string secondsText;
+		float minutes = wholeMinutes;
+		float seconds = wholeSeconds;
+		if (seconds < 0f)
 		{
 			return "00:00";
 		}
 
-		if (num4 > 59f)
+		if (seconds > 59f)
 		{
-			num4 = 0f;
-			num3 += 1f;
+			seconds = 0f;
+			minutes += 1f;
 		}
 
-		if (num3 < 10f)
+		if (minutes < 10f)
 		{
-			text = "0" + num3;
+			minutesText = "0" + minutes;
 		}
 		else
 		{
-			text = num3.ToString();
+			minutesText = minutes.ToString();
 		}
 
-		if (num4 < 10f)
+		if (seconds < 10f)
 		{
-			text2 = "0" + num4;
+			secondsText = "0" + seconds;
 		}
 		else
 		{
-			text2 = num4.ToString();
+			secondsText = seconds.ToString();
 		}
 
-		return text + ":" + text2;
+		return minutesText + ":" + secondsText;
 	}
 
 	public void StopEventNOW()
@@ -472,7 +472,7 @@ public class RandomEvent : MonoBehaviour
 	{
 		eventChoose = Mathf.RoundToInt(Random.Range(0f, 7f));
 		legendChance = Mathf.RoundToInt(Random.Range(0f, 99f));
-		int num = Random.Range(0, 100);
+		int codeRedRoll = Random.Range(0, 100);
 		if (legendChance < 98 || MultiplayerManager.isActive)
 		{
 			prizeCount = Mathf.RoundToInt(Random.Range(0f, Gifts.Length - 1f));
@@ -487,7 +487,7 @@ public class RandomEvent : MonoBehaviour
 			eventChoose = Mathf.RoundToInt(Random.Range(0f, 7f));
 		}
 
-		if (num >= 85 || forceCodeRed)
+		if (codeRedRoll >= 85 || forceCodeRed)
 		{
 			if (NullManager.Instance == null)
 			{
@@ -505,27 +505,27 @@ public class RandomEvent : MonoBehaviour
 	private void startEvent()
 	{
 		hideDelay = Mathf.Clamp((BaldiClip != null)?BaldiClip.length : 10f, 5f, 20f);
-		float num = Mathf.RoundToInt(Random.Range(40f, 80f));
+		float duration = Mathf.RoundToInt(Random.Range(40f, 80f));
 		if (MultiplayerManager.isActive)
 		{
-			num = 45;
+			duration = 45;
 		}
 
 		if (NullManager.Instance)
 		{
-			num = 20;
+			duration = 20;
 		}
 
 		if (CustomDuration != -1f)
 		{
-			num = CustomDuration;
+			duration = CustomDuration;
 		}
 
 		if (eventChoose == 0)
 		{
 			eventText.text = "Bell Event:\nBaldi's fog machine malfunctioned again!\nAck! Hack!";
 			StartCoroutine(BoardScreen_FogMachine());
-			fogScript.StartFading(num);
+			fogScript.StartFading(duration);
 			fogSoundtrack.Play();
 		}
 		else if (eventChoose == 1)
@@ -545,7 +545,7 @@ public class RandomEvent : MonoBehaviour
 		else if (eventChoose == 2)
 		{
 			eventText.text = "Bell Event:\nUh oh, sounds like Baldi is going to need a new ruler...";
-			baldi.BreakRuler(num);
+			baldi.BreakRuler(duration);
 		}
 		else if (eventChoose == 3)
 		{
@@ -556,17 +556,17 @@ public class RandomEvent : MonoBehaviour
 		{
 			StartCoroutine(BoardScreen_TestLockDown());
 			eventText.text = "Bell Event:\nAttention everyone! Test procedure is imminent! We run tests to make sure students can't skip their class.";
-			lockDownDoorMain.TestCodeRed(num);
+			lockDownDoorMain.TestCodeRed(duration);
 		}
 		else if (eventChoose == 5)
 		{
 			eventText.text = "Bell Event:\nATTENTION! THE SYSTEM HAS MALFUNCTIONED! ALL SYSTEMS ARE OFFLINE UNTIL WE REGAIN CONTROL!";
-			num = Random.Range(120f, 180f);
+			duration = Random.Range(120f, 180f);
 			if (CustomDuration != -1f)
 			{
-				num = CustomDuration;
+				duration = CustomDuration;
 			}
-			lockDownDoorMain.RealCodeRed(num);
+			lockDownDoorMain.RealCodeRed(duration);
 			codeRed = true;
 		}
 		else if (eventChoose == 6)
@@ -574,7 +574,7 @@ public class RandomEvent : MonoBehaviour
 			eventText.text = "Bell Event:\nLooks like the leak is leaking again. Now there is water everywhere!";
 			if (CustomDuration != -1f)
 			{
-				num = CustomDuration;
+				duration = CustomDuration;
 			}
 
 			StartCoroutine(BoardScreen_Flood());
@@ -583,10 +583,10 @@ public class RandomEvent : MonoBehaviour
 		else if (eventChoose == 7)
 		{
 			eventText.text = "Bell Event:\nA mystery room has appeared in Floor 1! Find it before it disappears!";
-			num = Random.Range(90f, 120f);
+			duration = Random.Range(90f, 120f);
 			if (CustomDuration != -1f)
 			{
-				num = CustomDuration;
+				duration = CustomDuration;
 			}
 
 			if (MysteryRooms.Length != 0)
@@ -598,22 +598,22 @@ public class RandomEvent : MonoBehaviour
 
 		if (MultiplayerManager.isActive)
 		{
-			num = 45;
+			duration = 45;
 			if (MultiplayerManager.instance.isBaldi)
 			{
-				var val = Settings.GetInt("TVHud", 0);
-				if (val > 0 || BaldiClip == null)
+				var tvHud = Settings.GetInt("TVHud", 0);
+				if (tvHud > 0 || BaldiClip == null)
 					FindObjectOfType<HudScreenTextScript>()
 						.ShowHudText(hideDelay, eventText.text);
 				if (eventChoose == 2)
 					MultiplayerManager.instance
 						.CreateMiniMessage("That's not good! Your ruler broke.", Color.yellow,
-							num);
+							duration);
 			}
 			else
 			{
-				var val = Settings.GetInt("TVHud", 0);
-				if (val > 0 || BaldiClip == null)
+				var tvHud = Settings.GetInt("TVHud", 0);
+				if (tvHud > 0 || BaldiClip == null)
 				{
 					if (gameController.SpectatingDisplay.activeSelf && FindObjectOfType<HudScreenTextScript>())
 						FindObjectOfType<HudScreenTextScript>()
@@ -623,19 +623,19 @@ public class RandomEvent : MonoBehaviour
 		}
 		if (NullManager.Instance)
 		{
-			num = 20;
+			duration = 20;
 		}
 		if (CustomDuration != -1f)
 		{
-			num = CustomDuration;
+			duration = CustomDuration;
 		}
 		CustomDuration = -1f;
 		{
-			var a = Settings.GetInt("TVHud", 0);
-			if (a > 0 || BaldiClip == null)
+			var tvHud = Settings.GetInt("TVHud", 0);
+			if (tvHud > 0 || BaldiClip == null)
 				objectEvent.SetActive(true);
 		}
-		eventEndTimer = num;
+		eventEndTimer = duration;
 		eventStarted = true;
 	}
 
@@ -643,8 +643,8 @@ public class RandomEvent : MonoBehaviour
 	{
 		hideDelay = 10f;
 		eventText.text = "Event Ended:\n" + stringText;
-		var val = Settings.GetInt("TVHud", 0);
-		if (val > 0)
+		var tvHud = Settings.GetInt("TVHud", 0);
+		if (tvHud > 0)
 		{
 			objectEvent.SetActive(true);
 		}
