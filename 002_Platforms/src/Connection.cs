@@ -59,12 +59,12 @@ public class Connection : MonoBehaviour
         NicknameField.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<string>(OnNicknameCheck));
         Time.timeScale = 1f;
     }
-    private void OnNicknameCheck(string Str)
+    private void OnNicknameCheck(string nickname)
     {
         bool WillWork = true;
-        if (Str.Length is < 3 or > 20)
+        if (nickname.Length is < 3 or > 20)
             WillWork = false;
-        if (Regex.Match(Str, "^[a-zA-Z0-9_]+( [a-zA-Z0-9_]+)*$").Length <= 0)
+        if (Regex.Match(nickname, "^[a-zA-Z0-9_]+( [a-zA-Z0-9_]+)*$").Length <= 0)
             WillWork = false;
         NicknameSetButton.interactable = WillWork;
     }
@@ -72,16 +72,16 @@ public class Connection : MonoBehaviour
     {
         if (!NicknameChangeActive)
             return;
-        string Str = NicknameField.text;
+        string nickname = NicknameField.text;
         if (TheTextFilter == null) TheTextFilter = new WordsFilter();
-        Str = TheTextFilter.Filter(Str).TrimEnd();
-        NicknameField.text = Str;
-        if (Regex.Match(Str, "^[a-zA-Z0-9_]+( [a-zA-Z0-9_]+)*$").Length <= 0)
+        nickname = TheTextFilter.Filter(nickname).TrimEnd();
+        NicknameField.text = nickname;
+        if (Regex.Match(nickname, "^[a-zA-Z0-9_]+( [a-zA-Z0-9_]+)*$").Length <= 0)
             return;
-        if (Str.Length is < 3 or > 20)
+        if (nickname.Length is < 3 or > 20)
             return;
 
-        Settings.SetString("MP_DefUser", Str);
+        Settings.SetString("MP_DefUser", nickname);
 
         // Disable nickname change
         NicknameChangeActive = false;
@@ -109,18 +109,18 @@ public class Connection : MonoBehaviour
     {
         if (SliderUpdateValue)
         {
-            float TheValue = Time.deltaTime * 1.25f;
-            if (Mathf.Abs(SliderUpdatedValue - LoadingSlider.value) <= TheValue)
+            float step = Time.deltaTime * 1.25f;
+            if (Mathf.Abs(SliderUpdatedValue - LoadingSlider.value) <= step)
             {
                 LoadingSlider.value = SliderUpdatedValue;
             }
             else if (LoadingSlider.value > SliderUpdatedValue)
             {
-                LoadingSlider.value -= TheValue;
+                LoadingSlider.value -= step;
             }
             else if (LoadingSlider.value < SliderUpdatedValue)
             {
-                LoadingSlider.value += TheValue;
+                LoadingSlider.value += step;
             }
         }
         if (PhotonNetwork.IsConnectedAndReady && !PhotonNetwork.InRoom)
@@ -250,8 +250,8 @@ public class Connection : MonoBehaviour
         {
             progress = Mathf.Clamp01(PhotonNetwork.LevelPreLoadingProgress / 0.9f);
             normalSlider.value = progress;
-            float num = progress * 100;
-            Percentage.text = Mathf.CeilToInt(num).ToString() +"%";
+            float percent = progress * 100;
+            Percentage.text = Mathf.CeilToInt(percent).ToString() +"%";
             yield return null;
         }
     }
@@ -298,8 +298,8 @@ public class Connection : MonoBehaviour
         {
             progress = Mathf.Clamp01(PhotonNetwork.LevelLoadingProgress / 0.9f);
             normalSlider.value = progress;
-            float num = progress * 100;
-            Percentage.text = Mathf.CeilToInt(num).ToString() +"%";
+            float percent = progress * 100;
+            Percentage.text = Mathf.CeilToInt(percent).ToString() +"%";
             yield return null;
         }
         normalSlider.value = 1;
@@ -440,8 +440,8 @@ public class Connection : MonoBehaviour
         }
         else
         {
-            string TheString = Default == 1 ? "PLAYER" : "PLAYERS";
-            PublicPlay1.GetComponentInChildren<TMP_Text>().text = $"PLAY NOW WITH {Default} {TheString}";
+            string playerWord = Default == 1 ? "PLAYER" : "PLAYERS";
+            PublicPlay1.GetComponentInChildren<TMP_Text>().text = $"PLAY NOW WITH {Default} {playerWord}";
         }
     }
     double Duration = double.PositiveInfinity;
@@ -461,12 +461,12 @@ public class Connection : MonoBehaviour
         LoadingStatus.text = "We will connect you soon, stay in this screen";
 
         //Get JSON info from other thing
-        UnityWebRequest w2 = UnityWebRequest.Get(InputManager.siteRequestUrl + "MPDelayDuration?t=" + Tag);
-        yield return w2.SendWebRequest();
+        UnityWebRequest delayRequest = UnityWebRequest.Get(InputManager.siteRequestUrl + "MPDelayDuration?t=" + Tag);
+        yield return delayRequest.SendWebRequest();
         try {
-            if (!string.IsNullOrEmpty(w2.error))
-                throw new System.Exception(w2.error);
-            this.Duration = (float)JSON.Parse(w2.downloadHandler.text)["Duration"].AsDouble;
+            if (!string.IsNullOrEmpty(delayRequest.error))
+                throw new System.Exception(delayRequest.error);
+            this.Duration = (float)JSON.Parse(delayRequest.downloadHandler.text)["Duration"].AsDouble;
         } catch (System.Exception) {
             SceneManager.LoadScene("Starter");
             InputManager.DisplayEvent("MP Servers are currently unavailable as of now. Try again later!", Color.red, 5f, null, "OK");
@@ -655,8 +655,8 @@ public class Connection : MonoBehaviour
         {
             progress = Mathf.Clamp01(PhotonNetwork.LevelLoadingProgress / 0.9f);
             normalSlider.value = progress;
-            float num = progress * 100;
-            Percentage.text = Mathf.CeilToInt(num).ToString() +"%";
+            float percent = progress * 100;
+            Percentage.text = Mathf.CeilToInt(percent).ToString() +"%";
             yield return null;
         }
         normalSlider.value = 1;
@@ -732,8 +732,8 @@ public class Connection : MonoBehaviour
         {
             progress = Mathf.Clamp01(PhotonNetwork.LevelLoadingProgress / 0.9f);
             normalSlider.value = progress;
-            float num = progress * 100;
-            Percentage.text = Mathf.CeilToInt(num).ToString() +"%";
+            float percent = progress * 100;
+            Percentage.text = Mathf.CeilToInt(percent).ToString() +"%";
             yield return null;
         }
         normalSlider.value = 1;
