@@ -91,12 +91,12 @@ public class DrReflex : NPC
 
 		if (PreHeightChange)
 		{
-			for (int a = 0; a < 2; a++)
+			for (int spriteIndex = 0; spriteIndex < 2; spriteIndex++)
 			{
-				foreach (Transform q in Sprites[a].transform)
+				foreach (Transform child in Sprites[spriteIndex].transform)
 				{
-					q.localPosition = new Vector3(q.localPosition.x, 2.654f, q.localPosition.z);
-					q.localScale = new Vector3(3, 3, 3);
+					child.localPosition = new Vector3(child.localPosition.x, 2.654f, child.localPosition.z);
+					child.localScale = new Vector3(3, 3, 3);
 				}
 			}
 			Sprites[2].transform.localPosition = new Vector3(Sprites[2].transform.localPosition.x, 2.654f, Sprites[2].transform.localPosition.z);
@@ -243,10 +243,10 @@ public class DrReflex : NPC
 		}
 	}
 
-	private void TurnOffCollision(bool Val)
+	private void TurnOffCollision(bool detach)
 	{
 		Transform WhereIBeAt = Hands.transform;
-		WhereIBeAt.SetParent(Val ? transform.parent : Sprites[2].transform, true);
+		WhereIBeAt.SetParent(detach ? transform.parent : Sprites[2].transform, true);
 		WhereIBeAt.rotation = Sprites[2].transform.rotation;
 		WhereIBeAt.position = Sprites[2].transform.position;
 	}
@@ -362,8 +362,8 @@ public class DrReflex : NPC
 							coolDown = 1f;
 							if (Mathf.RoundToInt(Random.Range(0f, 2f)) == 0)
 							{
-								int a = Mathf.RoundToInt(Random.Range(0f, (float)(AngryAtPlayer.Length - 1)));
-								Audio_Queue(AngryAtPlayer[a]);
+								int clipIndex = Mathf.RoundToInt(Random.Range(0f, (float)(AngryAtPlayer.Length - 1)));
+								Audio_Queue(AngryAtPlayer[clipIndex]);
 							}
 						}
 					}
@@ -506,8 +506,8 @@ public class DrReflex : NPC
 							coolDown = 1f;
 							if (Mathf.RoundToInt(Random.Range(0f, 2f)) == 0)
 							{
-								int a = Mathf.RoundToInt(Random.Range(0f, (float)(AngryAtPlayer.Length - 1)));
-								Audio_Queue(AngryAtPlayer[a]);
+								int clipIndex = Mathf.RoundToInt(Random.Range(0f, (float)(AngryAtPlayer.Length - 1)));
+								Audio_Queue(AngryAtPlayer[clipIndex]);
 							}
 						}
 					}
@@ -848,8 +848,8 @@ public class DrReflex : NPC
 		}
 		if ((Mathf.RoundToInt(Random.Range(0f, 9f)) == 0 & coolDown <= 0))
 		{
-			int num = Mathf.RoundToInt(Random.Range(0f, (float)(IdleSounds.Length - 1)));
-			Audio_Queue(IdleSounds[num]);
+			int clipIndex = Mathf.RoundToInt(Random.Range(0f, (float)(IdleSounds.Length - 1)));
+			Audio_Queue(IdleSounds[clipIndex]);
 		}
 		coolDown = 1f;
 
@@ -1060,8 +1060,8 @@ public class DrReflex : NPC
 			ChasingPlayer = false;
 			HasSlowRotation = false;
 			coolDown = 0f;
-			int num = Mathf.RoundToInt(Random.Range(0f, (float)(IdleSounds.Length - 1)));
-			Audio_Queue(IdleSounds[num]);
+			int clipIndex = Mathf.RoundToInt(Random.Range(0f, (float)(IdleSounds.Length - 1)));
+			Audio_Queue(IdleSounds[clipIndex]);
 		}
 		if (HasTheHammer)
 		{
