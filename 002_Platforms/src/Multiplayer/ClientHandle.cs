@@ -68,19 +68,19 @@ namespace Multiplayer
             if (npcObject == null)
                 return;
 
-            NPC n = npcObject.GetComponent<NPC>();
-            n.MP_Position = Position;
-            n.MP_Rotation = Rotation;
+            NPC npc = npcObject.GetComponent<NPC>();
+            npc.MP_Position = Position;
+            npc.MP_Rotation = Rotation;
         }
 
         private static GameObject Find(string name)
         {
             if (MultiplayerManager.instance.gc != null)
             {
-                foreach (GameObject gameObject in MultiplayerManager.instance.gc.cheatingConsole.characters)
+                foreach (GameObject character in MultiplayerManager.instance.gc.cheatingConsole.characters)
                 {
-                    if (gameObject.activeSelf && name == gameObject.name)
-                        return gameObject;
+                    if (character.activeSelf && name == character.name)
+                        return character;
                 }
             }
 
@@ -208,9 +208,9 @@ namespace Multiplayer
             // but what if its slap broken!
             if (soundName == "BAL_SlapBroken")
             {
-                BaldiScript bro = emitter.GetComponent<BaldiScript>();
-                bro.baldiAnimator.SetTrigger("brokenSlap");
-                bro.IsAnimRulerBroken = true;
+                BaldiScript baldi = emitter.GetComponent<BaldiScript>();
+                baldi.baldiAnimator.SetTrigger("brokenSlap");
+                baldi.IsAnimRulerBroken = true;
                 return;
             }
 
@@ -219,17 +219,17 @@ namespace Multiplayer
                 return;
             if (soundName == "BAL_Break" && objectName == "Baldi")
             {
-                BaldiScript bro = emitter.GetComponent<BaldiScript>();
-                bro.baldiAnimator.SetTrigger("brokenSlap");
-                bro.IsAnimRulerBroken = true;
-                bro.GetComponent<AudioSource>().PlayOneShotWC(sound);
+                BaldiScript baldi = emitter.GetComponent<BaldiScript>();
+                baldi.baldiAnimator.SetTrigger("brokenSlap");
+                baldi.IsAnimRulerBroken = true;
+                baldi.GetComponent<AudioSource>().PlayOneShotWC(sound);
                 return;
             }
             else if (sound.name == "BAL_Slap")
             {
-                BaldiScript bro = emitter.GetComponent<BaldiScript>();
-                bro.baldiAnimator.SetTrigger("slap");
-                bro.IsAnimRulerBroken = false;
+                BaldiScript baldi = emitter.GetComponent<BaldiScript>();
+                baldi.baldiAnimator.SetTrigger("slap");
+                baldi.IsAnimRulerBroken = false;
             }
 
             if (MultiplayerManager.isActive && MultiplayerManager.instance.isBaldi && MultiplayerManager.instance.player.baldi.antiHearing)
@@ -239,10 +239,10 @@ namespace Multiplayer
 
         public static void OnRandomEvent(int EventID)
         {
-            var R = GameObject.FindObjectOfType<RandomEvent>();
-            if (R == null) return;
+            var randomEvent = GameObject.FindObjectOfType<RandomEvent>();
+            if (randomEvent == null) return;
 
-            R.ChooseEvent(EventID);
+            randomEvent.ChooseEvent(EventID);
         }
 
         public static void OnAlarm(float[] position) => MultiplayerManager.instance.gc.AlarmClock(new Vector3(position[0], position[1], position[2]), 0);
@@ -251,20 +251,20 @@ namespace Multiplayer
 
         public static void OnElevatorEventFromPlayer(bool Up, bool IsCooldown, bool IsBaldi)
         {
-            var E = GameObject.Find("Floor 1 Elevator").GetComponent<ElevatorScript>();
+            var elevator = GameObject.Find("Floor 1 Elevator").GetComponent<ElevatorScript>();
 
             // Do a basic task.
             if (IsCooldown)
             {
-                E.ElevatorGo(Up);
+                elevator.ElevatorGo(Up);
                 return;
             }
 
-            // de-cooldown E
+            // de-cooldown elevator
             if (!IsBaldi)
-                E.MP_StartElevatorFromPlayer(Up);
+                elevator.MP_StartElevatorFromPlayer(Up);
             else
-                E.MP_StartElevatorFromBaldi(Up);
+                elevator.MP_StartElevatorFromBaldi(Up);
         }
 
         private static bool AppleKnow = false;
@@ -305,9 +305,9 @@ namespace Multiplayer
                     }
                     break;
                 case "end":
-                    Multiplayer.Client.DisconnectAction = (C, D) =>
+                    Multiplayer.Client.DisconnectAction = (exception, cause) =>
                     {
-                        Debug.LogException(C);
+                        Debug.LogException(exception);
                     };
                     if (MultiplayerManager.instance.HasMoreThan2Players)
                     {
@@ -349,9 +349,9 @@ namespace Multiplayer
                     break;
                 case "captured.end":
                     // Captured game over, there is (probably) no way to pick back up from here.
-                    Multiplayer.Client.DisconnectAction = (C, D) =>
+                    Multiplayer.Client.DisconnectAction = (exception, cause) =>
                     {
-                        Debug.LogException(C);
+                        Debug.LogException(exception);
                     };
                     MultiplayerManager.instance.player.gameOver = true;
                     MultiplayerManager.instance.player.cameraScript.GM_PositionHeight = MultiplayerManager.instance.player.baldi.FlattenDuration > 0f ? 1f : 5f;
@@ -540,9 +540,9 @@ namespace Multiplayer
                     Debug.LogException(ex);
                 }
 
-                Transform transform = UnityEngine.Object.Instantiate(UnityEngine.Object.FindObjectOfType<BeansScript>().gumSpit).transform;
-                transform.position = new Vector3(pos[0], pos[1], pos[2]);
-                transform.eulerAngles = new Vector3(rot[0], rot[1], rot[2]);
+                Transform gum = UnityEngine.Object.Instantiate(UnityEngine.Object.FindObjectOfType<BeansScript>().gumSpit).transform;
+                gum.position = new Vector3(pos[0], pos[1], pos[2]);
+                gum.eulerAngles = new Vector3(rot[0], rot[1], rot[2]);
             }
 
 
@@ -561,17 +561,17 @@ namespace Multiplayer
 
                 if (action.Split(':')[1] == "npc")
                 {
-                    NPC n = Find(action.Split(':')[2]).GetComponent<NPC>();
+                    NPC npc = Find(action.Split(':')[2]).GetComponent<NPC>();
                     if (MultiplayerManager.instance.isMainPlayer)
                     {
                         if (action.Split(':')[2] == "Baldi") // no one cares about the BSODA gang, but, everyone cares about Baldi...
                             Find("Beans").GetComponent<BeansScript>().SorryForNPC();
                     }
-                    n.GetComponent<BsodaEffectScript>().Gummed();
+                    npc.GetComponent<BsodaEffectScript>().Gummed();
                     if (GumObject != null)
-                        NewGum = UnityEngine.Object.Instantiate(GumObject, new Vector3(n.transform.position.x, 0f, n.transform.position.z), GumObject.transform.rotation);
+                        NewGum = UnityEngine.Object.Instantiate(GumObject, new Vector3(npc.transform.position.x, 0f, npc.transform.position.z), GumObject.transform.rotation);
                     if (NewGum != null && NewGum.GetComponent<NPCGumScript>())
-                        NewGum.GetComponent<NPCGumScript>().SetTransform(n.transform);
+                        NewGum.GetComponent<NPCGumScript>().SetTransform(npc.transform);
 
 
                     return;
@@ -646,10 +646,10 @@ namespace Multiplayer
 
                 if (MultiplayerManager.instance.isMainPlayer && pos[1] == -15f)
                 {
-                    BullyScript b = MultiplayerManager.instance.gc.bully.GetComponent<BullyScript>();
-                    b.waitTime = UnityEngine.Random.Range(60f, 120f);
-                    b.activeTime = 0f;
-                    b.spoken = false;
+                    BullyScript bully = MultiplayerManager.instance.gc.bully.GetComponent<BullyScript>();
+                    bully.waitTime = UnityEngine.Random.Range(60f, 120f);
+                    bully.activeTime = 0f;
+                    bully.spoken = false;
                 }
 
                 MultiplayerManager.instance.gc.bully.GetComponent<BullyScript>().active = pos[1] != -15f;
@@ -1046,10 +1046,10 @@ namespace Multiplayer
                     MultiplayerManager.instance.player.baldi.ActivateAntiHearing(30f);
                     foreach (NPC npc in UnityEngine.Object.FindObjectsOfType<NPC>())
                     {
-                        AudioSource component2 = npc.GetComponent<AudioSource>();
-                        if (component2 && !component2.loop)
+                        AudioSource npcAudio = npc.GetComponent<AudioSource>();
+                        if (npcAudio && !npcAudio.loop)
                         {
-                            component2.Stop();
+                            npcAudio.Stop();
                         }
                     }
                     if (MultiplayerManager.instance.gc.CM && MultiplayerManager.instance.gc.CM.isActiveAndEnabled) MultiplayerManager.instance.gc.CM.DestroyAllCaptions(false);
@@ -1258,21 +1258,21 @@ namespace Multiplayer
 
         private static T FindObjectFromId<T>(int id) where T : MonoBehaviour
         {
-            T[] array = UnityEngine.Object.FindObjectsOfType<T>(true);
+            T[] objects = UnityEngine.Object.FindObjectsOfType<T>(true);
             if (id == -1)
             {
                 // We can't find the object because we don't exist here
                 throw new MissingReferenceException("Can't find object.");
             }
-            return array[id];
+            return objects[id];
         }
 
         public static int GetIdFromPosition<T>(Vector3 position) where T : MonoBehaviour
         {
-            T[] array = UnityEngine.Object.FindObjectsOfType<T>(true);
-            for (int i = 0; i < array.Length; i++)
+            T[] objects = UnityEngine.Object.FindObjectsOfType<T>(true);
+            for (int i = 0; i < objects.Length; i++)
             {
-                if (array[i].transform.position == position)
+                if (objects[i].transform.position == position)
                 {
                     return i;
                 }
