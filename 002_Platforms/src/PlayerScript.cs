@@ -125,8 +125,8 @@ public class PlayerScript : MonoBehaviour
 		}
 		if (this.jumpRope)
 		{
-			double num = (double)(base.transform.position - this.frozenPosition).magnitude;
-			if (num > (double)Math.Max(this.walkSpeed, 1f))
+			double distanceMoved = (double)(base.transform.position - this.frozenPosition).magnitude;
+			if (distanceMoved > (double)Math.Max(this.walkSpeed, 1f))
 			{
 				this.DeactivateJumpRope(false);
 			}
@@ -298,21 +298,21 @@ public class PlayerScript : MonoBehaviour
 			{
 				if (base.transform.position.y < 4f || (base.transform.position.y > 4f && base.transform.position.y < 20f))
 				{
-					Vector3 position = base.transform.position;
-					position.y = 4f;
-					base.transform.position = position;
+					Vector3 floor1Pos = base.transform.position;
+					floor1Pos.y = 4f;
+					base.transform.position = floor1Pos;
 				}
 				if (base.transform.position.y > 40f)
 				{
-					Vector3 position2 = base.transform.position;
-					position2.y = 44f;
-					base.transform.position = position2;
+					Vector3 floor3Pos = base.transform.position;
+					floor3Pos.y = 44f;
+					base.transform.position = floor3Pos;
 				}
 				else if (base.transform.position.y > 20f)
 				{
-					Vector3 position3 = base.transform.position;
-					position3.y = 24f;
-					base.transform.position = position3;
+					Vector3 floor2Pos = base.transform.position;
+					floor2Pos.y = 24f;
+					base.transform.position = floor2Pos;
 				}
 				if (this.fallingTime > 1.2f && this.LastY - base.transform.position.y > 10f)
 				{
@@ -360,12 +360,12 @@ public class PlayerScript : MonoBehaviour
 
 	public Vector3 GetAllGrappleHooks()
 	{
-		Vector3 vector = Vector3.zero;
+		Vector3 hookPull = Vector3.zero;
 		foreach (GrapplingHookItem grapplingHookItem in this.GrappleLocation)
 		{
-			vector += grapplingHookItem.GetFrom(base.transform.position);
+			hookPull += grapplingHookItem.GetFrom(base.transform.position);
 		}
-		return vector;
+		return hookPull;
 	}
 
 	private void PlayerRotate()
@@ -424,9 +424,9 @@ public class PlayerScript : MonoBehaviour
 				{
 					try
 					{
-						string[] array = (string[])PhotonNetwork.PlayerListOthers[0].CustomProperties["avatar"] ?? new string[] { "", "", "", "", "", "" };
-						this.model.GetComponent<PlayerAvatarApplier>().Set(array[0], array[1], array[2], array[3], array[4]);
-						this.model.GetComponent<PlayerAvatarApplier>().SetAccessory(int.Parse(array[5]));
+						string[] avatar = (string[])PhotonNetwork.PlayerListOthers[0].CustomProperties["avatar"] ?? new string[] { "", "", "", "", "", "" };
+						this.model.GetComponent<PlayerAvatarApplier>().Set(avatar[0], avatar[1], avatar[2], avatar[3], avatar[4]);
+						this.model.GetComponent<PlayerAvatarApplier>().SetAccessory(int.Parse(avatar[5]));
 					}
 					catch (Exception e)
 					{
@@ -440,22 +440,22 @@ public class PlayerScript : MonoBehaviour
 			}
 			if (!MultiplayerManager.instance.isBaldi && !this.gameOver && !this.gc.SpectatingDisplay.activeSelf)
 			{
-				Vector3 vector = base.transform.position;
+				Vector3 netPosition = base.transform.position;
 				if (this.jumpRope)
 				{
-					vector.y += this.cameraScript.jumpHeight;
+					netPosition.y += this.cameraScript.jumpHeight;
 				}
-				if (this.lastPosition != vector || this.lastRotation != base.transform.rotation)
+				if (this.lastPosition != netPosition || this.lastRotation != base.transform.rotation)
 				{
-					ClientSend.PlayerMovement(vector, base.transform.rotation.eulerAngles);
-					this.lastPosition = vector;
+					ClientSend.PlayerMovement(netPosition, base.transform.rotation.eulerAngles);
+					this.lastPosition = netPosition;
 					this.lastRotation = base.transform.rotation;
 				}
 			}
 		}
 		base.transform.rotation = this.playerRotation;
-		bool flag = MultiplayerManager.isActive && !MultiplayerManager.instance.isBaldi && MultiplayerManager.instance.PauseMovement;
-		if (!flag)
+		bool movementPaused = MultiplayerManager.isActive && !MultiplayerManager.instance.isBaldi && MultiplayerManager.instance.PauseMovement;
+		if (!movementPaused)
 		{
 			this.a = new Vector3(0f, 0f, 0f);
 			this.b = new Vector3(0f, 0f, 0f);
@@ -464,15 +464,15 @@ public class PlayerScript : MonoBehaviour
 		{
 			this.currentCollider = base.GetComponent<Collider>();
 		}
-		if (!flag)
+		if (!movementPaused)
 		{
 			this.a = base.transform.forward * InputManager.Forward(true);
 			this.b = base.transform.right * InputManager.Strafe(true) * (float)(this.flipped ? -1 : 1);
 		}
-		float num = Mathf.Clamp((this.a + this.b).magnitude, 0f, 1f);
+		float inputStrength = Mathf.Clamp((this.a + this.b).magnitude, 0f, 1f);
 		if (this.stamina > 0f)
 		{
-			if (!flag)
+			if (!movementPaused)
 			{
 				this.usingStamina = this.input.GetButton("Run");
 			}
@@ -523,10 +523,10 @@ public class PlayerScript : MonoBehaviour
 		}
 		if (this.gc.scene == "CampScene")
 		{
-			int num2 = Object.FindObjectOfType<CampingScript>().sticks;
+			int sticks = Object.FindObjectOfType<CampingScript>().sticks;
 			if (!this.trapped)
 			{
-				this.moveDirection = (this.a + this.b).normalized * num * (this.playerSpeed - ((num2 > 3) ? (8f * (float)(num2 - 3) / (float)(num2 - 3 + 2)) : 0f));
+				this.moveDirection = (this.a + this.b).normalized * inputStrength * (this.playerSpeed - ((sticks > 3) ? (8f * (float)(sticks - 3) / (float)(sticks - 3 + 2)) : 0f));
 			}
 			else
 			{
@@ -540,7 +540,7 @@ public class PlayerScript : MonoBehaviour
 		}
 		else if ((((!this.sweeping && !this.pushed && !this.hugging && !this.hugging1) || this.bootsActive) && !this.jumpRope && !this.hiding && !this.SlidingOnBananaPeel) || this.currentCollider.isTrigger)
 		{
-			this.moveDirection = (this.a + this.b).normalized * num * this.playerSpeed;
+			this.moveDirection = (this.a + this.b).normalized * inputStrength * this.playerSpeed;
 		}
 		else if (this.pushed && !this.bootsActive)
 		{
@@ -548,39 +548,39 @@ public class PlayerScript : MonoBehaviour
 		}
 		else if (this.sweeping && !this.bootsActive)
 		{
-			this.moveDirection = this.gottaSweep.GetVelocity() + (this.a + this.b).normalized * num * this.playerSpeed * 0.3f;
+			this.moveDirection = this.gottaSweep.GetVelocity() + (this.a + this.b).normalized * inputStrength * this.playerSpeed * 0.3f;
 		}
 		else if (this.hugging && !this.bootsActive)
 		{
-			Vector3 vector2 = this.firstPrize.GetVelocity() * 1.2f;
-			Vector3 position = this.firstPrizeTransform.position;
-			float num3 = (float)Mathf.RoundToInt(this.firstPrizeTransform.forward.x);
-			Vector3 forward = this.firstPrizeTransform.forward;
-			this.moveDirection = vector2 + (position + new Vector3(num3, 0f, (float)Mathf.RoundToInt(forward.z)) * 3f - base.transform.position);
+			Vector3 huggerVelocity = this.firstPrize.GetVelocity() * 1.2f;
+			Vector3 huggerPos = this.firstPrizeTransform.position;
+			float huggerForwardX = (float)Mathf.RoundToInt(this.firstPrizeTransform.forward.x);
+			Vector3 huggerForward = this.firstPrizeTransform.forward;
+			this.moveDirection = huggerVelocity + (huggerPos + new Vector3(huggerForwardX, 0f, (float)Mathf.RoundToInt(huggerForward.z)) * 3f - base.transform.position);
 		}
 		else if (this.hugging1 && !this.bootsActive)
 		{
-			Vector3 vector3 = this.gc.fifthPrize.GetComponent<NavMeshAgent>().velocity * 1.2f;
-			Vector3 position2 = this.gc.fifthPrize.transform.position;
-			float num4 = (float)Mathf.RoundToInt(this.gc.fifthPrize.transform.forward.x);
-			Vector3 forward2 = this.gc.fifthPrize.transform.forward;
-			this.moveDirection = vector3 + (position2 + new Vector3(num4, 0f, (float)Mathf.RoundToInt(forward2.z)) * 3f - base.transform.position);
+			Vector3 huggerVelocity = this.gc.fifthPrize.GetComponent<NavMeshAgent>().velocity * 1.2f;
+			Vector3 huggerPos = this.gc.fifthPrize.transform.position;
+			float huggerForwardX = (float)Mathf.RoundToInt(this.gc.fifthPrize.transform.forward.x);
+			Vector3 huggerForward = this.gc.fifthPrize.transform.forward;
+			this.moveDirection = huggerVelocity + (huggerPos + new Vector3(huggerForwardX, 0f, (float)Mathf.RoundToInt(huggerForward.z)) * 3f - base.transform.position);
 		}
 		else if (this.SlidingOnBananaPeel && this.BananaPeel != null && this.BananaPeel.GetVelocity().magnitude >= 0.1f)
 		{
 			this.moveDirection = this.BananaPeel.GetVelocity();
 			if (this.MovingMagintude() <= 5f)
 			{
-				this.moveDirection = (this.a + this.b).normalized * num * this.playerSpeed * 0.1f;
+				this.moveDirection = (this.a + this.b).normalized * inputStrength * this.playerSpeed * 0.1f;
 			}
 			else
 			{
-				this.moveDirection += (this.a + this.b).normalized * num * this.playerSpeed * 0.1f;
+				this.moveDirection += (this.a + this.b).normalized * inputStrength * this.playerSpeed * 0.1f;
 			}
 		}
 		else
 		{
-			this.moveDirection = ((this.jumpRope && this.cameraScript.jumpHeight > 0f) ? ((this.a + this.b).normalized * num * this.playerSpeed * 0.25f) : Vector3.zero);
+			this.moveDirection = ((this.jumpRope && this.cameraScript.jumpHeight > 0f) ? ((this.a + this.b).normalized * inputStrength * this.playerSpeed * 0.25f) : Vector3.zero);
 		}
 		if (this.windVelocity != Vector3.zero && !this.bootsActive && !this.currentCollider.isTrigger)
 		{
@@ -669,10 +669,10 @@ public class PlayerScript : MonoBehaviour
 		{
 			if (NullManager.Instance.health <= 5)
 			{
-				Transform transform = NullManager.Instance.NULL.transform;
-				float num = Mathf.Clamp(Vector3.Distance(base.transform.position, transform.position), 0f, 200f);
-				this.staminaBar.value = 100f - num / 2f;
-				if (num <= 25f)
+				Transform nullTransform = NullManager.Instance.NULL.transform;
+				float nullDistance = Mathf.Clamp(Vector3.Distance(base.transform.position, nullTransform.position), 0f, 200f);
+				this.staminaBar.value = 100f - nullDistance / 2f;
+				if (nullDistance <= 25f)
 				{
 					this.Flash += Time.deltaTime;
 					if (this.Flash >= 0.08f)
@@ -688,10 +688,10 @@ public class PlayerScript : MonoBehaviour
 			}
 			else if (NullManager.Instance.health <= 7)
 			{
-				Transform transform2 = NullManager.Instance.NULL.transform;
-				float num2 = Mathf.Clamp(Vector3.Distance(base.transform.position, transform2.position), 0f, 50f);
-				this.staminaBar.value = 100f - num2 * 2f;
-				if (num2 <= 25f)
+				Transform nullTransform = NullManager.Instance.NULL.transform;
+				float nullDistance = Mathf.Clamp(Vector3.Distance(base.transform.position, nullTransform.position), 0f, 50f);
+				this.staminaBar.value = 100f - nullDistance * 2f;
+				if (nullDistance <= 25f)
 				{
 					this.Flash += Time.deltaTime;
 					if (this.Flash >= 0.08f)
@@ -835,12 +835,12 @@ public class PlayerScript : MonoBehaviour
 			this.SlidingOnBananaPeel = true;
 			this.BananaPeel = BananaPeel;
 			BananaPeel.Link(base.transform);
-			Vector3 vector = this.moveDirection.normalized;
-			if (vector.magnitude <= 0f)
+			Vector3 tripDirection = this.moveDirection.normalized;
+			if (tripDirection.magnitude <= 0f)
 			{
-				vector = base.transform.forward;
+				tripDirection = base.transform.forward;
 			}
-			BananaPeel.Trip(vector * 28f);
+			BananaPeel.Trip(tripDirection * 28f);
 			this.bananaFailsave = 1.2f;
 		}
 	}
