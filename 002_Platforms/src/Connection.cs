@@ -479,9 +479,9 @@ public class Connection : MonoBehaviour
         while (this.Duration > 0)
         {
             this.Duration -= Time.unscaledDeltaTime;
-            int Seconds = Mathf.FloorToInt((float)this.Duration / 60);
-            int Minutes = Mathf.FloorToInt((float)this.Duration - (Seconds * 60));
-            string FormattedString = string.Format("{0:0}:{1:00}", Seconds, Minutes);
+            int Minutes = Mathf.FloorToInt((float)this.Duration / 60);
+            int Seconds = Mathf.FloorToInt((float)this.Duration - (Minutes * 60));
+            string FormattedString = string.Format("{0:0}:{1:00}", Minutes, Seconds);
             SliderUpdatedValue = 1 - Mathf.InverseLerp(0f, MaxValue, (float)this.Duration);
             if (GameObject.Find("LOADING_TEXT") != null)
             {
