@@ -6,7 +6,6 @@ public class RollBaller : MonoBehaviour
     bool activateColors;
     private void Start()
     {
-        renderers = new MeshRenderer[FindObjectsOfType<MeshRenderer>().Length];
         renderers = FindObjectsOfType<MeshRenderer>();
         savedColoredMaterials = new Color[renderers.Length];
         for(int i = 0;i < savedColoredMaterials.Length;i++)
