@@ -78,7 +78,7 @@ public class AnimalFarm : MonoBehaviour
 
 	private void Start()
 	{
-		bool playFullIntro = !Settings.HasKey("AnimalTips_HasShown") || (bool)Object.FindObjectOfType<AnimalTips>();
+		bool playFullIntro = !Settings.HasKey("AnimalTips_HasShown") || Object.FindObjectOfType<AnimalTips>();
 		audioQueue.Queue(playFullIntro ? aud_intro : aud_introShorten);
 		SpawnNewAnimals();
 		position = Object.FindObjectOfType<PlayerScript>().transform.position;
@@ -274,7 +274,7 @@ public class AnimalFarm : MonoBehaviour
 				SpawnNewAnimals();
 			}
 			audioDevice.PlayOneShotWC(aud_praises[Mathf.RoundToInt(Random.Range(0f, aud_praises.Length - 1))]);
-			if ((bool)DiscordInstancer.CurrentInstance)
+			if (DiscordInstancer.CurrentInstance)
 			{
 				DiscordInstancer.CurrentInstance.UpdateActivity(score);
 			}

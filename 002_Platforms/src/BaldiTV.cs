@@ -97,7 +97,7 @@ public class BaldiTV : MonoBehaviour
 		Audio.PlayOneShot(ClipToPlay, Volume);
 		IsPlaying = true;
 		CaptionsManager captionsManager = Object.FindObjectOfType<CaptionsManager>();
-		if ((bool)captionsManager)
+		if (captionsManager)
 		{
 			captionsManager.CreateCustomCaption(Audio, ClipToPlay.name, ClipToPlay.length, 0.25f);
 		}

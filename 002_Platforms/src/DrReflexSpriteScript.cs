@@ -48,7 +48,7 @@ public class DrReflexSpriteScript : MonoBehaviour
 			{
 				break;
 			}
-			this.angle += (int)((float)(-(float)spriteCount) * Mathf.Sign((float)this.angle));
+			this.angle += (int)(-(float)spriteCount * Mathf.Sign(this.angle));
 		}
 		if (!this.sprites[this.angle].activeSelf)
 		{

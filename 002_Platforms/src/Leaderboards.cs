@@ -65,7 +65,7 @@ public class Leaderboards : MonoBehaviour
 	private void OnDisable()
 	{
 		IsRefreshing = false;
-		((Selectable)Dropdown).interactable = true;
+		Dropdown.interactable = true;
 	}
 
 	public void Refresh()
@@ -94,11 +94,11 @@ public class Leaderboards : MonoBehaviour
 	private IEnumerator FetchScores()
 	{
 		DropValue = Dropdown.value;
-		((Selectable)Dropdown).interactable = false;
+		Dropdown.interactable = false;
 		using UnityWebRequest request = UnityWebRequest.Get(InputManager.siteRequestUrl + "GameJolt/Scoreboard/View?table=" + GetValue(DropValue));
 		IsRefreshing = true;
 		yield return request.SendWebRequest();
-		((Selectable)Dropdown).interactable = true;
+		Dropdown.interactable = true;
 		if (request.result == UnityWebRequest.Result.Success)
 		{
 			Debug.Log("Fetched scoreboard: " + Dropdown.options[DropValue].text);

@@ -21,11 +21,11 @@ public class LightBulb : MonoBehaviour
 		time += Time.deltaTime;
 		if (time >= NextTime)
 		{
-			((Renderer)Renderer).material = Unlit;
+			Renderer.material = Unlit;
 			if (time >= NextTime + 0.07f)
 			{
 				time = 0f;
-				((Renderer)Renderer).material = Lit;
+				Renderer.material = Lit;
 			}
 		}
 	}

@@ -38,7 +38,7 @@ public class MBMovement : MonoBehaviour, IPointerDownHandler, IEventSystemHandle
 
 	private void SetColor(Color color)
 	{
-		if ((bool)Background)
+		if (Background)
 		{
 			color.a = Background.color.a;
 			Background.color = color;

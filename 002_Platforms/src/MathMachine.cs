@@ -219,7 +219,7 @@ public class MathMachine : MonoBehaviour
 				{
 					gameControllerScript.ActivateSpoopMode();
 				}
-				if ((bool)UnityEngine.Object.FindObjectOfType<BaldiScript>())
+				if (UnityEngine.Object.FindObjectOfType<BaldiScript>())
 				{
 					UnityEngine.Object.FindObjectOfType<BaldiScript>().GetAngry(1f, true);
 					UnityEngine.Object.FindObjectOfType<BaldiScript>().Hear(base.transform.position, 5f);

@@ -61,22 +61,22 @@ public class ModeDetector : MonoBehaviour
 			{
 				if (i <= lastActive)
 				{
-					((Component)pickups[i]).gameObject.SetActive(true);
+					pickups[i].gameObject.SetActive(true);
 				}
 				else
 				{
-					((Component)pickups[i]).gameObject.SetActive(false);
+					pickups[i].gameObject.SetActive(false);
 				}
 			}
 			NotebookScript[] notebooks = FindObjectsOfType<NotebookScript>();
 			for (int j = 0; j < notebooks.Length - gc.maxNotebooks; j++)
 			{
 				int notebookIndex = Mathf.RoundToInt(Random.Range(0f, Mathf.Min(notebookCount - 1, 7f)));
-				while (!((Behaviour)notebooks[notebookIndex]).isActiveAndEnabled || notebooks[notebookIndex].notebookType == "Math" || notebooks[notebookIndex].notebookType == "Questions")
+				while (!notebooks[notebookIndex].isActiveAndEnabled || notebooks[notebookIndex].notebookType == "Math" || notebooks[notebookIndex].notebookType == "Questions")
 				{
 					notebookIndex = Mathf.RoundToInt(Random.Range(0f, Mathf.Min(notebookCount - 1, 7f)));
 				}
-				((Component)notebooks[notebookIndex]).gameObject.SetActive(false);
+				notebooks[notebookIndex].gameObject.SetActive(false);
 			}
 			return;
 		}
@@ -111,11 +111,11 @@ public class ModeDetector : MonoBehaviour
 			FindObjectOfType<RandomEvent>().PauseRandomEvents();
 			if (FindObjectOfType<ClinicRoom>())
 			{
-				((Behaviour)FindObjectOfType<ClinicRoom>()).enabled = false;
+				FindObjectOfType<ClinicRoom>().enabled = false;
 			}
 			if (FindObjectOfType<ClinicHammerTrigger>())
 			{
-				((Behaviour)FindObjectOfType<ClinicHammerTrigger>()).enabled = false;
+				FindObjectOfType<ClinicHammerTrigger>().enabled = false;
 			}
 			ChangeToStealthItems();
 
@@ -169,7 +169,7 @@ public class ModeDetector : MonoBehaviour
 			baldi.gameController.UpdateNotebookCount();
 			baldi.gameController.spoopMode = true;
 			baldi.gameController.baldiTutor.SetActive(false);
-			((Component)baldi).gameObject.SetActive(true);
+			baldi.gameObject.SetActive(true);
 			baldi.gameController.schoolMusic.mute = true;
 			baldi.gameController.learnMusic.mute = true;
 			baldi.gameController.player.walkSpeed = 70f;
@@ -200,12 +200,12 @@ public class ModeDetector : MonoBehaviour
 
             if (FindObjectOfType<ClinicRoom>())
 			{
-				((Behaviour)FindObjectOfType<ClinicRoom>()).enabled = false;
+				FindObjectOfType<ClinicRoom>().enabled = false;
 			}
 			if (FindObjectOfType<ClinicHammerTrigger>())
 			{
 				FindObjectOfType<ClinicHammerTrigger>().Hammer.SetActive(false);
-				((Behaviour)FindObjectOfType<ClinicHammerTrigger>()).enabled = false;
+				FindObjectOfType<ClinicHammerTrigger>().enabled = false;
 			}
 			FindObjectOfType<GameControllerScript>().gameObject.AddComponent<DisableSaveSystem>();
 			if (InputManager.usingTouch && GameObject.Find("SaveButton"))

@@ -12,7 +12,7 @@ public class ModeGoScene : MonoBehaviour
 	private void Start()
 	{
 		delay = 1.5f;
-		if (System.DateTime.Now.Hour == 3 && (bool)GameObject.Find("Baldi Intro"))
+		if (System.DateTime.Now.Hour == 3 && GameObject.Find("Baldi Intro"))
 		{
 			GameObject.Find("Baldi Intro").SetActive(false);
 			GameObject.Find("Settings Music").SetActive(false);

@@ -18,7 +18,7 @@ public class PauseScript : MonoBehaviour
 	{
 		if (gc == null)
 		  gc = GameObject.Find("GameController").GetComponent<GameControllerScript>();
-		if (MultiplayerManager.isActive && (bool)GameObject.Find("RestartButton"))
+		if (MultiplayerManager.isActive && GameObject.Find("RestartButton"))
 		{
 			GameObject.Find("QuitButton").GetComponent<RectTransform>().localPosition = GameObject.Find("RestartButton").GetComponent<RectTransform>().localPosition;
 			GameObject.Find("RestartButton").SetActive(false);

@@ -14,7 +14,7 @@ public class Spin : MonoBehaviour
 	private void Update()
 	{
 		currentSpeed = speed;
-		if (TeleportPlayer && (bool)playe)
+		if (TeleportPlayer && playe)
 		{
 			playe.transform.position = base.transform.GetChild(3).transform.position;
 		}
@@ -33,7 +33,7 @@ public class Spin : MonoBehaviour
 	private IEnumerator playerTimer()
 	{
 		yield return new WaitForSeconds(10f);
-		if (TeleportPlayer && (bool)playe)
+		if (TeleportPlayer && playe)
 		{
 			playe.position = new Vector3(-65f, 4f, -61.14f);
 			playe = null;
