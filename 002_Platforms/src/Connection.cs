@@ -217,7 +217,7 @@ public class Connection : MonoBehaviour
         while (LoadingSlider.value < 1) //Wait till the bar has filled up
             yield return null;
 
-        // THEN DESTROY THE OLD 
+        // THEN HIDE THE OLD 
         if (GameObject.Find("LoadingMultiplayer") != null)
             GameObject.Find("LoadingMultiplayer").SetActive(false);
         SliderUpdateValue = false; //Disable this from running.

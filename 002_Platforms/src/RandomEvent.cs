@@ -227,11 +227,11 @@ public class RandomEvent : MonoBehaviour
 		statusBoardScreen.SetFogMachineStatus("Malfunctioned On", Color.red);
 		statusBoardScreen.SetInformation("Fog machine is currently being malfunctioned. Estimated Fix: --:--", Color.yellow);
 		yield return new WaitForSeconds(1f);
-		float timerFlood = eventEndTimer;
-		while (timerFlood > 0f)
+		float timerFog = eventEndTimer;
+		while (timerFog > 0f)
 		{
-			timerFlood -= Time.deltaTime;
-			statusBoardScreen.SetInformation("Fog machine is currently being malfunctioned. Estimated Fix: " + GetTimerText(timerFlood), Color.yellow);
+			timerFog -= Time.deltaTime;
+			statusBoardScreen.SetInformation("Fog machine is currently being malfunctioned. Estimated Fix: " + GetTimerText(timerFog), Color.yellow);
 			yield return null;
 		}
 	}
