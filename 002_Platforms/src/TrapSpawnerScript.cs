@@ -6,9 +6,9 @@ public class TrapSpawnerScript : MonoBehaviour
 	{
 		for (int i = 0; i < this.woodCount; i++)
 		{
-			GameObject gameObject = Object.Instantiate<GameObject>(this.trap);
-			gameObject.transform.SetParent(base.transform.parent);
-			gameObject.GetComponent<TrapScript>().trapSpawner = this;
+			GameObject newTrap = Object.Instantiate<GameObject>(this.trap);
+			newTrap.transform.SetParent(base.transform.parent);
+			newTrap.GetComponent<TrapScript>().trapSpawner = this;
 		}
 	}
 

@@ -6,9 +6,9 @@ public class TreesScript : MonoBehaviour
 	{
 		for (int i = 0; i < this.treeCount; i++)
 		{
-			GameObject gameObject = Object.Instantiate<GameObject>(this.tree);
-			gameObject.transform.SetParent(base.transform.parent);
-			gameObject.GetComponent<TreeScript>().trees = base.gameObject.GetComponent<TreesScript>();
+			GameObject newTree = Object.Instantiate<GameObject>(this.tree);
+			newTree.transform.SetParent(base.transform.parent);
+			newTree.GetComponent<TreeScript>().trees = base.gameObject.GetComponent<TreesScript>();
 		}
 	}
 
