@@ -19,9 +19,9 @@ public class MovementTest : MonoBehaviour
 
     private void Update()
     {
-        Vector3 vector = transform.right * input.GetAxis("Strafe");
-        Vector3 vector2 = transform.forward * input.GetAxis("Forward");
-        cc.Move((vector + vector2).normalized * 10f * Time.deltaTime);
+        Vector3 strafeMove = transform.right * input.GetAxis("Strafe");
+        Vector3 forwardMove = transform.forward * input.GetAxis("Forward");
+        cc.Move((strafeMove + forwardMove).normalized * 10f * Time.deltaTime);
         transform.eulerAngles += new Vector3(0f, input.GetAxis("Look") * 350f * Time.deltaTime);
         rotationy -= input.GetAxis("LookUp") * 350f * Time.deltaTime;
         rotationy = Mathf.Clamp(rotationy, -90f, 90f);
