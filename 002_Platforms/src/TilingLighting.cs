@@ -16,14 +16,14 @@ public class TilingLighting : MonoBehaviour
 	{
 		foreach (object obj in base.transform)
 		{
-			Transform transform = (Transform)obj;
-			if (transform.GetComponent<MeshRenderer>())
+			Transform tile = (Transform)obj;
+			if (tile.GetComponent<MeshRenderer>())
 			{
-				if (!this.defaultColors.ContainsKey(transform))
+				if (!this.defaultColors.ContainsKey(tile))
 				{
-					this.defaultColors[transform] = transform.GetComponent<MeshRenderer>().material.color;
+					this.defaultColors[tile] = tile.GetComponent<MeshRenderer>().material.color;
 				}
-				transform.GetComponent<MeshRenderer>().material.color = this.lightingColor;
+				tile.GetComponent<MeshRenderer>().material.color = this.lightingColor;
 			}
 		}
 	}
@@ -32,10 +32,10 @@ public class TilingLighting : MonoBehaviour
 	{
 		foreach (object obj in base.transform)
 		{
-			Transform transform = (Transform)obj;
-			if (transform.GetComponent<MeshRenderer>() && this.defaultColors.ContainsKey(transform))
+			Transform tile = (Transform)obj;
+			if (tile.GetComponent<MeshRenderer>() && this.defaultColors.ContainsKey(tile))
 			{
-				transform.GetComponent<MeshRenderer>().material.color = this.defaultColors[transform];
+				tile.GetComponent<MeshRenderer>().material.color = this.defaultColors[tile];
 			}
 		}
 	}
