@@ -24,20 +24,20 @@ public class DrReflexSpriteScript : MonoBehaviour
 	private void Update()
 	{
 		float z = this.cam.position.z;
-		Vector3 position = this.body.position;
-		float deltaZ = z - position.z;
+		Vector3 bodyPositionForZ = this.body.position;
+		float deltaZ = z - bodyPositionForZ.z;
 		float x = this.cam.position.x;
-		Vector3 position2 = this.body.position;
-		this.angleF = Mathf.Atan2(deltaZ, x - position2.x) * 57.29578f;
+		Vector3 bodyPositionForX = this.body.position;
+		this.angleF = Mathf.Atan2(deltaZ, x - bodyPositionForX.x) * 57.29578f;
 		if (this.angleF < 0f)
 		{
 			this.angleF += 360f;
 		}
-		Vector3 eulerAngles = this.body.eulerAngles;
-		this.debug = eulerAngles.y;
+		Vector3 debugAngles = this.body.eulerAngles;
+		this.debug = debugAngles.y;
 		float cameraAngle = this.angleF;
-		Vector3 eulerAngles2 = this.body.eulerAngles;
-		this.angleF = cameraAngle + eulerAngles2.y;
+		Vector3 bodyAngles = this.body.eulerAngles;
+		this.angleF = cameraAngle + bodyAngles.y;
 		this.angle = Mathf.RoundToInt(this.angleF / 45f);
 		int spriteCount;
 		while (true)
