@@ -71,20 +71,20 @@ public class Animal : MonoBehaviour
 			}
 			if (!captured)
 			{
-				Vector3 vector = Vector3.zero;
+				Vector3 dropPosition = Vector3.zero;
 				if (!beingHeld)
 				{
 					y = base.transform.position.y;
 				}
 				else
 				{
-					vector = player.transform.position;
-					vector.y = y;
+					dropPosition = player.transform.position;
+					dropPosition.y = y;
 				}
 				beingHeld = !beingHeld;
 				if (!beingHeld && playerScript.isInBarn && controller.IsAcceptedAnimal(this))
 				{
-					Agent.Warp(vector);
+					Agent.Warp(dropPosition);
 					captured = true;
 				}
 				else
