@@ -78,9 +78,9 @@ public class MBMovement : MonoBehaviour, IPointerDownHandler, IEventSystemHandle
 			initialPos = rectTransform.position;
 			if (Input.touchCount >= 2)
 			{
-				Touch touch = Input.GetTouch(0);
-				Touch touch2 = Input.GetTouch(1);
-				initialDistance = Vector2.Distance(touch.position, touch2.position);
+				Touch firstTouch = Input.GetTouch(0);
+				Touch secondTouch = Input.GetTouch(1);
+				initialDistance = Vector2.Distance(firstTouch.position, secondTouch.position);
 				initialScale = rectTransform.localScale;
 			}
 		}
@@ -92,29 +92,29 @@ public class MBMovement : MonoBehaviour, IPointerDownHandler, IEventSystemHandle
 		{
 			if (Input.touchCount == 1)
 			{
-				Touch touch3 = Input.GetTouch(0);
-				if (touch3.phase == TouchPhase.Canceled || touch3.phase == TouchPhase.Ended)
+				Touch dragTouch = Input.GetTouch(0);
+				if (dragTouch.phase == TouchPhase.Canceled || dragTouch.phase == TouchPhase.Ended)
 				{
 					return;
 				}
-				Vector2 position = touch3.position;
-				rectTransform.position = position;
+				Vector2 touchPoint = dragTouch.position;
+				rectTransform.position = touchPoint;
 			}
 			else
 			{
-				Touch touch4 = Input.GetTouch(0);
-				if (touch4.phase == TouchPhase.Canceled || touch4.phase == TouchPhase.Ended)
+				Touch firstTouch = Input.GetTouch(0);
+				if (firstTouch.phase == TouchPhase.Canceled || firstTouch.phase == TouchPhase.Ended)
 				{
 					return;
 				}
-				Vector2 position2 = touch4.position;
-				Touch touch5 = Input.GetTouch(1);
-				if (touch5.phase == TouchPhase.Canceled || touch5.phase == TouchPhase.Ended)
+				Vector2 firstPoint = firstTouch.position;
+				Touch secondTouch = Input.GetTouch(1);
+				if (secondTouch.phase == TouchPhase.Canceled || secondTouch.phase == TouchPhase.Ended)
 				{
-					rectTransform.position = position2;
+					rectTransform.position = firstPoint;
 					return;
 				}
-				Vector3 midpoint = Vector3.Lerp(position2, touch5.position, 0.5f);
+				Vector3 midpoint = Vector3.Lerp(firstPoint, secondTouch.position, 0.5f);
 				rectTransform.position = midpoint;
 			}
 		}
@@ -122,19 +122,19 @@ public class MBMovement : MonoBehaviour, IPointerDownHandler, IEventSystemHandle
 		{
 			return;
 		}
-		Touch touch6 = Input.GetTouch(0);
-		Touch touch7 = Input.GetTouch(1);
-		if (touch6.phase == TouchPhase.Canceled || touch6.phase == TouchPhase.Ended || touch7.phase == TouchPhase.Canceled || touch7.phase == TouchPhase.Ended)
+		Touch firstFinger = Input.GetTouch(0);
+		Touch secondFinger = Input.GetTouch(1);
+		if (firstFinger.phase == TouchPhase.Canceled || firstFinger.phase == TouchPhase.Ended || secondFinger.phase == TouchPhase.Canceled || secondFinger.phase == TouchPhase.Ended)
 		{
 			return;
 		}
-		if (touch6.phase == TouchPhase.Began || touch7.phase == TouchPhase.Began)
+		if (firstFinger.phase == TouchPhase.Began || secondFinger.phase == TouchPhase.Began)
 		{
-			initialDistance = Vector2.Distance(touch6.position, touch7.position);
+			initialDistance = Vector2.Distance(firstFinger.position, secondFinger.position);
 			initialScale = rectTransform.localScale;
 			return;
 		}
-		float distance = Vector2.Distance(touch6.position, touch7.position);
+		float distance = Vector2.Distance(firstFinger.position, secondFinger.position);
 		if (!Mathf.Approximately(initialDistance, 0f))
 		{
 			float scaleFactor = distance / initialDistance;
