@@ -23,34 +23,34 @@ public class MBPlacement : MonoBehaviour
 	private void Awake()
 	{
 		RectTransform[] children = GetChildren(base.transform);
-		foreach (RectTransform rectTransform in children)
+		foreach (RectTransform child in children)
 		{
-			if (!(rectTransform.name == "Touch") && !(rectTransform.name == "Pause") && !rectTransform.name.StartsWith("MobileItemSlot"))
+			if (!(child.name == "Touch") && !(child.name == "Pause") && !child.name.StartsWith("MobileItemSlot"))
 			{
-				if (rectTransform.name == "One Player Controls" || rectTransform.name == "Two Player Controls")
+				if (child.name == "One Player Controls" || child.name == "Two Player Controls")
 				{
-					RectTransform[] children2 = GetChildren(rectTransform);
-					foreach (RectTransform rectTransform2 in children2)
+					RectTransform[] grandchildren = GetChildren(child);
+					foreach (RectTransform grandchild in grandchildren)
 					{
-						DefaultPositions.Add(rectTransform2.name, new Placement(rectTransform2.anchoredPosition, rectTransform2.localScale));
+						DefaultPositions.Add(grandchild.name, new Placement(grandchild.anchoredPosition, grandchild.localScale));
 					}
 				}
 				else
 				{
-					DefaultPositions.Add(rectTransform.name, new Placement(rectTransform.anchoredPosition, rectTransform.localScale));
+					DefaultPositions.Add(child.name, new Placement(child.anchoredPosition, child.localScale));
 				}
 			}
 		}
 	}
 
-	private RectTransform[] GetChildren(Transform o)
+	private RectTransform[] GetChildren(Transform parent)
 	{
-		RectTransform[] array = new RectTransform[o.childCount];
-		for (int i = 0; i < array.Length; i++)
+		RectTransform[] children = new RectTransform[parent.childCount];
+		for (int i = 0; i < children.Length; i++)
 		{
-			array[i] = o.GetChild(i).GetComponent<RectTransform>();
+			children[i] = parent.GetChild(i).GetComponent<RectTransform>();
 		}
-		return array;
+		return children;
 	}
 
 	public Placement GetSizeAndPosition(string ObjectName)
@@ -61,20 +61,20 @@ public class MBPlacement : MonoBehaviour
 		}
 		try
 		{
-			string[] array = Settings.GetString("MobileC_" + ObjectName, "").Split('|');
-			string[] array2 = array[0].Split(',');
-			float[] array3 = new float[2]
+			string[] parts = Settings.GetString("MobileC_" + ObjectName, "").Split('|');
+			string[] positionParts = parts[0].Split(',');
+			float[] position = new float[2]
 			{
-				float.Parse(array2[0], NumberStyles.Float, CultureInfo.InvariantCulture),
-				float.Parse(array2[1], NumberStyles.Float, CultureInfo.InvariantCulture)
+				float.Parse(positionParts[0], NumberStyles.Float, CultureInfo.InvariantCulture),
+				float.Parse(positionParts[1], NumberStyles.Float, CultureInfo.InvariantCulture)
 			};
-			string[] array4 = array[1].Split(',');
-			float[] array5 = new float[2]
+			string[] sizeParts = parts[1].Split(',');
+			float[] size = new float[2]
 			{
-				float.Parse(array4[0], NumberStyles.Float, CultureInfo.InvariantCulture),
-				float.Parse(array4[1], NumberStyles.Float, CultureInfo.InvariantCulture)
+				float.Parse(sizeParts[0], NumberStyles.Float, CultureInfo.InvariantCulture),
+				float.Parse(sizeParts[1], NumberStyles.Float, CultureInfo.InvariantCulture)
 			};
-			return new Placement(new Vector2(array3[0], array3[1]), new Vector2(array5[0], array5[1]));
+			return new Placement(new Vector2(position[0], position[1]), new Vector2(size[0], size[1]));
 		}
 		catch (Exception exception)
 		{
@@ -101,25 +101,25 @@ public class MBPlacement : MonoBehaviour
 	public void RefreshPlacement()
 	{
 		RectTransform[] children = GetChildren(base.transform);
-		foreach (RectTransform rectTransform in children)
+		foreach (RectTransform child in children)
 		{
-			if (!(rectTransform.name == "Touch") && !(rectTransform.name == "Pause") && !rectTransform.name.StartsWith("MobileItemSlot"))
+			if (!(child.name == "Touch") && !(child.name == "Pause") && !child.name.StartsWith("MobileItemSlot"))
 			{
-				if (rectTransform.name == "One Player Controls" || rectTransform.name == "Two Player Controls")
+				if (child.name == "One Player Controls" || child.name == "Two Player Controls")
 				{
-					RectTransform[] children2 = GetChildren(rectTransform);
-					foreach (RectTransform rectTransform2 in children2)
+					RectTransform[] grandchildren = GetChildren(child);
+					foreach (RectTransform grandchild in grandchildren)
 					{
-						Placement sizeAndPosition = GetSizeAndPosition(rectTransform2.name);
-						rectTransform2.anchoredPosition = sizeAndPosition.Position;
-						rectTransform2.localScale = sizeAndPosition.Size;
+						Placement sizeAndPosition = GetSizeAndPosition(grandchild.name);
+						grandchild.anchoredPosition = sizeAndPosition.Position;
+						grandchild.localScale = sizeAndPosition.Size;
 					}
 				}
 				else
 				{
-					Placement sizeAndPosition2 = GetSizeAndPosition(rectTransform.name);
-					rectTransform.anchoredPosition = sizeAndPosition2.Position;
-					rectTransform.localScale = sizeAndPosition2.Size;
+					Placement sizeAndPosition = GetSizeAndPosition(child.name);
+					child.anchoredPosition = sizeAndPosition.Position;
+					child.localScale = sizeAndPosition.Size;
 				}
 			}
 		}
@@ -128,27 +128,27 @@ public class MBPlacement : MonoBehaviour
 	public void DefaultPlacement()
 	{
 		RectTransform[] children = GetChildren(base.transform);
-		foreach (RectTransform rectTransform in children)
+		foreach (RectTransform child in children)
 		{
-			if (!(rectTransform.name == "Touch") && !(rectTransform.name == "Pause") && !rectTransform.name.StartsWith("MobileItemSlot"))
+			if (!(child.name == "Touch") && !(child.name == "Pause") && !child.name.StartsWith("MobileItemSlot"))
 			{
-				if (rectTransform.name == "One Player Controls" || rectTransform.name == "Two Player Controls")
+				if (child.name == "One Player Controls" || child.name == "Two Player Controls")
 				{
-					RectTransform[] children2 = GetChildren(rectTransform);
-					foreach (RectTransform rectTransform2 in children2)
+					RectTransform[] grandchildren = GetChildren(child);
+					foreach (RectTransform grandchild in grandchildren)
 					{
-						Placement placement = GetDefault(rectTransform2.name);
-						rectTransform2.anchoredPosition = placement.Position;
-						rectTransform2.localScale = placement.Size;
-						Settings.DeleteKey("MobileC_" + rectTransform2.name);
+						Placement placement = GetDefault(grandchild.name);
+						grandchild.anchoredPosition = placement.Position;
+						grandchild.localScale = placement.Size;
+						Settings.DeleteKey("MobileC_" + grandchild.name);
 					}
 				}
 				else
 				{
-					Placement default2 = GetDefault(rectTransform.name);
-					rectTransform.anchoredPosition = default2.Position;
-					rectTransform.localScale = default2.Size;
-					Settings.DeleteKey("MobileC_" + rectTransform.name);
+					Placement placement = GetDefault(child.name);
+					child.anchoredPosition = placement.Position;
+					child.localScale = placement.Size;
+					Settings.DeleteKey("MobileC_" + child.name);
 				}
 			}
 		}
