@@ -64,10 +64,10 @@ public class GumScript : MonoBehaviour
 				other.transform.GetComponent<BsodaEffectScript>().Gummed();
 				// The effect is placed at 20 units per floor: an NPC at y 25 is on floor 1, so the
 				// effect spawns at y 20.
-				GameObject gameObject = Object.Instantiate<GameObject>(this.NPCGummed, new Vector3(other.transform.position.x, 20f * this.GetFloor(other.transform.position), other.transform.position.z), this.NPCGummed.transform.rotation);
-				if (gameObject.GetComponent<NPCGumScript>())
+				GameObject gumEffect = Object.Instantiate<GameObject>(this.NPCGummed, new Vector3(other.transform.position.x, 20f * this.GetFloor(other.transform.position), other.transform.position.z), this.NPCGummed.transform.rotation);
+				if (gumEffect.GetComponent<NPCGumScript>())
 				{
-					gameObject.GetComponent<NPCGumScript>().SetTransform(other.transform);
+					gumEffect.GetComponent<NPCGumScript>().SetTransform(other.transform);
 				}
 				GameObject.Find("Beans").GetComponent<BeansScript>().SorryForNPC();
 				Object.Destroy(base.gameObject, 0f);
@@ -92,10 +92,10 @@ public class GumScript : MonoBehaviour
 				if (other.tag == "NPC" && other.transform.GetComponent<BsodaEffectScript>() && (other.name != "Beans" || this.BeansExited) && ((other.name == "Baldi" && MultiplayerManager.instance.isAIBaldi) || other.name != "Baldi"))
 				{
 					other.transform.GetComponent<BsodaEffectScript>().Gummed();
-					GameObject gameObject2 = Object.Instantiate<GameObject>(this.NPCGummed, new Vector3(other.transform.position.x, 20f * this.GetFloor(other.transform.position), other.transform.position.z), this.NPCGummed.transform.rotation);
-					if (gameObject2.GetComponent<NPCGumScript>())
+					GameObject gumEffect = Object.Instantiate<GameObject>(this.NPCGummed, new Vector3(other.transform.position.x, 20f * this.GetFloor(other.transform.position), other.transform.position.z), this.NPCGummed.transform.rotation);
+					if (gumEffect.GetComponent<NPCGumScript>())
 					{
-						gameObject2.GetComponent<NPCGumScript>().SetTransform(other.transform);
+						gumEffect.GetComponent<NPCGumScript>().SetTransform(other.transform);
 					}
 					GameObject.Find("Beans").GetComponent<BeansScript>().SorryForNPC();
 					Object.Destroy(base.gameObject, 0f);
