@@ -8,12 +8,12 @@ public class LockDownDoor : MonoBehaviour
 	private void Start()
 	{
 		this.obstacle = base.gameObject.GetComponentInChildren<NavMeshObstacle>();
-		MeshCollider[] componentsInChildren = base.transform.GetChild(0).GetComponentsInChildren<MeshCollider>();
-		CapsuleCollider[] componentsInChildren2 = base.transform.GetChild(0).GetChild(5).GetComponentsInChildren<CapsuleCollider>();
-		this.wallColliders = new MeshCollider[componentsInChildren.Length];
-		this.wallColliders = componentsInChildren;
-		this.handleColliders = new CapsuleCollider[componentsInChildren2.Length];
-		this.handleColliders = componentsInChildren2;
+		MeshCollider[] walls = base.transform.GetChild(0).GetComponentsInChildren<MeshCollider>();
+		CapsuleCollider[] handles = base.transform.GetChild(0).GetChild(5).GetComponentsInChildren<CapsuleCollider>();
+		this.wallColliders = new MeshCollider[walls.Length];
+		this.wallColliders = walls;
+		this.handleColliders = new CapsuleCollider[handles.Length];
+		this.handleColliders = handles;
 	}
 
 	private void Update()
@@ -45,14 +45,14 @@ public class LockDownDoor : MonoBehaviour
 
 	public void AllowCollide(bool collide)
 	{
-		foreach (MeshCollider meshCollider in this.wallColliders)
+		foreach (MeshCollider wallCollider in this.wallColliders)
 		{
-			meshCollider.convex = true;
-			meshCollider.isTrigger = collide;
+			wallCollider.convex = true;
+			wallCollider.isTrigger = collide;
 		}
-		foreach (CapsuleCollider capsuleCollider in this.handleColliders)
+		foreach (CapsuleCollider handleCollider in this.handleColliders)
 		{
-			capsuleCollider.isTrigger = collide;
+			handleCollider.isTrigger = collide;
 		}
 	}
 
@@ -74,26 +74,26 @@ public class LockDownDoor : MonoBehaviour
 		{
 			while (base.transform.position.y < 14.5f)
 			{
-				Vector3 vector = base.transform.position;
-				vector.y += Time.deltaTime * speed;
-				base.transform.position = vector;
+				Vector3 raised = base.transform.position;
+				raised.y += Time.deltaTime * speed;
+				base.transform.position = raised;
 				yield return null;
 			}
 			this.audioDevice.Stop();
 			this.audioDevice.clip = null;
 			this.audioDevice.loop = false;
-			Vector3 vector2 = base.transform.position;
-			vector2.y = 14.5f;
+			Vector3 openPosition = base.transform.position;
+			openPosition.y = 14.5f;
 			this.opened = true;
-			base.transform.position = vector2;
+			base.transform.position = openPosition;
 		}
 		else
 		{
 			while (base.transform.position.y > 5f)
 			{
-				Vector3 vector3 = base.transform.position;
-				vector3.y -= Time.deltaTime * speed;
-				base.transform.position = vector3;
+				Vector3 lowered = base.transform.position;
+				lowered.y -= Time.deltaTime * speed;
+				base.transform.position = lowered;
 				yield return null;
 			}
 			this.audioDevice.Stop();
@@ -101,9 +101,9 @@ public class LockDownDoor : MonoBehaviour
 			this.audioDevice.loop = false;
 			this.audioDevice.PlayOneShot(this.door_shut);
 			this.closed = true;
-			Vector3 vector4 = base.transform.position;
-			vector4.y = 5f;
-			base.transform.position = vector4;
+			Vector3 closedPosition = base.transform.position;
+			closedPosition.y = 5f;
+			base.transform.position = closedPosition;
 		}
 		this.busy = false;
 		yield break;
