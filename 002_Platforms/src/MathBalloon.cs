@@ -19,10 +19,10 @@ public class MathBalloon : MonoBehaviour
 		if (other.name == "RoomCollide")
 		{
 			beingUsed = false;
-			Vector3 zero = other.transform.position;
-			zero.y = transform.position.y;
-			transform.position = zero;
-			balloon.SetPosition(zero);
+			Vector3 roomPosition = other.transform.position;
+			roomPosition.y = transform.position.y;
+			transform.position = roomPosition;
+			balloon.SetPosition(roomPosition);
 			Check = false;
 			CheckTime = 0f;
 			IsInClassroom = true;
@@ -84,8 +84,8 @@ public class MathBalloon : MonoBehaviour
 		{
 			if (beingUsed)
 			{
-				Vector3 position = player.position + player.forward * 2f;
-				transform.position = position;
+				Vector3 heldPosition = player.position + player.forward * 2f;
+				transform.position = heldPosition;
 			}
 			if (Check)
 			{
@@ -100,10 +100,10 @@ public class MathBalloon : MonoBehaviour
 					if (!IsInClassroom)
 					{
 						beingUsed = false;
-						Vector3 position2 = machine.trigger.transform.position;
-						position2.y = transform.position.y;
-						transform.position = position2;
-						balloon.SetPosition(position2);
+						Vector3 machinePosition = machine.trigger.transform.position;
+						machinePosition.y = transform.position.y;
+						transform.position = machinePosition;
+						balloon.SetPosition(machinePosition);
 						IsInClassroom = true;
 					}
 				}
@@ -123,10 +123,10 @@ public class MathBalloon : MonoBehaviour
 						}
 						else
 						{
-							MathBalloon[] array = FindObjectsOfType<MathBalloon>();
-							for (int i = 0; i < array.Length; i++)
+							MathBalloon[] balloons = FindObjectsOfType<MathBalloon>();
+							for (int i = 0; i < balloons.Length; i++)
 							{
-								array[i].beingUsed = false;
+								balloons[i].beingUsed = false;
 							}
 							beingUsed = true;
 						}
