@@ -26,9 +26,9 @@ public class TheWeirdestEndingEver : MonoBehaviour
 		Minimap.miniAnim.gameObject.SetActive(false);
 		MinimapCamera.enabled = false;
 		StartCoroutine(NoCheating());
-		foreach (GameObject gameObject in this.HUDElements)
+		foreach (GameObject hudElement in this.HUDElements)
 		{
-			gameObject.SetActive(false);
+			hudElement.SetActive(false);
 		}
 		gc.GetComponent<AudioSource>().mute = true;
 		gc.GetComponent<AudioSource>().Stop();
@@ -58,9 +58,9 @@ public class TheWeirdestEndingEver : MonoBehaviour
 		if (Stage == 1 && time < 1f)
 		{
 			time += Time.deltaTime;
-			foreach (GameObject gameObject in this.HUDElements)
+			foreach (GameObject hudElement in this.HUDElements)
 			{
-				gameObject.SetActive(false);
+				hudElement.SetActive(false);
 			}
 		}
 		if (Stage == 2)
@@ -94,14 +94,14 @@ public class TheWeirdestEndingEver : MonoBehaviour
 	private string GetNextGoalTime()
 	{
 		DateTime now = DateTime.Now;
-		DateTime dateTime = DateTime.Now.AddMinutes((double)(-(double)now.Minute));
-		dateTime = dateTime.AddSeconds((double)(-(double)now.Second));
-		dateTime = dateTime.AddMilliseconds((double)(-(double)now.Millisecond));
-		while (now > dateTime.AddMinutes(-2.0))
+		DateTime goalTime = DateTime.Now.AddMinutes((double)(-(double)now.Minute));
+		goalTime = goalTime.AddSeconds((double)(-(double)now.Second));
+		goalTime = goalTime.AddMilliseconds((double)(-(double)now.Millisecond));
+		while (now > goalTime.AddMinutes(-2.0))
 		{
-			dateTime = dateTime.AddMinutes(5.0);
+			goalTime = goalTime.AddMinutes(5.0);
 		}
-		return dateTime.ToShortTimeString();
+		return goalTime.ToShortTimeString();
 	}
 
 	private void OnTriggerEnter(Collider other)
@@ -170,12 +170,12 @@ public class TheWeirdestEndingEver : MonoBehaviour
 		player.transform.position = new Vector3(-765f, 4f, 145f);
 		player.SetPosition(new Vector3(-765f, 4f, 145f));
 		player.SetRotation(Quaternion.Euler(new Vector3(0f, 90f, 0f)));
-		HudScreenTextScript component = HUD.GetComponent<HudScreenTextScript>();
-		RawImage component2 = component.hudScreen.GetComponent<RawImage>();
-		component2.color = new Color(0f, 0f, 0f, component2.color.a);
-		component.hudText.enableAutoSizing = true;
-		component.hudText.fontSizeMin = 4f;
-		component.hudText.fontSizeMax = 14f;
+		HudScreenTextScript screenText = HUD.GetComponent<HudScreenTextScript>();
+		RawImage screenImage = screenText.hudScreen.GetComponent<RawImage>();
+		screenImage.color = new Color(0f, 0f, 0f, screenImage.color.a);
+		screenText.hudText.enableAutoSizing = true;
+		screenText.hudText.fontSizeMin = 4f;
+		screenText.hudText.fontSizeMax = 14f;
 		yield break;
 	}
 
