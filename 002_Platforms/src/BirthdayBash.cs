@@ -84,13 +84,13 @@ public class BirthdayBash : MonoBehaviour
 	{
 		gc = FindObjectOfType<GameControllerScript>();
 		Debug.Log("[Birthday Bash] Changing characters...");
-		GameObject gameObject = GameObject.Find("TutorBaldi");
-		if (gameObject != null)
+		GameObject tutorBaldi = GameObject.Find("TutorBaldi");
+		if (tutorBaldi != null)
 		{
-			gameObject.GetComponent<AudioSource>().clip = clips[0];
-			gameObject.GetComponent<AudioSource>().PlayOneShot(clips[0]);
-			gameObject.GetComponentInChildren<Animator>().runtimeAnimatorController = animators[0];
-			gameObject.GetComponentInChildren<TutorBaldi>().SaidHi = true;
+			tutorBaldi.GetComponent<AudioSource>().clip = clips[0];
+			tutorBaldi.GetComponent<AudioSource>().PlayOneShot(clips[0]);
+			tutorBaldi.GetComponentInChildren<Animator>().runtimeAnimatorController = animators[0];
+			tutorBaldi.GetComponentInChildren<TutorBaldi>().SaidHi = true;
 		}
 		baldiAnim.runtimeAnimatorController = animators[2];
 		GameObject.Find("Playtime").GetComponents<AudioSource>()[1].clip = clips[1];
@@ -104,17 +104,17 @@ public class BirthdayBash : MonoBehaviour
 
 	private void ChangeItems()
 	{
-		string[] array = new string[27]
+		string[] pickupNames = new string[27]
 		{
 			"Pickup_YellowDoorLock", "Pickup_Teleporter", "Pickup_Pencil", "Pickup_Apple", "Pickup_AlarmClock", "Pickup_CoinDoor", "Pickup_Health", "Pickup_EnergyFlavoredZestyBar", "Pickup_EnergyFlavoredZestyBar", "Pickup_EnergyFlavoredZestyBar",
 			"Pickup_EnergyFlavoredZestyBar", "Pickup_Key", "Pickup_SafetyScissors", "Pickup_SafetyScissors", "Pickup_SafetyScissors", "Pickup_Tape", "Pickup_WD-3D", "Pickup_WD-3D", "Pickup_Quarter", "Pickup_Boots",
 			"Pickup_BSODA", "Pickup_BSODA", "Pickup_BSODA", "Pickup_Apple", "Pickup_Apple", "Pickup_AppleGod", "Pickup_Whistle"
 		};
-		string[] array2 = array;
+		string[] toConvert = pickupNames;
 		// Find returns one object per name, but ChangeItem renames it, so repeated names convert
 		// that many copies; for example, four EnergyFlavoredZestyBar entries convert up to four
 		// such pickups, and missing ones come back null and are skipped.
-		foreach (string objectName in array2)
+		foreach (string objectName in toConvert)
 		{
 			GameObject item = GameObject.Find(objectName);
 			ChangeItem(item);
@@ -134,18 +134,18 @@ public class BirthdayBash : MonoBehaviour
 
 	public void ChangeMachines()
 	{
-		GameObject[] array = machines;
-		foreach (GameObject gameObject in array)
+		GameObject[] allMachines = machines;
+		foreach (GameObject machine in allMachines)
 		{
 			// Machines whose name contains "BSODAMachine" get the BSODA material and all others
 			// get GACI, on the mesh of their first child.
-			if (gameObject.name.Contains("BSODAMachine"))
+			if (machine.name.Contains("BSODAMachine"))
 			{
-				gameObject.transform.GetChild(0).GetComponent<MeshRenderer>().material = GACI_BSODA;
+				machine.transform.GetChild(0).GetComponent<MeshRenderer>().material = GACI_BSODA;
 			}
 			else
 			{
-				gameObject.transform.GetChild(0).GetComponent<MeshRenderer>().material = GACI;
+				machine.transform.GetChild(0).GetComponent<MeshRenderer>().material = GACI;
 			}
 		}
 	}
@@ -187,8 +187,8 @@ public class BirthdayBash : MonoBehaviour
 			gc.audioDevice.Play();
 			gc.SetTextWhite();
 			StartCoroutine(FloatCharacters());
-			Balloon[] array = FindObjectsOfType<Balloon>();
-			foreach (Balloon balloon in array)
+			Balloon[] allBalloons = FindObjectsOfType<Balloon>();
+			foreach (Balloon balloon in allBalloons)
 			{
 				// Only balloons with no MathBalloon parent are removed.
 				if (!balloon.GetComponentInParent<MathBalloon>())
@@ -207,12 +207,12 @@ public class BirthdayBash : MonoBehaviour
 
 	private IEnumerator FloatCharacters()
 	{
-		GameObject[] array = surprises;
-		foreach (GameObject gameObject in array)
+		GameObject[] toScatter = surprises;
+		foreach (GameObject surprise in toScatter)
 		{
 			// The surprises are scattered at random over x -100 to 25 and z 250 to 340 before they
 			// rise.
-			gameObject.transform.position = new Vector3(Random.Range(-100f, 25f), 0f, Random.Range(250f, 340f));
+			surprise.transform.position = new Vector3(Random.Range(-100f, 25f), 0f, Random.Range(250f, 340f));
 		}
 		float height = 0f;
 		float speed = 20f;
@@ -222,22 +222,22 @@ public class BirthdayBash : MonoBehaviour
 		while (height < 40f)
 		{
 			height += speed * Time.deltaTime;
-			Vector3 position = gc.playerTransform.position;
-			position.y = height / 2f + 4f;
-			gc.player.SetPosition(position);
-			GameObject[] array2 = surprises;
-			foreach (GameObject gameObject2 in array2)
+			Vector3 playerPosition = gc.playerTransform.position;
+			playerPosition.y = height / 2f + 4f;
+			gc.player.SetPosition(playerPosition);
+			GameObject[] toRaise = surprises;
+			foreach (GameObject surprise in toRaise)
 			{
-				pos = gameObject2.transform.position;
+				pos = surprise.transform.position;
 				pos.y = height;
-				gameObject2.transform.position = pos;
+				surprise.transform.position = pos;
 			}
 			yield return null;
 		}
 		// Sets y to exactly 24 after the loop, because the last frame can overshoot 40.
-		Vector3 position2 = gc.playerTransform.position;
-		position2.y = 24f;
-		gc.player.SetPosition(position2);
+		Vector3 finalPosition = gc.playerTransform.position;
+		finalPosition.y = 24f;
+		gc.player.SetPosition(finalPosition);
 	}
 
 	private IEnumerator ExecuteInitCake()
@@ -253,10 +253,10 @@ public class BirthdayBash : MonoBehaviour
 		{
 			captionsManager.DestroyAllCaptions(false);
 		}
-		GameObject[] array = surprises;
-		foreach (GameObject gameObject in array)
+		GameObject[] toShow = surprises;
+		foreach (GameObject surprise in toShow)
 		{
-			gameObject.SetActive(true);
+			surprise.SetActive(true);
 		}
 		BirthdayBashStuff.SetActive(true);
 		GameObject.Find("Buzz").GetComponent<AudioSource>().Stop();
