@@ -10,9 +10,7 @@ public class LockDownDoor : MonoBehaviour
 		this.obstacle = base.gameObject.GetComponentInChildren<NavMeshObstacle>();
 		MeshCollider[] walls = base.transform.GetChild(0).GetComponentsInChildren<MeshCollider>();
 		CapsuleCollider[] handles = base.transform.GetChild(0).GetChild(5).GetComponentsInChildren<CapsuleCollider>();
-		this.wallColliders = new MeshCollider[walls.Length];
 		this.wallColliders = walls;
-		this.handleColliders = new CapsuleCollider[handles.Length];
 		this.handleColliders = handles;
 	}
 
