@@ -94,9 +94,9 @@ public class TheWeirdestEndingEver : MonoBehaviour
 	private string GetNextGoalTime()
 	{
 		DateTime now = DateTime.Now;
-		DateTime goalTime = DateTime.Now.AddMinutes((double)(-(double)now.Minute));
-		goalTime = goalTime.AddSeconds((double)(-(double)now.Second));
-		goalTime = goalTime.AddMilliseconds((double)(-(double)now.Millisecond));
+		DateTime goalTime = DateTime.Now.AddMinutes(-now.Minute);
+		goalTime = goalTime.AddSeconds(-now.Second);
+		goalTime = goalTime.AddMilliseconds(-now.Millisecond);
 		while (now > goalTime.AddMinutes(-2.0))
 		{
 			goalTime = goalTime.AddMinutes(5.0);
