@@ -10,17 +10,10 @@ public class HudScreenTextScript : MonoBehaviour
 	public void ShowHudText(float time, string text)
 	{
 		hudText.alignment = text.Contains("Bell Event") ? TextAlignmentOptions.Top : TextAlignmentOptions.Center;
-		if (hudScreen.activeSelf)
-		{
-			hudText.text = text;
-			// Cancels the pending hide so the new message gets its full delay, which also stops
-			// any other coroutine on this component.
-			StopAllCoroutines();
-			StartCoroutine(delayStop(time));
-			return;
-		}
 		hudText.text = text;
 		hudScreen.SetActive(true);
+		// Cancels the pending hide so the new message gets its full delay, which also stops
+		// any other coroutine on this component.
 		StopAllCoroutines();
 		StartCoroutine(delayStop(time));
 	}
