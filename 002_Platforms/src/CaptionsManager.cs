@@ -218,9 +218,10 @@ public class CaptionsManager : MonoBehaviour
                 }
             }
 
+            var SourceClips = new HashSet<string>(AudioDevices.Where(d => d != null && d.clip != null).Select(d => d.name + ":" + d.clip.name));
             foreach (string Caption in AudioSourceAndClips.ToList())
             {
-                if (!AudioDevices.Any(d => d != null && d.clip != null && d.name + ":" + d.clip.name == Caption))
+                if (!SourceClips.Contains(Caption))
                 {
                     DeleteItem(Caption, false);
                     AudioSourceAndClips.Remove(Caption);
