@@ -76,13 +76,6 @@ public class ArtPainting : MonoBehaviour
 
             yield break;
         }
-        else
-        {
-            // Only a successful request reaches this point; any remaining error text is logged
-            // before the file write.
-            if (!string.IsNullOrEmpty(paintingRequest.error))
-                console.error(paintingRequest.error);
-        }
 
         // The texture is re-encoded, so the cache is always PNG whatever format the server sent.
         Texture2D downloadedTexture = ((DownloadHandlerTexture)paintingRequest.downloadHandler).texture;
