@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Unity;
@@ -50,6 +51,7 @@ public static class SaveSystem
         }
 
         BinaryFormatter formatter = new BinaryFormatter();
+        formatter.Binder = new SaveBinder();
         if (!Directory.Exists(Application.persistentDataPath + "/Saves"))
         {
             Directory.CreateDirectory(Application.persistentDataPath + "/Saves");
@@ -71,5 +73,16 @@ public static class SaveSystem
         }
         stream.Close();
         return data;
+    }
+
+    // A save holds only a save's own types; a file that names any other is not read.
+    public sealed class SaveBinder : SerializationBinder
+    {
+        public override System.Type BindToType(string assemblyName, string typeName)
+        {
+            if (typeName == typeof(SchoolSaves.PlayerData).FullName) return typeof(SchoolSaves.PlayerData);
+            if (typeName == typeof(PlayerData).FullName) return typeof(PlayerData);
+            throw new SerializationException("Unexpected type in save data: " + typeName);
+        }
     }
 }

@@ -107,6 +107,7 @@ public class SaveSystemScript : MonoBehaviour
         }
 
         BinaryFormatter formatter = new BinaryFormatter();
+        formatter.Binder = new SaveSystem.SaveBinder();
         string[] files = Directory.GetFiles(saveDirectory);
         foreach (string path in files)
         {
@@ -162,6 +163,7 @@ public class SaveSystemScript : MonoBehaviour
             try
             {
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new SaveSystem.SaveBinder();
                 stream = new FileStream(path, FileMode.Open);
 
                 System.DateTime createdDate = File.GetCreationTime(path);
