@@ -257,7 +257,10 @@ namespace Tests
             Assert.Equal(3f, player.walkSpeed);
             Assert.True(player.gumScreen.activeSelf && player.IsFlat);
             Assert.Equal(-3f, gc.cameraScript.offset.y);
-            EngineLoop.Run(2.5f);
+            EngineLoop.Run(1f);
+            player.SetFlatDuration(1f);
+            Assert.Equal(-3f, gc.cameraScript.offset.y);
+            EngineLoop.Run(1.5f);
             Assert.False(player.IsFlat);
             Assert.Equal(0f, gc.cameraScript.offset.y);
             Assert.Equal(3f, player.walkSpeed);

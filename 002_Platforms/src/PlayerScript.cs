@@ -1109,7 +1109,8 @@ public class PlayerScript : MonoBehaviour
 
 	public void SetFlatDuration(float t)
 	{
-		base.StartCoroutine(this.GoFlat(t));
+		if (this.IsFlat) this.FlatDuration = t;
+		else base.StartCoroutine(this.GoFlat(t));
 	}
 
 	private IEnumerator GoFlat(float Duration)
