@@ -38,7 +38,8 @@ namespace Tests
                 "wait 0.1", "call AccountScript.Logon", "wait 1.5" }).ToArray(), site);
             string output = Game.RunHost(dir, new[] { "wait 3", "call AccountManager.getUsername", "add WarningScript", "wait 0.1", "print EventMessage.Message",
                 "call Button.onClick.Invoke", "wait 0.5", "call Settings.HasKey Account" }, site).Replace("\r", "");
-            Assert.Contains("Session was validated by the Loading Manager.\n[Account Manager] Profile texture was received.\n[Scene] Warning", output);
+            Assert.Contains("Session was validated by the Loading Manager.\n[Account Manager] Getting online coins...\n[Account Manager] Profile texture was received.\n"
+                + "[Account Manager] The coin is set to 500, which usually no coins have been set. It will not set the coins on the device.\n[Scene] Warning", output);
             Assert.Contains("AccountManager.getUsername = carol\nEventMessage.Message = <color=#60FF00>Welcome, carol!", output);
             Assert.Contains("User carol has logged out.\nSettings.HasKey = False", output);
         }
@@ -183,8 +184,8 @@ namespace Tests
         [Fact]
         public void CoinsGoToTheAccountAndComeBackUnlessTheSiteHasTheStartingFiveHundred()
         {
-            string output = Run("coins", LogIn("alice"), "call Settings.SetInt coins 42", "call AccountManager.GetProfilePicture DefaultMP", "wait 0.2",
-                "call CoinSaveSystem.Load", "call CoinSaveSystem.Save 700", "wait 0.2", "call Settings.SetInt coins 1", "call AccountManager.GetProfilePicture DefaultMP",
+            string output = Run("coins", LogIn("alice"), "call Settings.SetInt coins 42", "call AccountManager.GetLatestProfile", "wait 0.2",
+                "call CoinSaveSystem.Load", "call CoinSaveSystem.Save 700", "wait 0.2", "call Settings.SetInt coins 1", "call AccountManager.GetLatestProfile",
                 "wait 0.2", "call CoinSaveSystem.Load");
             Assert.Contains("The coin is set to 500", output);
             Assert.Contains("CoinSaveSystem.Load = 42", output);
@@ -215,7 +216,7 @@ namespace Tests
                 "call Shop.ItemDetails {\"name\":\"BSODA\",\"cost\":400,\"itemId\":4} true", "call Shop.PurchaseButton.onClick.Invoke", "wait 0.2",
                 "call Settings.GetInt ItemCollected0", "call Settings.GetInt coins", "call Shop.Back", "call Shop.ItemDetails {\"name\":\"Apple\",\"cost\":1000,\"itemId\":11}",
                 "print Shop.CoinsDescription.text", "print Shop.PurchaseButton.interactable", "call Settings.SetInt coins 1",
-                "call AccountManager.GetProfilePicture DefaultMP", "wait 0.2", "call CoinSaveSystem.Load");
+                "call AccountManager.GetLatestProfile", "wait 0.2", "call CoinSaveSystem.Load");
             Assert.Contains("Settings.GetInt = 4\nSettings.GetInt = 400", output);
             Assert.Contains("CoinsDescription.text = Not enough to buy 1,000 coins. You need 600 more coins to purchase his item.\nShop.PurchaseButton.interactable = False", output);
             Assert.EndsWith("CoinSaveSystem.Load = 400\n", output);
@@ -309,7 +310,7 @@ namespace Tests
                 "set WinOrLoseScreen.lowPrizeIndex [1]", "set WinOrLoseScreen.mediumPrizeIndex [2]", "set WinOrLoseScreen.highPrizeIndex [3]",
                 "set WinOrLoseScreen.items [null,null,null]", "set WinOrLoseScreen.itemPrizes Image,Image,Image", "set WinOrLoseScreen.starImages Image,Image",
                 "set WinOrLoseScreen.win true", "wait 0.2", "print WinOrLoseScreen.coinsText.text", "call Settings.GetInt ItemCollected2",
-                "call Settings.SetInt coins 1", "call AccountManager.GetProfilePicture DefaultMP", "wait 0.2", "call CoinSaveSystem.Load", "call WinOrLoseScreen.MainMenu", "wait 0.1");
+                "call Settings.SetInt coins 1", "call AccountManager.GetLatestProfile", "wait 0.2", "call CoinSaveSystem.Load", "call WinOrLoseScreen.MainMenu", "wait 0.1");
             int coins = int.Parse(Regex.Match(output, @"coinsText.text = \+(\d+) coins.").Groups[1].Value);
             Assert.InRange(coins, 3 + 10 + 100, 9 + 20 + 150);
             Assert.Contains("Settings.GetInt = 3", output);

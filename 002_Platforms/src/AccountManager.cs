@@ -425,7 +425,7 @@ public class AccountManager : MonoBehaviour
 
         if (data.success)
         {
-            if (!string.IsNullOrEmpty(sessionId) && userName != getUsername())
+            if (!string.IsNullOrEmpty(sessionId) && userName == getUsername())
             {
                 //Holds all coins
                 StartCoroutine(getCoins());
