@@ -45,7 +45,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ABootWithAnExpiredSessionLogsOutButAnOfflineBootKeepsTheSession()
+        public void ABootWithAnExpiredSessionLogsOutButAnOfflineOrBusyBootKeepsTheSession()
         {
             string[] saved = { "call Settings.SetString GameFirstUse3 _", "call Settings.SetString Account alice",
                 "call Settings.SetString AccountSession gone" };
@@ -56,6 +56,10 @@ namespace Tests
             string offline = Boot("boot-offline", saved, "call Site.Stop", "wait 0.5", "call LoadingAccessories.OK_Button", "wait 5", "call Settings.HasKey AccountSession");
             Assert.Contains("Connection to update URL failed: Connection refused", offline);
             Assert.Contains("[Scene] Warning\nSettings.HasKey = True", offline);
+
+            string busy = Boot("boot-busy", saved, "set Site.SessionsBusy true", "wait 15", "call Settings.HasKey AccountSession");
+            Assert.Equal(3, Count(busy, "[Error] Servers are too busy!"));
+            Assert.Contains("[Scene] Warning\nSettings.HasKey = True", busy);
         }
 
         [Fact]

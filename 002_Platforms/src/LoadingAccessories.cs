@@ -323,6 +323,8 @@ public class LoadingAccessories : MonoBehaviour
 					{
 						if (AccountChecking_Attempts >= 2)
 						{
+							Settings.SetString("Account", previousUser);
+							Settings.SetString("AccountSession", sessionId);
 							float busyCountdown = 3f;
 							while (busyCountdown > 0f)
 							{
@@ -345,7 +347,7 @@ public class LoadingAccessories : MonoBehaviour
 						Settings.SetString("AccountSession", sessionId);
 						continue;
 					}
-					if (webRequest.result == UnityWebRequest.Result.ConnectionError) { Settings.SetString("Account", previousUser); Settings.SetString("AccountSession", sessionId); }
+					if (webRequest.result == UnityWebRequest.Result.ConnectionError || response.error == "Server connection failed") { Settings.SetString("Account", previousUser); Settings.SetString("AccountSession", sessionId); }
 					float countdown = 3f;
 					while (countdown > 0f)
 					{

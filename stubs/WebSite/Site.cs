@@ -20,7 +20,7 @@ namespace WebSite
 {
     public static class Site
     {
-        public static bool Available = true, Multiplayer = true, Cooperative = true, MultiplayerDelay, Art = true;
+        public static bool Available = true, Multiplayer = true, Cooperative = true, MultiplayerDelay, Art = true, SessionsBusy;
         public static string StatusMessage = "All services are online.", LatestVersion = Application.version, Alert = "", EventRoom = "EVENT";
         public static int MultiplayerAvailability, ContentVersion = 1;
         public static float DelaySeconds = 10f;
@@ -143,6 +143,7 @@ namespace WebSite
                     sessions[session] = a;
                     return Json(new { success = true, username = a.Name, sessionId = session });
                 case "validateSession":
+                    if (SessionsBusy) return Json(new { valid = false, error = "Servers are too busy!" }, 503);
                     a = Session(q["id"]);
                     if (a == null) return Json(new { valid = false, error = "This session is not valid or has expired." }, 401);
                     return Json(new { valid = true, username = a.Name, gamejolt = q["gjinfo"] == "1" && a.GameJolt != null ? a.Name + "*:*" + a.GameJolt : null });
