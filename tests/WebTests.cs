@@ -275,11 +275,13 @@ namespace Tests
         }
 
         [Fact]
-        public void TheSchoolhouseContentIsDownloadedOnceAndAgainWhenItsChecksumChanges()
+        public void TheSchoolhouseContentIsDownloadedOnceAndAgainWhenItsChecksumChangesOrAnEarlierDownloadFailed()
         {
             string dir = Path.Combine(Game.DataDir, "web-content");
             string[] load = { "add SceneLoader", "set SceneLoader.isLoadingStarterScenes true", "wait 0.1", "call SceneLoader.LoadSceneAsync School_2", "wait 2",
                 "print SceneLoader.LoadedBundle.name" };
+            Assert.Contains("[Scene] School_2\n[ArgumentException] No live SceneLoader", Run("content", "set Site.ContentServed false", load));
+            Assert.False(File.Exists(Path.Combine(dir, "DefaultCompany", "Game", "crc")));
             string first = Run("content", load);
             string crc = File.ReadAllText(Path.Combine(dir, "DefaultCompany", "Game", "crc"));
             Assert.Contains("[Scene] School_2\nSceneLoader.LoadedBundle.name = v30_cache", first);

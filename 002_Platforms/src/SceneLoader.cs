@@ -278,7 +278,7 @@ public class SceneLoader : MonoBehaviour
             yield break;
         }
 
-        if (!File.Exists(Path) || (File.Exists(CrcPath) && File.ReadAllText(CrcPath) != response.crc) && CanContinue)
+        if (!File.Exists(Path) || (!File.Exists(CrcPath) || File.ReadAllText(CrcPath) != response.crc) && CanContinue)
         {
             this.status.text = "Preparing to update";
 
@@ -387,7 +387,7 @@ public class SceneLoader : MonoBehaviour
 
             try
             {
-                File.WriteAllText(CrcPath, response.crc);
+                if (SceneLoader.LoadedBundle) File.WriteAllText(CrcPath, response.crc);
 
             } catch (System.Exception) { }
 

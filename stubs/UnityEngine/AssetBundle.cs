@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.AssetBundle: a bundle is just the file's bytes; loading finishes at once,
-// a missing file gives a null assetBundle, and the CRC is not checked.
+// a missing file, or one whose CRC-32 is not the crc given (0 checks none), gives a null assetBundle.
 using System.IO;
+using System.IO.Hashing;
 
 namespace UnityEngine
 {
@@ -11,7 +12,7 @@ namespace UnityEngine
         public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc)
         {
             var request = new AssetBundleCreateRequest();
-            if (File.Exists(path)) request.assetBundle = new AssetBundle { bytes = File.ReadAllBytes(path), name = Path.GetFileNameWithoutExtension(path) };
+            if (File.Exists(path) && (crc == 0 || Crc32.HashToUInt32(File.ReadAllBytes(path)) == crc)) request.assetBundle = new AssetBundle { bytes = File.ReadAllBytes(path), name = Path.GetFileNameWithoutExtension(path) };
             request.Complete();
             return request;
         }

@@ -20,7 +20,7 @@ namespace WebSite
 {
     public static class Site
     {
-        public static bool Available = true, Multiplayer = true, Cooperative = true, MultiplayerDelay, Art = true, SessionsBusy;
+        public static bool Available = true, Multiplayer = true, Cooperative = true, MultiplayerDelay, Art = true, ContentServed = true, SessionsBusy;
         public static string StatusMessage = "All services are online.", LatestVersion = Application.version, Alert = "", EventRoom = "EVENT";
         public static int MultiplayerAvailability, ContentVersion = 1;
         public static float DelaySeconds = 10f;
@@ -206,9 +206,9 @@ namespace WebSite
                     return Art ? Json(new { success = true, imageurl = Url + "artImage" }) : Json(new { success = false, errorCode = 404, error = "No art is on show." }, 404);
                 case "artImage": return (200, "image/png", artImage);
                 case "RetrieveTemporaryContent":
-                    return Json(new { success = true, url = Url + "content/schoolhouse", assets = Url + "content/textures", crc = BitConverter.ToUInt32(MD5.HashData(Content("schoolhouse"))).ToString() });
+                    return Json(new { success = true, url = Url + "content/schoolhouse", assets = Url + "content/textures", crc = System.IO.Hashing.Crc32.HashToUInt32(Content("schoolhouse")).ToString() });
                 case "content/schoolhouse":
-                case "content/textures": return (200, "application/octet-stream", Content(path.Substring(8)));
+                case "content/textures": return ContentServed ? (200, "application/octet-stream", Content(path.Substring(8))) : Text("Service unavailable.", 503);
                 case "multiplayerCompatible":
                     bool open = Multiplayer && Version.TryParse(q["v"], out Version v) && v >= new Version(LatestVersion);
                     string message = !Multiplayer ? "Multiplayer is closed for now." : open ? "Multiplayer is open on " + q["d"] + "." : "Update to V" + LatestVersion + " to play multiplayer.";
