@@ -2,6 +2,7 @@ using System.IO;
 using System;
 using System.Globalization;
 using Platforms;
+using Platforms.XInputDotNetPure;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -39,6 +40,16 @@ namespace Tests
             EngineLoop.Run(0.1f);
             Assert.Equal("MouseButton_Middle", PlayerPrefs.GetString("Jump_pASAltKey"));
             Assert.Equal("Middle Mouse Button", config.textInput.text);
+
+            var pad = new GamePadState();
+            pad.DPad.Left = ButtonState.Pressed;
+            Application.platform = RuntimePlatform.WindowsPlayer;
+            GamePad.Connect(PlayerIndex.One, pad);
+            config.StartAssignmentAlt("Jump");
+            EngineLoop.Run(0.1f);
+            GamePad.Disconnect(PlayerIndex.One);
+            Application.platform = RuntimePlatform.LinuxPlayer;
+            Assert.Equal("MouseButton_Middle", PlayerPrefs.GetString("Jump_pASAltKey"));
 
             config.ResetKeyBinds();
             Assert.False(PlayerPrefs.HasKey("Jump_pASKey"));

@@ -362,7 +362,7 @@ namespace Platforms
           yield break;
       }
 
-      platformPlayer.SetKeyBind(platformAxis.KeyName, alt, newKey);
+      if (Controller_Trigger < 0 && Controller_DPad < 0 && Controller_Stick < 0) platformPlayer.SetKeyBind(platformAxis.KeyName, alt, newKey);
       textInput.text = platformPlayer.GetKeyName(platformAxis.KeyName, alt);
       yield break;
     }
