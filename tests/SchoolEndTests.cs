@@ -571,7 +571,8 @@ namespace Tests
             Assert.False(minimap.miniAnim.gameObject.activeSelf || mapCamera.enabled);
         }
 
-        // Online the advanced map pauses the player's movement instead of time; it cannot start during chat, and the key ends it.
+        // Online the advanced map pauses the player's movement instead of time; it cannot start during chat, and the key ends it;
+        // on a touch screen the map button pauses and frees the movement too.
         [Fact]
         public void OnlineTheAdvancedMapKeyEndsItButCannotStartItDuringChat()
         {
@@ -591,8 +592,15 @@ namespace Tests
                 MultiplayerManager.instance.PauseMovement = true;
                 Key(KeyCode.N);
                 Assert.False(advanced.m.activeSelf);
+
+                MultiplayerManager.instance.PauseMovement = false;
+                InputManager.instance.touchTest = true;
+                advanced.MapPressed();
+                Assert.True(MultiplayerManager.instance.PauseMovement);
+                advanced.MapPressed();
+                Assert.False(MultiplayerManager.instance.PauseMovement);
             }
-            finally { MultiplayerManager.instance = null; }
+            finally { MultiplayerManager.instance = null; InputManager.instance.touchTest = false; }
         }
 
         // The save screen as the school's pause menu opens it: its list entries, details and buttons.
