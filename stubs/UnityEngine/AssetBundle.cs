@@ -12,7 +12,8 @@ namespace UnityEngine
         public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc)
         {
             var request = new AssetBundleCreateRequest();
-            if (File.Exists(path) && (crc == 0 || Crc32.HashToUInt32(File.ReadAllBytes(path)) == crc)) request.assetBundle = new AssetBundle { bytes = File.ReadAllBytes(path), name = Path.GetFileNameWithoutExtension(path) };
+            byte[] bytes = File.Exists(path) ? File.ReadAllBytes(path) : null;
+            if (bytes != null && (crc == 0 || Crc32.HashToUInt32(bytes) == crc)) request.assetBundle = new AssetBundle { bytes = bytes, name = Path.GetFileNameWithoutExtension(path) };
             request.Complete();
             return request;
         }
